@@ -1,0 +1,6 @@
+/// <summary>
+/// An empty class with no members.
+/// </summary>
+public class Closet
+{
+}

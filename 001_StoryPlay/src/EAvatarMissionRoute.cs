@@ -1,0 +1,9 @@
+public enum EAvatarMissionRoute
+{
+	Sweet,
+	Normal,
+	/// <summary>
+	/// Num equals the number of routes, 2.
+	/// </summary>
+	Num
+}

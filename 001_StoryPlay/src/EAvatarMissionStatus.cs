@@ -1,0 +1,9 @@
+public enum EAvatarMissionStatus
+{
+	/// <summary>
+	/// None is 0, the default value.
+	/// </summary>
+	None,
+	Closet,
+	Clear,
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the page as an int index.
+/// </summary>
+public delegate void PageControllerEventHandler(int currentPage);

@@ -1,0 +1,11 @@
+namespace StoryPlay
+{
+	/// <summary>
+	/// NONE = 0 is the default.
+	/// </summary>
+	public enum DeviceEffectType
+	{
+		NONE,
+		VIBRATION
+	}
+}

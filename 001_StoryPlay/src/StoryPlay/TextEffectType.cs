@@ -1,0 +1,12 @@
+namespace StoryPlay
+{
+	/// <summary>
+	/// NONE = 0 is the default.
+	/// </summary>
+	public enum TextEffectType
+	{
+		NONE,
+		BIG,
+		VIBRATION
+	}
+}
