@@ -84,66 +84,38 @@ namespace TemplateEngine
 				{
 					return ;
 				}
-				// After an expression, any short-circuited remainder of an && / || chain is
-				// skipped.
 				logic(token);
-				token.SkipShortCircuit();
 			}
 		}
 
 		/// <summary>
-		/// Returns the left operand unchanged if no &amp;&amp; or || follows; otherwise a bool. The
-		/// right side is not evaluated once the result is decided, and the operator is left unread
-		/// for SkipShortCircuit.
+		/// "||" over "&amp;&amp;" chains, "&amp;&amp;" binding tighter as in C#. Returns the left operand
+		/// unchanged if no operator follows; otherwise a bool. Once the result is decided, the right
+		/// operands are skipped without being evaluated.
 		/// </summary>
 		Object logic(Script t)
 		{
-			Object v = relop(t);
-			bool ret = false;
-			bool val = false;
-			while (true)
+			Object v = logicAnd(t);
+			if (!"||".Equals(t.CheckNext())) { return v; }
+			bool val = System.Convert.ToBoolean(v);
+			while ("||".Equals(t.CheckNext()))
 			{
-				var token = t.CheckNext();
-				switch(token)
-				{
-					case "&&":
-						if (!ret)
-						{
-							val = System.Convert.ToBoolean(v);
-							ret = true;
-						}
-						if (!val)
-						{
-							break;
-						}
-						t.Next();
-						val = System.Convert.ToBoolean(relop(t));
-						if (!val)
-						{
-							break;
-						}
-						continue;
-					case "||":
-						if (!ret)
-						{
-							val = System.Convert.ToBoolean(v);
-							ret = true;
-						}
-						if (val)
-						{
-							break;
-						}
-						t.Next();
-						val = System.Convert.ToBoolean(relop(t));
-						if (val)
-						{
-							break;
-						}
-						continue;
-				}
-				break;
+				t.Next();
+				if (val) { t.SkipShortCircuit(false); } else { val = System.Convert.ToBoolean(logicAnd(t)); }
 			}
-			if ( !ret ) { return v; }
+			return val;
+		}
+
+		Object logicAnd(Script t)
+		{
+			Object v = relop(t);
+			if (!"&&".Equals(t.CheckNext())) { return v; }
+			bool val = System.Convert.ToBoolean(v);
+			while ("&&".Equals(t.CheckNext()))
+			{
+				t.Next();
+				if (!val) { t.SkipShortCircuit(true); } else { val = System.Convert.ToBoolean(relop(t)); }
+			}
 			return val;
 		}
 
@@ -234,6 +206,12 @@ namespace TemplateEngine
 						}
 						t.Next();
 						v = muldiv(t);
+						if (sval != null && s[0] == '+')
+						{
+							// Once joining strings, every later operand is appended as text.
+							sval += Convert.ToString(v);
+							continue;
+						}
 						try
 						{
 							int val2 = Convert.ToInt32(v);
@@ -446,12 +424,11 @@ namespace TemplateEngine
 				// restores the caller's position. The result is always null.
 				func = (args) =>
 				{
-					// Push comes before the argument count check, so a mismatch leaves an extra
-					// scope on the stack.
-					t.Context.Push();
 					if (nameIter.Count != args.Count) {
 						throw new Exception("関数呼び出しの引数の数が合っていません");
 					}
+					// A call frame hides the caller's locals from the body.
+					t.Context.CallPush();
 					for (int i = nameIter.Count, j = 0; j < i; j++) {
 						t.Context.LocalVar(nameIter[j], args[j]);
 					}
@@ -459,7 +436,7 @@ namespace TemplateEngine
 					t.PC = ret;
 					statement(t);
 					t.PC = pc;
-					t.Context.Pop();
+					t.Context.CallPop();
 					return null;
 				};
 				if ( name != null)  {
@@ -495,7 +472,8 @@ namespace TemplateEngine
 					member = t.Next();
 				}
 
-				if ( !MakeArguments(t, member, ref args))
+				// After ".member", brackets are left to the next pass, which indexes the member's value.
+				if ((isArray || !"[".Equals(t.CheckNext())) && !MakeArguments(t, member, ref args))
 				{
 					// Member without parentheses or brackets is a field or property read; args
 					// stays null.
@@ -586,7 +564,7 @@ namespace TemplateEngine
 		/// <summary>
 		/// Resolves the first name segment through a ClassName bound in the context, then rewrites
 		/// generics to CLR form, e.g. "List&lt;int&gt;" with List bound to
-		/// System.Collections.Generic.List becomes "System.Collections.Generic.List`1[int]".
+		/// System.Collections.Generic.List becomes "System.Collections.Generic.List`1[System.Int32]".
 		/// </summary>
 		public static ClassName GetQuarifyName(Context t, string name)
 		{

@@ -29,50 +29,30 @@ namespace TemplateEngine
 		}
 
 		/// <summary>
-		/// After a decided &amp;&amp; or || the right side is still in the token stream; this skips
-		/// it. It stops at a top-level ",", an unmatched ")", or an identifier or literal right
-		/// after an operand, which starts the next statement.
+		/// Skips, unevaluated, the right operand of a decided &amp;&amp; or ||. It stops before a
+		/// top-level "||" (and "&amp;&amp;" when stopAtAnd), ",", an unmatched ")", "]" or "}", or an
+		/// identifier or literal right after an operand, which starts the next statement. After a
+		/// top-level "=" the rest is the assigned value, so "&amp;&amp;" and "||" no longer stop it.
 		/// </summary>
-		public void SkipShortCircuit()
+		public void SkipShortCircuit(bool stopAtAnd)
 		{
-			string op = CheckNext();
-			if (op.Equals("&&") || op.Equals("||"))
+			int nest = 0;
+			bool afterOperand = false, assign = false;
+			string op;
+			while (!(op = CheckNext()).Equals(SENTINEL))
 			{
-				Next();
-				bool last =  IsIdentify(Next());
-				int nest = 0;
-				while ( !(op = CheckNext()).Equals(SENTINEL) )
+				bool operand = !HasSymbol(op); // identifier, number or the quote of a string
+				if (nest == 0 && (op == "," || op == ")" || op == "]" || op == "}" || afterOperand && operand
+					|| !assign && (op == "||" || stopAtAnd && op == "&&")))
 				{
-					bool isOp;
-					if (op[0] == '(') {
-						isOp = true;
-						nest++;
-					} else {
-						isOp = op[0] != '"' && !HasSymbol(op);
-					}
-					if (op[0] == ')' && nest-- == 0)
-					{
-						break;
-					}
-					if (nest == 0)
-					{
-						if (op[0] == ',')
-						{
-							break;
-						}
-						else if (isOp)
-						{
-							if (last)
-							{
-								break;
-							}
-						}
-					}
-					Next();
-					// A ")" counts as an operand end, so a following identifier begins a new
-					// statement.
-					last = op[0] == ')' ? true : isOp;
+					break;
 				}
+				Next();
+				if (op == "(" || op == "[" || op == "{") { nest++; }
+				else if (op == ")" || op == "]" || op == "}") { nest--; }
+				else if (op == "=" && nest == 0) { assign = true; }
+				else if (op == "\"") { Next(); Next(); } // string contents and closing quote
+				afterOperand = op == ")" || op == "]" || op == "}" || operand && op != "new" && op != "function";
 			}
 		}
 

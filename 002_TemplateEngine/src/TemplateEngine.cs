@@ -74,14 +74,15 @@ namespace TemplateEngine
         public string Generate()
         {
             string ret = Run(compiled, ctxt);
-            return IsCRLF ? ret.Replace("\n", "\r\n") : ret;
+            // Values may already hold "\r\n"; they are narrowed first so they are not widened twice.
+            return IsCRLF ? ret.Replace("\r\n", "\n").Replace("\n", "\r\n") : ret;
         }
 
         public string Generate(CompiledTemplate code)
         {
             GetCompiled gc = code;
             string ret = Run(gc.code, ctxt);
-            return gc.IsCRLF ? ret.Replace("\n", "\r\n") : ret;
+            return gc.IsCRLF ? ret.Replace("\r\n", "\n").Replace("\n", "\r\n") : ret;
         }
 
         public static
@@ -180,7 +181,7 @@ namespace TemplateEngine
                         offset += it.compile(tmpl.Substring(offset), ref anonymousCount);
                         compiled.Add(it);
                     }
-                    else if (logic.StartsWith("plane"))
+                    else if (logic.StartsWith("plane") && (logic.Length == 5 || TAG_SEPARATORS.Contains(logic[5])))
                     {
                         PlaneTag it = new PlaneTag();
                         offset += it.compile(tmpl.Substring(offset), ref anonymousCount);
@@ -191,7 +192,7 @@ namespace TemplateEngine
                         Using it = new Using(logic);
                         compiled.Add(it);
                     }
-                    else if (logic.StartsWith("code"))
+                    else if (logic.StartsWith("code") && (logic.Length == 4 || TAG_SEPARATORS.Contains(logic[4])))
                     {
                         List<Element> inner = new List<Element>();
                         // The body of a code tag is compiled like a template first. Plain text
@@ -209,9 +210,10 @@ namespace TemplateEngine
                                 // anonymousCount is passed by ref through all nested compiles, so
                                 // every generated name is unique within one compile. Example: two
                                 // tags in a code block become "_anonymous0()" and "_anonymous1()".
+                                // The blank keeps the call apart from the text before it.
                                 string s2 = "_anonymous" + (anonymousCount++);
                                 innerElement.Add(new Code.InnerElement(s2, el));
-                                code.Append(s2);
+                                code.Append(" " + s2);
                                 code.Append("()");
                             }
                             else
@@ -302,8 +304,8 @@ namespace TemplateEngine
             {
                 try
                 {
-                    // Expressions that fail to tokenize print nothing instead of stopping the
-                    // whole output.
+                    // A bad character already throws when the template is set; an expression that
+                    // runs out of tokens while it is evaluated prints nothing.
                     return expression.Calculate<string>(ctxt);
                 }
                 catch (TokenException) { }
@@ -344,7 +346,11 @@ namespace TemplateEngine
                 {
                     // Imported types are set as constants when the tag runs, not when it is
                     // compiled, so they are only visible to elements that come after the tag.
-                    ctxt.SetConst(type.Name, new ClassName( type.FullName));
+                    // A generic type is bound without its arity ("List`1" as List), which
+                    // GetQuarifyName adds back from the type arguments.
+                    string name = type.Name, full = type.FullName;
+                    if (name.Contains('`')) { name = name.Remove(name.IndexOf('`')); full = full.Remove(full.LastIndexOf('`')); }
+                    ctxt.SetConst(name, new ClassName(full));
                 }
                 return string.Empty;
             }
@@ -411,7 +417,7 @@ namespace TemplateEngine
             {
                 try
                 {
-                    // A condition that fails to tokenize is treated as false.
+                    // A condition that runs out of tokens while it is evaluated counts as false.
                     if (expression.Calculate<bool>(ctxt))
                     {
                         return Run(statements, ctxt);
