@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SoldeVia;
 
 /// <summary>
 /// Shows one album character large and cycles through ids 1..characterCount, wrapping at both ends.

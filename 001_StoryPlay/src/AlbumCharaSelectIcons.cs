@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SoldeVia;
 
 //図鑑　左上ボタン郡
 public class AlbumCharaSelectIcons : UnitBehaviour {

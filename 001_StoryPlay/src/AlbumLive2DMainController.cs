@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using XmlAxis;
 using Util;
 
 /// <summary>
@@ -382,7 +381,7 @@ public class AlbumLive2DMainController : SceneController
 		Dictionary<string, object> hash = new Dictionary<string, object>();
 
 		hash["vid"] = "0";
-		hash["gstory_type_id"] = "3";
+		hash["story_type"] = "3";
 		hash["scenario_id"] = nowLive2DData.filename;
 		hash["sheet_number"] = 1;
 		hash["first_name"] = UserManager.I.Me.FirstName;		

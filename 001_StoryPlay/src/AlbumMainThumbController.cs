@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Util;
 
 public class AlbumMainThumbController : MonoBehaviour {
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using SoldeVia;
 
 //図鑑　左下ボタン郡
 public class AlbumSelectPanel : UnitBehaviour

@@ -1,4 +1,3 @@
-using XmlAxis;
 using UnityEngine;
 
 /// <summary>

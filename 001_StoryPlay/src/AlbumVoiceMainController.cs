@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SMS.API.Album;
 
 /// <summary>
 /// Album screen listing one character's main-story voice lines; locked lines show an unlock hint

@@ -124,8 +124,17 @@ public class ApiRequest
 		}
 	}
 	
+	/** ReceiveEvent.Statusの成功値 */
+	public static class Status
+	{
+		public const ReceiveEvent.State Success = ReceiveEvent.State.Succeeded;
+	}
+
+	/** 結果をポップアップで知らせる応答のstatus_code(bodyのtype/messageを表示する) */
+	public const string RESULT_POPUP_TYPE = "603";
+
 	/** 要求・結果の成否を通知する結果イベント */
-	public struct ReceiveEvent
+	public class ReceiveEvent
 	{
 		/** 処理結果 */
 		public enum State
@@ -156,7 +165,28 @@ public class ApiRequest
 		private JsonData project_version;
 
 		private System.Action retryCallback;
-		
+
+		/** 結果コード(サーバーのerror_code、無ければ状態値。タイムアウトは"0"、通信失敗は"1") */
+		private string code;
+
+		/** 表示用エラーメッセージ */
+		private string message = "";
+
+		/** 送信元(WaitOtherRequest用) */
+		private ApiRequest owner;
+
+		/** Abortされたか(以降の結果通知を打ち切る) */
+		private bool aborted;
+
+		/** エラー表示用タイトル(空なら未表示) */
+		public string Title = "";
+
+		/** リクエスト自身がエラーポップアップを扱う場合true */
+		public bool ErrorPopup { get; set; }
+
+		/** 結果に付随するデータ */
+		public EventData Data = new EventData();
+
 
 		/** 失敗時の初期化 */
 		public ReceiveEvent( string errorBody, System.Action retryCallback )
@@ -164,16 +194,18 @@ public class ApiRequest
 			this.status = State.Failed;
 			this.errorCode = null;
 			this.errorBody = errorBody;
-			this.responseList = null;
+			this.responseList = new List<Response>();
 			this.suffix = null;
 			this.tutorialLesson = null;
 			this.campaign_hunt = null;
 			this.project_version = null;
 			this.retryCallback = retryCallback;
+			this.code = "1";
+			this.message = errorBody ?? "";
 		}
 
 		/** タイムアウト時の初期化 */
-		public ReceiveEvent( System.Action retryCallback ) : this( "タイムアウト", retryCallback ) { this.status = State.Timeout; }
+		public ReceiveEvent( System.Action retryCallback ) : this( "タイムアウト", retryCallback ) { this.status = State.Timeout; this.code = "0"; this.Title = this.errorBody; this.message = ""; }
 		
 		
 		/** 通常の初期化 */
@@ -182,6 +214,8 @@ public class ApiRequest
 			this.status = (State)result.status;
 			this.errorCode = result.error_code != null ? result.error_code.ToString() : null;
 			this.errorBody = null;
+			this.code = this.errorCode ?? result.status.ToString();
+			this.message = result.error ?? "";
 			this.retryCallback = retryCallback;
 			
 			this.suffix = result.user;
@@ -189,27 +223,20 @@ public class ApiRequest
 			this.campaign_hunt = result.campaign_hunt;
 			this.project_version = result.project_version;
 
-			// 成功してない場合は処理終了
-			if ( this.status != State.Succeeded )
-			{
-				this.responseList = null;
-				return;
-			}
-
-			// 結果を再構築
-			this.responseList = new List<Response>( result.data.Length );
-			foreach ( JsonData elm in result.data )
+			// 結果を再構築(失敗時もエラー内容を読めるよう残す)
+			this.responseList = new List<Response>();
+			foreach ( JsonData elm in result.data ?? new JsonData[0] )
 			{
 				JsonData jid;
 				Response receive = new Response();
 				receive.data   = elm;
 
-				if ( elm.TryGetValue( "id", out jid ) )
+				if ( elm.TryGetValue( "id", out jid ) && int.TryParse( jid.ToString(), out receive.requestId ) &&
+					receive.requestId >= 1 && receive.requestId <= requestList.Count )
 				{
-					int id = (int)jid;
-					RequestData data = requestList[id - 1];
+					RequestData data = requestList[receive.requestId - 1];
 					receive.method = data.method;
-					receive.@params = requestList[id - 1].@params;
+					receive.@params = data.@params;
 				}
 
 				responseList.Add( receive );
@@ -228,11 +255,46 @@ public class ApiRequest
 		/** 結果成否 */
 		public bool Success { get { return this.status == State.Succeeded; } }
 
+		/** 結果成否 */
+		public bool IsResult { get { return this.Success; } }
+
+		/** 結果コード */
+		public string Code { get { return this.code; } }
+
+		/** 表示用エラーメッセージ */
+		public string ErrorMessage { get { return this.message; } }
+
 
 		/** 結果返却 */
 		public IEnumerator<Response> GetEnumerator()
 		{
 			return this.responseList.GetEnumerator();
+		}
+
+		/** 結果返却 */
+		public IEnumerator<Response> GetResponseEnumerator()
+		{
+			return this.responseList.GetEnumerator();
+		}
+
+		/** 結果リスト */
+		public List<Response> responses { get { return this.responseList; } }
+		public List<Response> Responses { get { return this.responseList; } }
+
+		/** 以降の結果通知を打ち切る */
+		public void Abort() { this.aborted = true; }
+		public bool IsAborted { get { return this.aborted; } }
+
+		internal ApiRequest Owner { set { this.owner = value; } }
+
+		/** 他のリクエストの通信(応答待ち)が終わるまで待つ(中断されたリクエストを待ち続けないよう最長TIMEOUT秒) */
+		public IEnumerator WaitOtherRequest()
+		{
+			DateTime limit = DateTime.UtcNow.AddSeconds( TIMEOUT );
+			while ( ApiRequest.waitingRequests.Any( r => r != this.owner ) && DateTime.UtcNow < limit )
+			{
+				yield return null;
+			}
 		}
 
 		/** ユーザー情報 */
@@ -256,8 +318,18 @@ public class ApiRequest
 	}
 
 
+	/** ReceiveEvent.Dataの中身 */
+	public class EventData : Dictionary<string, object>
+	{
+		public T GetData<T>( string key )
+		{
+			object value;
+			return this.TryGetValue( key, out value ) && value is T ? (T)value : default(T);
+		}
+	}
+
 	/** APIプロトコル応答型 */
-	public struct Response
+	public class Response
 	{
 		/** レスポンスのメソッド名 */
 		public string method;
@@ -267,7 +339,62 @@ public class ApiRequest
 
 		/** レスポンスの結果 */
 		public JsonData data;
+
+		/** リクエストID(0は対応なし) */
+		internal int requestId;
+
+		/** 要素の走査位置 */
+		private int index = -1;
+
+		/** リクエストのパス */
+		public string url { get { return this.method; } }
+
+		/** レスポンスの結果 */
+		public JsonData JsonData { get { return this.data; } }
+		public JsonData Body { get { return this.data; } }
+
+		/** エラー応答(status_code付き)か */
+		public bool IsError { get { return this.data != null && this.data.IsObject && this.data.ContainsKey( "status_code" ); } }
+
+		/** エラー応答のstatus_code(エラーでなければnull) */
+		public string Code { get { return this.IsError ? this.data["status_code"].ToString() : null; } }
+
+		/** オブジェクトの結果があれば返す */
+		public bool TryGetJsonData( out JsonData json )
+		{
+			json = this.data;
+			return this.data != null && this.data.IsObject;
+		}
+
+		/** 結果の要素数 */
+		public int GetNextCount()
+		{
+			return this.data != null && ( this.data.IsArray || this.data.IsObject ) ? this.data.Count : 0;
+		}
+
+		/** 次の要素へ進む(Currentで参照) */
+		public bool MoveNext()
+		{
+			if ( this.index + 1 >= this.GetNextCount() ) { return false; }
+			this.Current = this.data[++this.index];
+			return true;
+		}
+
+		/** 現在の要素 */
+		public JsonData Current { get; private set; }
 	}
+
+	/** 応答待ちのリクエスト */
+	private static readonly List<ApiRequest> waitingRequests = new List<ApiRequest>();
+
+	/** 応答成功時の処理(リクエストID別) */
+	private Dictionary<int, Action<Response>> successActions = new Dictionary<int, Action<Response>>();
+
+	/** 送信中のリクエスト */
+	private List<RequestData> sendingList = new List<RequestData>();
+
+	/** 最後に受け取った結果 */
+	private List<Response> receivedList = new List<Response>();
 	
 	
 	
@@ -294,19 +421,21 @@ public class ApiRequest
 	/// <summary>
 	/// APIリクエストの追加
 	/// </summary>
-	/// <param name="function">function.</param>
-	/// <param name="paramSet">Parameter set.</param>
-	public bool AddPreRequest( string function, object paramSet = null )
+	/// <param name="path">function.</param>
+	/// <param name="query">Parameter set.</param>
+	/// <param name="onSuccess">成功時にそのレスポンスで呼ばれる処理.</param>
+	public bool AddPreRequest( string path, object query = null, Action<Response> onSuccess = null )
 	{
-		if ( string.IsNullOrEmpty( function ) ) { return false; }
+		if ( string.IsNullOrEmpty( path ) ) { return false; }
 
 		RequestData reqData;
-		reqData.method = function;
-		reqData.@params = paramSet;
+		reqData.method = path;
+		reqData.@params = query;
 		reqData.id = this.requestList.Count + 1;
 
 		if ( this.requestList.Contains( reqData ) ) { return false; }
 		this.requestList.Add( reqData );
+		if ( onSuccess != null ) { this.successActions[reqData.id] = onSuccess; }
 
 		return true;
 	}
@@ -331,6 +460,22 @@ public class ApiRequest
 	}
 
 	/// <summary>
+	/// pathのリクエストが未送信・応答待ちでないか
+	/// </summary>
+	public bool IsAllResponsesOfPathReceived( string path )
+	{
+		return !this.requestList.Any( r => r.method == path ) && !this.sendingList.Any( r => r.method == path );
+	}
+
+	/// <summary>
+	/// 最後に受け取ったpathのレスポンス
+	/// </summary>
+	public IEnumerable<Response> GetResponsesForPath( string path )
+	{
+		return this.receivedList.Where( r => r.method == path ).ToList();
+	}
+
+	/// <summary>
 	/// APIリクエスト送信
 	/// </summary>
 	public IEnumerator SendRequests()
@@ -342,11 +487,14 @@ public class ApiRequest
 		List<RequestData> requestList = this.requestList;
 		this.requestList = new List<RequestData>();
 		this.needEmptyRequest = false;
+		Dictionary<int, Action<Response>> successActions = this.successActions;
+		this.successActions = new Dictionary<int, Action<Response>>();
+		this.sendingList = requestList;
 
 		/* 送信形式はjson形式(送信データは暗号化)
 		 */
 		string json = JsonMapper.ToJson( requestList );
-		byte[] postData = System.Text.Encoding.UTF8.GetBytes( Crypt.CryptQuavidex( json ) );
+		byte[] postData = System.Text.Encoding.UTF8.GetBytes( Crypt.CryptTkd( json ) );
 
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add( "sns_id", SaveData.I.UserID.ToString() );
@@ -364,7 +512,7 @@ public class ApiRequest
 		
 		string jsonHeader = JsonMapper.ToJson( headers );
 		Dictionary<string, string> cryptedHeader = new Dictionary<string, string>();
-		cryptedHeader.Add( "akuma_ns_app_auth", Crypt.CryptQuavidex( jsonHeader ) );
+		cryptedHeader.Add( "akuma_ns_app_auth", Crypt.CryptTkd( jsonHeader ) );
 
 		/*
 		 * urlにリクエスト名を付けて文字数を減らして送る
@@ -403,6 +551,7 @@ public class ApiRequest
 			string error;
 
 			WWW www = null;
+			waitingRequests.Add( this );
 			IEnumerator it = RequestExtension.WithTimoutAndTries(
 				() => { return www = new WWW( url, postData, cryptedHeader ); },
 				TIMEOUT,
@@ -415,11 +564,12 @@ public class ApiRequest
 			}
 
 			result = it.GetResult();
+			waitingRequests.Remove( this );
 			ReceiveEvent receive;
 
 			if ( result == RequestExtension.Result.Success )
 			{
-				string receiveText = Crypt.DecryptQuavidex( www.text );
+				string receiveText = Crypt.DecryptTkd( www.text );
 				ServerResult serverRes = JsonMapper.ToObject<ServerResult>( receiveText );
 				receive = new ReceiveEvent( requestList, serverRes, cb );
 				if ( Debug.isDebugBuild && serverRes.error != null )
@@ -438,7 +588,19 @@ public class ApiRequest
 			}
 
 			www.Dispose();
-			
+			receive.Owner = this;
+			this.receivedList = receive.Responses;
+			this.sendingList = new List<RequestData>();
+
+			// 成功時は各リクエストの成功時処理を先に呼ぶ
+			if ( receive.Success )
+			{
+				foreach ( Response response in receive )
+				{
+					Action<Response> action;
+					if ( successActions.TryGetValue( response.requestId, out action ) ) { action( response ); }
+				}
+			}
 			
 			if ( this.ResultReceived != null )
 			{
@@ -449,7 +611,28 @@ public class ApiRequest
 					{
 						yield return dit.Current;
 					}
+					if ( receive.IsAborted ) { break; }
 				}
+			}
+
+			// 失敗時は再送(Retry)か打ち切り(Abort)が決まるまで待つ
+			if ( !receive.Success && !IsRetry && !receive.IsAborted )
+			{
+				LoadingIconManager.I.HideLoadingIconAnime();
+				UIUtility.HideBlocker();
+				while ( !IsRetry && !receive.IsAborted )
+				{
+					yield return null;
+				}
+				if ( IsRetry )
+				{
+					UIUtility.ShowBlocker(5000);
+					LoadingIconManager.I.ShowLoadingIconAnime();
+				}
+			}
+			if ( IsRetry )
+			{
+				this.sendingList = requestList;
 			}
 		}
 		while ( IsRetry );

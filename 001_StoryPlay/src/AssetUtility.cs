@@ -576,7 +576,7 @@ public class AssetUtility : MonoBehaviour
     /// <summary>
     /// bAllObject is passed through unchanged to AssetManager.UnloadAssetBundle.
     /// </summary>
-    public void UnloadAssetBundle( string key, bool bAllObject )
+    public void UnloadAssetBundle( string key, bool bAllObject = false )
     {
         AssetManager.I.UnloadAssetBundle( key, bAllObject );
     }

@@ -184,7 +184,7 @@ public class AttachSceneController : SceneController {
         public AttachUnitBehaviour callUnit;
         public object               param;
     }
-    public void SendUnitMessage( AttachUnitBehaviour call_unit, string method_name, object send_param )
+    public void SendUnitMessage( AttachUnitBehaviour call_unit, string method_name, object send_param = null )
     {
         SendUnitMessageData Data = new SendUnitMessageData();        
         Data.callUnit   = call_unit;

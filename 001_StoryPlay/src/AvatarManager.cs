@@ -219,7 +219,7 @@ public class AvatarManager
     //-----------------------------------------------------------
     public static void GetCategoryItemGet(ApiRequest request)
     {
-        request.AddPreRequest("/avatar/self/category_item_get", new lc<int>(0));
+        request.AddPreRequest("/avatar/self/category_item_get", new Dictionary<string, int>() { { "item_category_id", 0 } });
     }
 
     public void RegistCategoryItemMaster(JsonData data)

@@ -37,7 +37,7 @@ public class AvatarUnit : UnitBehaviour
     {
         // Coordinate and item data are requested only after registration step 5; the item
         // catalogue is always requested.
-        if (UserStatusManager.I.GetUserStatus(SaveData.I.UserID).reg_step >= 5)
+        if (UserStatusManager.I.GetUserStatus(SaveData.I.UserID).reg_step >= UserStatus.RegistryStep.REG_STEP_AVATAR_REGISTED)
         {
             AvatarManager.I.RequestCoordinateGet(request, 0);
             AvatarManager.RequestItems(request, SaveData.I.UserID);

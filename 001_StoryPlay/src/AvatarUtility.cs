@@ -300,93 +300,52 @@ public static class AvatarUtility
 
             int removeNum = putoffs.Length;
             for(int i = 0; i < removeNum; ++i) {
-                // The putoff values are item ids, but they are cast to parts types here.
-                var partsId = (AvatarLayerInfo.PartsType)putoffs[i];
-                switch(partsId) {
-                // These part types span several layers, so each of their layer widgets is handled.
-                case AvatarLayerInfo.PartsType.Cloth:
-                case AvatarLayerInfo.PartsType.Foot:
-                case AvatarLayerInfo.PartsType.Acc_B:
-                case AvatarLayerInfo.PartsType.Acc_C:
-                    foreach(AvatarLayerInfo.Layer layer in AvatarLayerInfo.PartsTypeInfos.getLayerArray(partsId)) {
-                        UITexture tmp;
-                        if(widgets.TryGetValue(layer, out tmp)) {
-                            removes.Add(tmp);
-                        } else {
-                            VarUtil.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", layer));
-                        }
-                    }
-                    break;
-                default:
-                    UITexture tmp2;
-                    if(widgets.TryGetValue((AvatarLayerInfo.Layer)partsId, out tmp2)) {
-                        removes.Add(tmp2);
+                // The putoff values are item ids, but they are used as parts ids here. Each layer
+                // the part spans has its own widget.
+                int partsId = putoffs[i];
+                foreach(AvatarLayerInfo.Layer layer in AvatarLayerInfo.PartsIDtoLayers(partsId)) {
+                    UITexture tmp;
+                    if(widgets.TryGetValue(layer, out tmp)) {
+                        removes.Add(tmp);
                     } else {
-                        VarUtil.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", (AvatarLayerInfo.Layer)partsId));
+                        Debug.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", layer));
                     }
-                    break;
                 }
             }
 
-            // The slot index in tmp is the parts type. Every worn item is downloaded again, not
+            // The slot index in tmp is the parts id. Every worn item is downloaded again, not
             // only the newly added ones.
             int putonNum = tmp.Length;
             for(int i = 0; i < putonNum; ++i) {
                 int itemId = tmp[i];
                 if(itemId == 0) continue;
 
-                switch((AvatarLayerInfo.PartsType)i) {
-                case AvatarLayerInfo.PartsType.Cloth:
-                case AvatarLayerInfo.PartsType.Foot:
-                case AvatarLayerInfo.PartsType.Acc_B:
-                case AvatarLayerInfo.PartsType.Acc_C:
-                    foreach(AvatarLayerInfo.Layer layer in AvatarLayerInfo.PartsTypeInfos.getLayerArray((AvatarLayerInfo.PartsType)i)) {
-                        UITexture tmp;
-                        if(widgets.TryGetValue(layer, out tmp)) {
-                            // Multi-layer parts use an image named "{itemId}_A_{layer}.png", for
-                            // example "105_A_cloth.png".
-                            string imageFileName = string.Format("{0}_A_{1}.png", itemId, layer.ToString().ToLower());
-                            string url = string.Format("{0}/image/avatar/{1}", ResourceURL.appServerURL, imageFileName);
-                            var dd = new Downloader();
-                            URLScheme.encode(ref url);
-                            var it = dd.StartDownload(url, Path.Combine(cacheFolder, imageFileName));
-                            while (it.MoveNext()) yield return it.Current;
-
-                            if(dd.bytes != null) {
-                                var tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-                                tex.LoadImage(dd.bytes);
-                                load.Add(tmp, tex);
-                                // A widget that receives a new image is taken off the remove list,
-                                // so a slot that is re-dressed is not blanked. load.Add throws if
-                                // two slots map to the same widget.
-                                removes.Remove(tmp);
-                            }
-                        } else {
-                            VarUtil.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", layer));
-                        }
-                    }
-                    break;
-                default: {
-                    UITexture tmp2;
-                    if(widgets.TryGetValue((AvatarLayerInfo.Layer)i, out tmp2)) {
-                        string imageFileName = string.Format("{0}.png", itemId);
-                        string url = string.Format("{0}/image/avatar/{1}", ResourceURL.appServerURL, imageFileName);
+                var layers = new List<AvatarLayerInfo.Layer>(AvatarLayerInfo.PartsIDtoLayers(i));
+                foreach(AvatarLayerInfo.Layer layer in layers) {
+                    UITexture tmp;
+                    if(widgets.TryGetValue(layer, out tmp)) {
+                        // Multi-layer parts use an image named "{itemId}_A_{layer}.png", for
+                        // example "105_A_cloth.png"; a single-layer part uses "{itemId}.png".
+                        string imageFileName = layers.Count > 1 ?
+                            string.Format("{0}_A_{1}.png", itemId, layer.ToString().ToLower()) : string.Format("{0}.png", itemId);
+                        string url = string.Format("{0}image/avatar/{1}", GameConfig.APP_URL, imageFileName);
                         var dd = new Downloader();
-                        URLScheme.encode(ref url);
-                        var tex2 = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+                        url = Uri.EscapeUriString(url);
                         var it = dd.StartDownload(url, Path.Combine(cacheFolder, imageFileName));
                         while (it.MoveNext()) yield return it.Current;
 
                         if(dd.bytes != null) {
-                            tex2.LoadImage(dd.bytes);
-                            load.Add(tmp2, tex2);
-                            removes.Remove(tmp2);
+                            var tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
+                            tex.LoadImage(dd.bytes);
+                            load.Add(tmp, tex);
+                            // A widget that receives a new image is taken off the remove list,
+                            // so a slot that is re-dressed is not blanked. load.Add throws if
+                            // two slots map to the same widget.
+                            removes.Remove(tmp);
                         }
                     } else {
-                        VarUtil.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", (AvatarLayerInfo.Layer)i));
+                        Debug.LogWarning(string.Format("avatarTryOn : {0}に対応したテクスチャがウィジェットに見つかりません", layer));
                     }
-                    break;
-                }
                 }
             }
 
@@ -403,7 +362,7 @@ public static class AvatarUtility
                 texture.enabled = false;
             }
 
-            VarUtil.Log("try on !!!");
+            Debug.Log("try on !!!");
 
             if(endProc != null) endProc();
         }

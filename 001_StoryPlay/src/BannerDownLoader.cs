@@ -16,7 +16,7 @@ public class BannerDownLoader : MonoBehaviour {
     /// The cached copy under temporaryCachePath is tried first; the URL is used only when that read
     /// fails.
     /// </summary>
-    public void GetBannerTexture(UITexture uiTexture, string fileName, GameObject callBackObject){
+    public void GetBannerTexture(UITexture uiTexture, string fileName, GameObject callBackObject = null){
         string tmpPath = string.Format("{0}/{1}", Application.temporaryCachePath, fileName );
         string urlPath = string.Format("{0}", GameUtility.CreateFilePath(fileName) );
         StartCoroutine( LoadTexture(uiTexture, tmpPath, urlPath, callBackObject) );

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Live2D.Animation;
 using LitJson;
 
 public class BattleResultController : SceneController
@@ -174,7 +173,7 @@ public class BattleResultController : SceneController
                 status.GetData(out eItem, out value);
                 // An entry with no item type counts as a voice when it carries a voice album id,
                 // and otherwise adds nothing.
-                if (eItem == Item.EItem.Null)
+                if (eItem == Item.EItem.NotType)
                 {
                     if (status.m_voice_album_id > 0)
                         count[5]++;
@@ -267,7 +266,7 @@ public class BattleResultController : SceneController
                     // チュートリアルAPI対応(ボーナスバトル結果)
                     apiRequest.AddPreRequest("tutorial/flow/do_battle");
                 }
-                apiRequest.AddPreRequest("/user/character/voice_get_ratio", new jm<int>(CharacterManager.I.CharacterId));
+                apiRequest.AddPreRequest("/user/character/voice_get_ratio", new CharacterManager.Param(CharacterManager.I.CharacterId));
                 SendRequests();
                 this.subtask = SubTask.StartScript;
                 break;
@@ -680,7 +679,7 @@ public class BattleResultController : SceneController
         svnData["vid"] = "0";
         // Story type 3 marks the end of the lesson part. return_view_name brings the story back to
         // this scene.
-        svnData["gstory_type_id"] = "3";//レッスンパート終り
+        svnData["story_type"] = "3";//レッスンパート終り
         svnData["scenario_id"] = data.script_file_name;
         svnData["sheet_number"] = 1;
         svnData["first_name"] = UserManager.I.Me.FirstName;

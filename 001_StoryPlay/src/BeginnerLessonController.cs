@@ -317,7 +317,7 @@ public class BeginnerLessonController : MonoBehaviour {
 		// "Story".
 		Dictionary<string, object> dic = new Dictionary<string, object>();
 		dic["vid"] = "0";
-		dic["gstory_type_id"] = "3";
+		dic["story_type"] = "3";
 		dic["scenario_id"] = TutorialLessonDataManager.I.GetAllClearScriptId();
 		dic["sheet_number"] = 1;
 		dic["first_name"] = UserManager.I.Me.FirstName;

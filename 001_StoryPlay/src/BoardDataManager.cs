@@ -2,7 +2,6 @@ using UnityEngine;
 using LitJson;
 using System;
 using System.Collections.Generic;
-using H;
 
 /// <summary>
 /// 掲示板情報のマネージャー

@@ -80,4 +80,18 @@ public sealed class CharacterManager
     }   //if
   }     //SetCharacterId()
 
+  //-------------------------------------------------
+  //キャラIDを送るリクエストのパラメータ
+  //-------------------------------------------------
+  public class Param
+  {
+    [Index(0)]
+    public int character_id;
+
+    public Param(int id)
+    {
+      this.character_id = id;
+    }
+  }
+
 }       //CharacterManager

@@ -123,8 +123,8 @@ public class ClosetItemList : MonoBehaviour
 
     public  bool    IsListCategory( AvatarSelectMenuController.ESelectMenu category, ClosetItem item )
     {
-        // Everything shows all items; a category not listed below shows none.
-        if( category == AvatarSelectMenuController.ESelectMenu.Everything )
+        // All shows all items; a category not listed below shows none.
+        if( category == AvatarSelectMenuController.ESelectMenu.All )
         {
             return true;
         }

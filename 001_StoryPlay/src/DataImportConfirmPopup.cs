@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
 
 /// <summary>
 /// データ引継ぎ確認表示用ポップアップ

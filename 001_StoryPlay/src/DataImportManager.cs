@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
 using LitJson;
 
 /// <summary>
@@ -26,6 +25,7 @@ public class DataImportManager
 	{
 		None,
 		Error,
+		Success,
 	}
 
 	/// <summary>
@@ -144,6 +144,7 @@ public class DataImportManager
 			resultParam.first_name      = Utility.JsonToString("first_name", user, string.Empty);
 			resultParam.last_name       = Utility.JsonToString("last_name", user, string.Empty);
 		}
+		resultStatus = ResultStatus.Success;
 	}
 
 	/// <summary>

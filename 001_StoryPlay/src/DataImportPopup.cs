@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Extensions;
 
 /// <summary>
 /// データ引継ぎ用のポップアップ

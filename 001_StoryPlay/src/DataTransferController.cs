@@ -124,7 +124,7 @@ public class DataTransferController : SceneController
 	                }
                     popupInstance = PopupUtility.ShowSmallOkPopup(
 	                    "ResultPopup", "パスワードの登録が完了しました", "[000000]※新機種への登録の際にはパスワードの他に\n[e20065]引き継ぎID[000000]が必要になります",
-	                                        ScriptPopupController.TextColor.Positive, ScriptPopupController.TextColor.White);
+	                                        ScriptPopupController.TextColor.Positive, ScriptPopupController.TextColor.White, null);
                     password[0].defaultText = "登録済み";
 	            } else {
                     if (popupInstance != null)
@@ -132,7 +132,7 @@ public class DataTransferController : SceneController
 		                Destroy(popupInstance);
 	                }
 	                popupInstance = PopupUtility.ShowSmallOkPopup("ResultPopup", string.Empty, "パスワードの登録に失敗しました",
-	                                                              ScriptPopupController.TextColor.Negative, ScriptPopupController.TextColor.Black);
+	                                                              ScriptPopupController.TextColor.Negative, ScriptPopupController.TextColor.Black, null);
 	            }
 	            break;
 	        default:

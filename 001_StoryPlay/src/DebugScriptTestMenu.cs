@@ -17,7 +17,7 @@ public class DebugScriptTestMenu : MonoBehaviour
 		// ストーリー再生データの保存
 		Dictionary< string, object > dic = new Dictionary<string, object>();
 		dic[ "vid" ] = "0";
-		dic[ "gstory_type_id" ] = "3";
+		dic[ "story_type" ] = "3";
 		// The text typed in the input is used as the scenario id without any check.
 		dic[ "scenario_id" ] = uiInput.value;
 		dic[ "sheet_number" ] = 1;

@@ -70,7 +70,7 @@ public class DevilChatController : SceneController
 		// loads.
 		request.AddPreRequest( 
 		                      "/chat/boys/get_chat",
-		                      new jz< int >( DevilChatDataManager.I.devilAndDevil.chatID )
+		                      new DevilChatDataManager.ChatRead( DevilChatDataManager.I.devilAndDevil.chatID )
 		                      );
 		
 		// OnJsonParsed acts only while in this state, so bundle loading starts once.

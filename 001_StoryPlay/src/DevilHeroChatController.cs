@@ -80,7 +80,7 @@ public class DevilHeroChatController : SceneController
 	protected override void PreRequest(ApiRequest request)
 	{
 		request.AddPreRequest("/user/character/get_all", null);
-		request.AddPreRequest("/chat/heroine/get_chat", new ka<int>(DevilChatDataManager.I.devilAndHero.chatID));
+		request.AddPreRequest("/chat/heroine/get_chat", new DevilChatDataManager.ChatRead(DevilChatDataManager.I.devilAndHero.chatID));
 
 		subtask = Subtask.WaitingForAPI;
 		base.PreRequest(request);

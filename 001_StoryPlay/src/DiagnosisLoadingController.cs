@@ -89,7 +89,7 @@ public class DiagnosisLoadingController : MonoBehaviour {
 		
 		top.prepareUI();
 		
-		FadeController.FadeIn( 0.3f, null );
+		FadeController.FadeIn( 0.3f );
 		subtask = SubTask.FadingIn;
 	}
 	
@@ -126,7 +126,7 @@ public class DiagnosisLoadingController : MonoBehaviour {
 		
 		result.init( isBigDownload, assetUtility, assetUIKeys );
 		
-		FadeController.FadeIn( 0.3f, null );
+		FadeController.FadeIn( 0.3f );
 		subtask = SubTask.FadingIn;
 	}
 	

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using BestHTTP;
 
 /// <summary>
 /// Path and player-prefs key used by the downloader.

@@ -8,6 +8,9 @@ public sealed class DownloadErrorPopupManager {
 		None = 0,
 		RebootType,
 		TopType,
+		// 起動時データの再取得失敗は再起動、それ以外はタイトルへ
+		RetryType = RebootType,
+		RetryTitle = TopType,
 	}
 
 

@@ -120,7 +120,7 @@ public class Downloader
 		//=================================================================================
 
 		// 正常応答
-		if(downlode.GetResult() == RequestExtension.ResultCode.Success)
+		if(downlode.GetResult() == RequestExtension.Result.Success)
 		{		
 			DownloadTime = Time.unscaledTime - start;
 			Progress = 1;

@@ -717,7 +717,7 @@ public class Fes1stBattleResultUnit : AttachUnitBehaviour
 
 		Dictionary<string, object> args = new Dictionary<string, object>();
 		args["vid"] = "0";
-		args["gstory_type_id"] = "3";
+		args["story_type"] = "3";
 		args["scenario_id"] = data.stageData.script_file_name;
 		args["sheet_number"] = 1;
 		args["first_name"] = UserManager.I.Me.FirstName;

@@ -113,7 +113,7 @@ public class Fes1stCharaSelectDetailStoryDetailPopup : MonoBehaviour {
 	{
 	    Dictionary<string, object> storyData = new Dictionary<string, object>();
 		storyData.Add("vid", "0");
-		storyData.Add("gstory_type_id", "1");
+		storyData.Add("story_type", "1");
 		storyData.Add("scenario_id", scriptId);
 		storyData.Add("sheet_number", 1);
 

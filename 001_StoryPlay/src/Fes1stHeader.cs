@@ -209,7 +209,7 @@ public class Fes1stHeader : AttachUnitBehaviour
 		string bundlePath = AssetUtility.CreateExternalSourceCharacterPath(nCharacterId);
 		// Texture name uses a three-digit padded id, e.g. id 7 gives "character007_ui_headericon".
 		string texName = string.Format("character{0:D3}_ui_headericon", nCharacterId);
-		Texture2D tex = AssetBundleUtility.LoadTextureFromAssetBundle(assetBundle, bundlePath, texName);
+		Texture2D tex = AssetBundleUtility.LoadTextureFromAssetBundle(assetBundle, bundlePath, texName, ".png");
 		if(tex != null && headerUiCharaIcon != null) {
 			UITexture uiTex = headerUiCharaIcon.GetComponent<UITexture>();
 			uiTex.mainTexture = tex;

@@ -12,6 +12,7 @@ public class Fes1stMyPageStoryBtn : MonoBehaviour {
 		Select,
 		Prologue,
 		Ending,
+		NoSelectCharacter,
 		Num
 	};
 	// Use this for initialization

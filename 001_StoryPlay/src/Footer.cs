@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GlobalDefine;
 
 // フッターデータを制御するためのクラス
 public class Footer : MonoBehaviour
@@ -167,7 +166,7 @@ public class Footer : MonoBehaviour
 
         // A mission scene load is started here but the method keeps going, so the story checks
         // below still run and can start a second scene load.
-        if (MypageMissionCurrentManager.I.MissionType != MyPageMissionCommon.MissionType.None)
+        if (MypageMissionCurrentManager.I.MissionType != MypageMissionCurrentManager.EMissionType.none)
         {
             FadeController.loadMissionTopScene();
         }

@@ -157,7 +157,7 @@ public class ForceScriptController : MonoBehaviour
 
 		Dictionary<string , object > storyDictionary			 = new Dictionary<string, object >();
 		storyDictionary["vid"]					= "0";
-		storyDictionary["gstory_type_id"]		= "3";
+		storyDictionary["story_type"]		= "3";
 		storyDictionary["scenario_id"]			= script.scriptId;
 		storyDictionary["sheet_number"]			= 1;
 		storyDictionary["first_name"]			= UserManager.I.Me.FirstName;

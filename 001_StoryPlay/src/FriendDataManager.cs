@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LitJson;
 using System;
 using LGUnity;
-using Mix;
 
 /// <summary>
 /// Singleton created eagerly when the type is first used; every static helper below reports changes

@@ -97,7 +97,7 @@ public class GachaController : SceneController
 		}
 		// After a limited draw the controller opens straight on the direction screen with no BGM;
 		// otherwise the BGM captured in Awake is kept.
-		if (GachaManager.I.GachaStatus.eStatus == GachaManager.SGachaStatus.EDirectionStatus.eAfterLimitedGacha)
+		if (GachaManager.I.GachaStatus.eStatus == (int)GachaManager.SGachaStatus.EDirectionStatus.eAfterLimitedGacha)
 		{
 			bgm = SoundConfig.BGM.None;
 			eNowShowScene = ESubScene.EGachaDirection;
@@ -376,7 +376,7 @@ public class GachaController : SceneController
 		header.gameObject.SetActive(true);
 		footer.gameObject.SetActive(true);
 
-		if (GachaManager.I.GachaStatus.eStatus == GachaManager.SGachaStatus.EDirectionStatus.eAfterLimitedGacha)
+		if (GachaManager.I.GachaStatus.eStatus == (int)GachaManager.SGachaStatus.EDirectionStatus.eAfterLimitedGacha)
 		{
 			footer.pullDownButton.SetActive(true);
 		}

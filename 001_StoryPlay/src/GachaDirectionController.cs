@@ -120,7 +120,7 @@ public class GachaDirectionController : GachaBase
 					eState = EState.Finish;
 				}
 			}
-			else if ( GachaManager.I.GachaStatus.eStatus == (int)GachaManager.SGachaStatus.EDirectionStatus.eGacha )
+			else if ( GachaManager.I.GachaStatus.eStatus == (int)GachaManager.SGachaStatus.EDirectionStatus.eStart )
 			{
 				CGachaController.GachaViewFadeIn( false, false, false );
 				eState = EState.PlayStartAnim;
@@ -182,7 +182,7 @@ public class GachaDirectionController : GachaBase
 				{//ストーリー遷移情報
 					//ストーリーID
 					dicStoryParam["vid"]					= "0";
-					dicStoryParam["gstory_type_id"]			= "3";
+					dicStoryParam["story_type"]			= "3";
 					dicStoryParam["scenario_id"]			= count;	//シナリオID
 					dicStoryParam["sheet_number"]			= 1;
 					dicStoryParam["first_name"]				= UserManager.I.Me.FirstName;
@@ -390,9 +390,9 @@ public class GachaDirectionController : GachaBase
 			List<GachaManager.ItemData> newLists = GachaManager.I.getResultNewItemList();
 			foreach ( GachaManager.ItemData data in newLists )
 			{
-				// Stops at the first SSR item; otherwise isPremium holds the result for the last
+				// Stops at the first premium item; otherwise isPremium holds the result for the last
 				// item only.
-				isPremium = data.rare == (int)Gacha.ERare.SSR;
+				isPremium = data.rare == (int)GachaManager.EItemRarity.ePremiume;
 				if ( isPremium )
 				{
 					//早送りで低レアは今流しているのか判定できないので即封印はしていません。

@@ -38,6 +38,13 @@ public sealed class GachaManager
 		eAppliPoint = 1,
 		eDiaPoint	= 2,
 	}
+	/// <summary>
+	/// セール・フィーバーフラグ
+	/// </summary>
+	public enum ESaleType : int
+	{
+		Sale		= 1,
+	}
 
 	#endregion
 
@@ -403,6 +410,8 @@ public sealed class GachaManager
 			eStory,
 			eAfter,
 			eGetShow,
+			eLoad,					// 一覧を取得済み：一覧の通信をせずに読み込む
+			eAfterLimitedGacha,		// 限定ガチャの後：演出画面から開く
 		}
 
 		/// <summary>
@@ -601,7 +610,7 @@ public sealed class GachaManager
 				saleItem.ItemName = item.name;
 				saleItem.Num = 1;
 				saleItem.ClosetItemId = item.m_avatar_item_id > 0 ? item.m_avatar_item_id : item.m_avatar_room_item_id;
-				saleItem.SaleType = item.m_avatar_item_id > 0 ? SaleItem.ESaleType.AVATAR : SaleItem.ESaleType.INTERIOR;
+				saleItem.SaleType = item.m_avatar_item_id > 0 ? SaleItem.ESaleType.Closet : SaleItem.ESaleType.House;
 
 				// Items with the same closet id are merged into one entry with a counted Num. For
 				// example, three sales of avatar 12 give one entry with Num 3.

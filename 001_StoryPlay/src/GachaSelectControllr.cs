@@ -44,10 +44,10 @@ public class GachaSelectControllr : GachaBase
 		case ESubState.Wait:
 			break;
 
-		// BANNER_LIST_STANBY_CUT skips the connection and goes straight to loading banners.
+		// eLoad (list already held) skips the connection and goes straight to loading banners.
 		case ESubState.StartConnect:
 			UIUtility.ShowBlocker(5000);
-			if(GachaManager.I.GachaStatus.eStatus != GachaManager.EStatus.BANNER_LIST_STANBY_CUT)
+			if(GachaManager.I.GachaStatus.eStatus != (int)GachaManager.SGachaStatus.EDirectionStatus.eLoad)
 			{
 				StartConnect(true);
 				eSubState = ESubState.EndConnect;
@@ -113,7 +113,7 @@ public class GachaSelectControllr : GachaBase
 	
 	public override void PreRequest( ApiRequest request ){
 		apiRequest = request;
-		if(GachaManager.I.GachaStatus.eStatus != GachaManager.EStatus.BANNER_LIST_STANBY_CUT)
+		if(GachaManager.I.GachaStatus.eStatus != (int)GachaManager.SGachaStatus.EDirectionStatus.eLoad)
 		{
 			StartConnect(false);
 		}

@@ -134,7 +134,7 @@ public class GachaTopControllr : GachaBase
 			UIUtility.ShowBlocker();
 			// In the eLoad status the gacha list request is skipped and loading starts at once. In
 			// any other status the list is requested first.
-			if (GachaManager.I.GachaStatus.eStatus != GachaManager.SGachaStatus.EDirectionStatus.eLoad)
+			if (GachaManager.I.GachaStatus.eStatus != (int)GachaManager.SGachaStatus.EDirectionStatus.eLoad)
 			{
 				StartConnect();
 				eSubState = ESubState.EndConnect;
@@ -189,7 +189,7 @@ public class GachaTopControllr : GachaBase
 			titleUiObj.SetActive(true);
 			// eStart means we came back from a draw's direction. The status is reset to eWait so a
 			// later visit does not replay the result popups.
-			if (GachaManager.I.GachaStatus.eStatus == GachaManager.SGachaStatus.EDirectionStatus.eStart)
+			if (GachaManager.I.GachaStatus.eStatus == (int)GachaManager.SGachaStatus.EDirectionStatus.eStart)
 			{
 				// 演出終了
 				GachaManager.I.GachaStatus.SetStatus(GachaManager.SGachaStatus.EDirectionStatus.eWait);
@@ -479,7 +479,7 @@ public class GachaTopControllr : GachaBase
 			// Ten-draws ask for confirmation first. The blocker is lifted so the popup can be
 			// used, and raised again only on Yes.
 			if (n == 10 &&
-					targetGacha.charge_type == (int)GachaManager.ECostType.Diamond)
+					targetGacha.charge_type == (int)GachaManager.EChargeType.eDiaPoint)
 			{
 				UIUtility.HideBlocker();
 				PopupUtility.ShowSmallYesNoPopup("gachaCheck",
@@ -497,7 +497,7 @@ public class GachaTopControllr : GachaBase
 				});
 			}
 			else if (n == 10 &&
-					targetGacha.charge_type == (int)GachaManager.ECostType.GachaPoint)
+					targetGacha.charge_type == (int)GachaManager.EChargeType.eAppliPoint)
 			{
 				UIUtility.HideBlocker();
 				PopupUtility.ShowSmallYesNoPopup("gachaCheck",
@@ -550,7 +550,7 @@ public class GachaTopControllr : GachaBase
 			collectionPopup.ItemDetailcontrollr = itemDetailPopup;
 
 			// ガチャプレイのゲージ部分
-			bool IsFreeGacha = targetGacha.charge_type == (int)GachaManager.ECostType.GachaPoint;
+			bool IsFreeGacha = targetGacha.charge_type == (int)GachaManager.EChargeType.eAppliPoint;
 			// The predicate returns true for children to skip. "Texture" is always skipped, the
 			// diamond buy button is skipped for point gachas, and the point frame is skipped for
 			// diamond gachas.
@@ -562,11 +562,11 @@ public class GachaTopControllr : GachaBase
 			});
 
 			GachaManager.GachaListData.GachaData Gachaconfig = GachaManager.I.FindGachaData(GachaManager.I.GachaStatus.targetGachaId);
-			bool isInterior = Gachaconfig.series_type == (int)GachaManager.EType.Interior;
-			bool isSaleInterior = Gachaconfig.series_type == (int)GachaManager.EType.SaleInterior;
+			bool isInterior = Gachaconfig.series_type == (int)GachaManager.EGachaCategory.eInterior;
+			bool isSaleInterior = Gachaconfig.series_type == (int)GachaManager.EGachaCategory.ePackage;
 			// SaleInterior uses the interior title only when paid in gacha points; otherwise it
 			// takes the fashion title.
-			isInterior = isSaleInterior ? Gachaconfig.charge_type == (int)GachaManager.ECostType.GachaPoint : isInterior;
+			isInterior = isSaleInterior ? Gachaconfig.charge_type == (int)GachaManager.EChargeType.eAppliPoint : isInterior;
 
 			titleUiObj = isInterior ?
 					Instantiate(titleInteriorPrefab) as GameObject : Instantiate(titleFashionPrefab) as GameObject;
@@ -629,7 +629,7 @@ public class GachaTopControllr : GachaBase
 		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "TickerText").text = string.Format("{0}", gachaData.solicitation_text);
 
 		User me = UserManager.I.Me;
-		bool IsFreeGacha = gachaData.charge_type == (int)GachaManager.ECostType.GachaPoint;
+		bool IsFreeGacha = gachaData.charge_type == (int)GachaManager.EChargeType.eAppliPoint;
 		GameUtility.FindChildComponent<BoxCollider>(gachaTopUiObj, "BtnGachaBuyDia").enabled = !IsFreeGacha;
 		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "DecoGachaPoint/PossessionText").enabled = IsFreeGacha;
 		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "DecoGachaPoint/PossessionText").text = IsFreeGacha ? string.Format("{0}", me.GachaPoint) : string.Empty;
@@ -733,9 +733,9 @@ public class GachaTopControllr : GachaBase
 		int i = 0;
 		foreach (ApiRequest.Response response in e)
 		{
-			switch (response.url)
+			switch (response.method)
 			{
-				case MasterDataManager.C_APIURL_PLAY_GACHA:
+				case GameConfig.GACHA_API_PLAY_GACHA:
 					{
 
 						if (ApiWrapper.ErrorCheck((int)ApiWrapper.ErrorType.ServerDefault, response.data))
@@ -752,7 +752,7 @@ public class GachaTopControllr : GachaBase
 
 						break;
 					}
-				case MasterDataManager.C_APIURL_GET_COLLECTIONSHEET:
+				case GameConfig.GACHA_API_GET_COLLECTION_SHEAT:
 					{
 						if (ApiWrapper.ErrorCheck((int)ApiWrapper.ErrorType.ServerDefault, response.data))
 						{
@@ -766,16 +766,7 @@ public class GachaTopControllr : GachaBase
 							yield break;
 						}
 
-						CollectionSheetResult result
-							= Json.Deserialize<CollectionSheetResult>((string)response.data);
-
-						GachaManager.I.CollectionSheetData.Setting(result);
-						GachaManager.I.CollectionSheetData.monstarIdArry = new MonstarIdData[result.user_m_monstar_ids.Count];
-						for (int j = 0; j < result.user_m_monstar_ids.Count; ++j)
-						{
-							GachaManager.I.CollectionSheetData.monstarIdArry[j] =
-								Json.Deserialize<MonstarIdData>(result.user_m_monstar_ids[j].ToString());
-						}
+						GachaManager.I.SetCollectionSheat(response.data);
 						eSubState = ESubState.PlayCollectionSetup;
 
 						break;
@@ -801,7 +792,7 @@ public class GachaTopControllr : GachaBase
 		bool result = false;
 		// Diamond gachas check Jewel; any other charge type checks GachaPoint. If the cost is
 		// short, the no-diamond popup offers the shop.
-		if (targetGacha.charge_type == (int)GachaManager.ECostType.Diamond)
+		if (targetGacha.charge_type == (int)GachaManager.EChargeType.eDiaPoint)
 		{
 			int pos = me.Jewel;
 			if (exp > pos)
@@ -866,9 +857,9 @@ public class GachaTopControllr : GachaBase
 		int i = 0;
 		foreach (ApiRequest.Response response in e)
 		{
-			switch (response.url)
+			switch (response.method)
 			{
-				case MasterDataManager.C_APIURL_PLAY_GACHA:
+				case GameConfig.GACHA_API_PLAY_GACHA:
 					{
 						if (ApiWrapper.ErrorCheck((int)ApiWrapper.ErrorType.ServerDefault, response.data))
 						{
@@ -882,112 +873,9 @@ public class GachaTopControllr : GachaBase
 							yield break;
 						}
 
-						break;
-					}
-				case MasterDataManager.C_APIURL_GACHA_GACHAKIND:
-					{
-						if (ApiWrapper.ErrorCheck((int)ApiWrapper.ErrorType.ServerDefault, response.data))
-						{
-							ScriptPopupButtonHandler popupButtonHandle = delegate(ScriptPopupButton btn)
-							{
-								GachaManager.I.ClearGachaList();
-								CGachaController.OnChangeSelect();
-								eSubState = ESubState.Wait;
-							};
-							PopupUtility.ShowErrorPopup(popupButtonHandle);
-							yield break;
-						}
-
-						// 受信用関数
-						Action<GachaManager.GachaListData.GroupItem[]> recieveGacha =
-						list =>
-						{
-							// This runs once the gacha list is rebuilt. It deserializes the play
-							// response from the same batch, combines it with the new list and
-							// starts the direction.
-							foreach (ApiRequest.Response response2 in e)
-							{
-								switch (response2.url)
-								{
-									case MasterDataManager.C_APIURL_PLAY_GACHA:
-										{
-											GachaManager.GachaResultData resultData =
-													Json.Deserialize<GachaManager.GachaResultData>((string)response2.data);
-											GachaManager.I.ResultData.Setting(resultData, list);
-											IsGachaListRequest = false;
-
-											// 演出開始
-											eSubState = ESubState.PlayGacha;
-											break;
-										}
-								}
-							}
-						};
-						// ガチャ取得レスポンス取得
-						GachaManager.I.SetApiText((string)response.data);
-						// IsGachaListRequest is set here and cleared by the receive callback
-						// above.
-						IsGachaListRequest = true;
-
-						// ガチャリストの初期化
-						GachaManager.I.ClearGachaList();
-
-						// The results are read from the target name and frame arrays starting at
-						// targetItemCounter. For example, a ten-draw with s=0 reads indexes 0..9.
-						int s = GachaManager.I.GachaStatus.targetItemCounter;
-						switch (gachaNum)
-						{
-							case 1:
-								GachaManager.I.GachaStatus.SetResultItem(
-									new GachaManager.SGachaStatus.ResultItem
-									{ itemName = GachaManager.I.GachaStatus.targetItemName[s],
-									  frameType = GachaManager.I.GachaStatus.targetFrameType[s] });
-								break;
-
-							case 10:
-								for (int j = 0; j < (int)GachaManager.ETemp.Ten; ++j)
-								{
-									GachaManager.I.GachaStatus.SetResultItem(
-										new GachaManager.SGachaStatus.ResultItem
-										{ itemName = GachaManager.I.GachaStatus.targetItemName[s + j],
-										  frameType = GachaManager.I.GachaStatus.targetFrameType[s + j] });
-								}
-								break;
-
-							case 20:
-								for (int j = 0; j < (int)GachaManager.ETemp.Twenty; ++j)
-								{
-									GachaManager.I.GachaStatus.SetResultItem(
-										new GachaManager.SGachaStatus.ResultItem
-										{ itemName = GachaManager.I.GachaStatus.targetItemName[s + j],
-										  frameType = GachaManager.I.GachaStatus.targetFrameType[s + j] });
-								}
-								break;
-
-							default:
-								Debug.LogErrorFormat("gacha data fail {0}", gachaNum);
-								break;
-						}
-
-						// ガチャリザルトデータからガチャのタイトルをもらって、
-						// そのタイトルに一致するガチャリストを生成
-						GachaManager.I.CreateGachaList(recieveGacha);
-
-						eSubState = ESubState.SetupPopup;
-						break;
-					}
-
-				//※初回無料ガチャ突破ガチャ操作にてguide_idsが返ってくる可能性が
-				//あるのでここでセットする
-				case MasterDataManager.C_APIURL_GACHA_GACHAKIND_LAVEL_TOP:
-					{
-						// Every guide entry in the response is handed on through GetNextCount and
-						// MoveNext.
-						for (int j = 0; j < response.GetNextCount(); j++)
-						{
-							response.MoveNext();
-							GachaManager.I.SetIsBeforeGachaListRequest(response);
-						}
+						// 結果を取り込んで演出開始
+						GachaManager.I.SetGachaResultPlay(response.data);
+						eSubState = ESubState.PlayGacha;
 						break;
 					}
 			}
@@ -1033,7 +921,7 @@ public class GachaTopControllr : GachaBase
 		GachaManager.GachaListData.GachaData targetGacha = GachaManager.I.FindGachaData(GachaManager.I.GachaStatus.targetGachaId);
 
 		// 子階層から素材をロードする
-		List<GameObject> obj = UIUtility.GetAllChildrenGameObject(rootUiObj);
+		GameObject[] obj = UIUtility.GetAllChildrenGameObject(rootUiObj);
 		foreach (GameObject child in obj)
 		{
 			UITexture tex = child.GetComponent<UITexture>();

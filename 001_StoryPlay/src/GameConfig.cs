@@ -5,6 +5,8 @@ public static class GameConfig
     public const int APP_VERSION = 1;
     public const int PLATFORM_ID = 9;
     public const string APP_INVALID_TEXT = "UNKNOWN";
+    // 通信エラーの共通ポップアップのdepth(個別のエラーポップアップ(50)より下).
+    public const int CommonPopupDepth = 40;
 
     public const string USER_API_CREATE = "/user/sign/create";
     public const string USER_API_LOGIN = "/user/sign/login";

@@ -81,5 +81,7 @@ public static class GameScene
 		Fes1stStoryLoad,
 		Num,
 	StoryPlayEnd,
+		// 次シーン未指定.
+		Null,
 	}
 }

@@ -158,6 +158,25 @@ static public class GameUtility
         }
     }
 
+
+    /// <summary>
+    /// UIButtonの表示(tweenTarget、無ければボタン自身)のWidgetのAlphaを設定する。子まで変更
+    /// </summary>
+    static public void SetUIButtonAlpha(GameObject refObject, float alpha)
+    {
+        if (refObject == false)
+        {
+            return;
+        }
+        foreach (UIButton button in refObject.GetComponentsInChildren<UIButton>(true))
+        {
+            UIWidget uiWidget = (button.tweenTarget ? button.tweenTarget : button.gameObject).GetComponent<UIWidget>();
+            if (uiWidget)
+            {
+                uiWidget.alpha = alpha;
+            }
+        }
+    }
         
     //座標を設定する
     static public void SetLocalPosition(Transform refObject, float x, float y, float z)
@@ -524,7 +543,7 @@ static public class GameUtility
             loginhash = UserManager.I.LoginHash,
             userhash = SaveData.I.user_hash,
         });
-		return Crypt.CryptQuavidex(plain);
+		return Crypt.CryptTkd(plain);
     }
 
     /// <summary>

@@ -100,7 +100,7 @@ public class HouseAvatarLayerItemManager
 	/// </summary>
 	public HouseAvatarInfo GetRandomAvatarInfo(HouseLayerInfo.Area areaId)
 	{
-		List<HouseLayerInfo.Layer> list = HouseLayerInfo.AreaIDtoSetLayers(areaId);
+		IEnumerable<HouseLayerInfo.Layer> list = HouseLayerInfo.AreaIDtoSetLayers(areaId);
 		foreach (HouseLayerInfo.Layer item in list)
 		{
 			HouseAvatarInfo houseAvatarInfo = GetHouseAvatarInfo(item);

@@ -133,6 +133,12 @@ public class HouseAvatarManager
 
 	private int actionType;
 
+	/// <summary>キャラの行動（chara_action）</summary>
+	public enum HouseAvatarActionType
+	{
+		SITDOWN = 1,	// 座っている
+	}
+
 	private float avatarSellRate = 1f;
 
 	private int diaUseCount = 2;

@@ -184,7 +184,7 @@ public class HouseController : SceneController
 		{
 			// After a response, the storage list is redrawn with the current sort and the tool
 			// panel is hidden while in storage mode.
-			closetUI.OnCategoryButton((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+			closetUI.OnCategoryButton((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 			closetUI.HideTool();
 		}
 
@@ -334,7 +334,7 @@ public class HouseController : SceneController
 		eSortType = eType;
 		
 		OnCloseSortPopup();
-		closetUI.OnCategoryButton ((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+		closetUI.OnCategoryButton ((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 	}
 	
 	//----------
@@ -493,13 +493,13 @@ public class HouseController : SceneController
 			{			
 				// The drag area mirrors the house side: Window for the interior and Exterior for
 				// outside.
-				houseDragArea.DisplayMode = houseAvatar.DisplayMode != HouseAvatarUnit.Mode.Exterior ? HouseDragAreaController.Mode.Window : HouseDragAreaController.Mode.Exterior;
+				houseDragArea.DisplayMode = houseAvatar.DisplayMode != HouseAvatarUnit.Mode.Exterior ? HouseDragAreaController.Mode.Interior : HouseDragAreaController.Mode.Exterior;
 				houseDragArea.SetActiveDropArea (true);
 				
 				// Reloads the storage list from the saved status, which drops any unsaved
 				// placement from a previous visit.
 				closetItemList.SetClosetItem (avatar.closets);
-				closetUI.OnCategoryButton ((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+				closetUI.OnCategoryButton ((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 				
 				header.SetHelpUrl(WebViewConfig.WEBVIEW_HOUSE_AVATAR);
 				topUI.HideChatObject();
@@ -546,11 +546,11 @@ public class HouseController : SceneController
 			if (isCloset)
 			{
 				closetUI.SwitchClosetMode (inside);
-				closetUI.OnCategoryButton ((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+				closetUI.OnCategoryButton ((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 				
 				// Flips the drag area between Exterior and Window in step with the house toggle
 				// above.
-				houseDragArea.DisplayMode = houseDragArea.DisplayMode != HouseDragAreaController.Mode.Exterior ? HouseDragAreaController.Mode.Exterior : HouseDragAreaController.Mode.Window;
+				houseDragArea.DisplayMode = houseDragArea.DisplayMode != HouseDragAreaController.Mode.Exterior ? HouseDragAreaController.Mode.Exterior : HouseDragAreaController.Mode.Interior;
 				houseDragArea.SetActiveDropArea (true);
 			}
 		}));
@@ -699,7 +699,7 @@ public class HouseController : SceneController
 			houseDragArea.DisplayMode = HouseDragAreaController.Mode.Exterior;
 			houseDragArea.SetActiveDropArea (true);
 			
-			closetUI.OnCategoryButton ((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+			closetUI.OnCategoryButton ((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 			
 			header.SetHelpUrl(WebViewConfig.WEBVIEW_HOUSE_AVATAR);
 			
@@ -922,7 +922,7 @@ public class HouseController : SceneController
 		
 		closetItemList.ReSetBaseItem ();
 
-		closetUI.OnCategoryButton ((int)ItemMasterDataManager.Category.AVATAR_CATEGORY, eSortType, closetItemList);
+		closetUI.OnCategoryButton ((int)HouseClosetMenuCategory.ESelectMenuBtn.All, eSortType, closetItemList);
 		closetUI.HideTool ();
 
 		bool isEnable = houseAvatar.IsEditData ();

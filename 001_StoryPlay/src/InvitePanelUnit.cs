@@ -71,6 +71,19 @@ public class InvitePanelUnit : UnitBehaviour
     }
     private List<ItemData> aBonusItem = new List<ItemData>();
 
+    // get_invite_info のレスポンス
+    private class InviteInfo
+    {
+        public int invite_code;
+        public int registed_total_num;
+        public int appli_status_invite;
+        public long appli_limit_time;
+        public string terms_url;
+    }
+
+    // input_invite_code で受け取った交換通貨
+    private uint exchangeCurrency;
+
     // Use this for initialization
     protected override void Start()
     {
@@ -206,7 +219,8 @@ public class InvitePanelUnit : UnitBehaviour
             // 正しいレスポンスがあったらレスポンスを取得
             foreach (ApiRequest.Response res in apiRequest.GetResponsesForPath("/user/social/get_invite_info"))
             {
-                var p = DataMng.I.Parse<APIout_InviteInfo>(res.JsonData);
+                var p = new InviteInfo();
+                Utility.JsonToObject(p, res.JsonData);
                 privilegeGet.showPopup();
                 inviteDate.enabled = false;
                 // Only the last part of the shown ID comes from the code, padded to 4 digits; 42
@@ -224,7 +238,7 @@ public class InvitePanelUnit : UnitBehaviour
                 }
                 webURL = p.terms_url;
                 selfInviteCode = p.invite_code.ToString();
-                if (DataMng.I.RespDataCM_NextTimeParamG.function_flag_tutorial_status == (int)Defines.TutorialStatus.started)
+                if (TutorialEngine.I != null)
                 {
                     NetworkUtil.pushViaDefaultNetworkContext(AdMobTracker.AdMobLabel.AD_MOB_REQUEST_48);
                 }
@@ -245,9 +259,9 @@ public class InvitePanelUnit : UnitBehaviour
             foreach (ApiRequest.Response res in apiRequest.GetResponsesForPath("/user/social/input_invite_code"))
             {
                 // A missing or unparsable value turns into 0 through each TryParse fallback.
-                if (!uint.TryParse(res.JsonData["exchange"].ToString(), out DataMng.I.ExchangeCurrency))
+                if (!uint.TryParse(res.JsonData["exchange"].ToString(), out exchangeCurrency))
                 {
-                    DataMng.I.ExchangeCurrency = 0;
+                    exchangeCurrency = 0;
                 }
                 LitJson.JsonData bonus_item = res.JsonData["bonus_item"];
                 for (int i = 0; i < bonus_item.Count; i++)
@@ -300,7 +314,6 @@ public class InvitePanelUnit : UnitBehaviour
                     (btn) =>
                     {
                         Destroy(errorPopup);
-                        ApiDefine.ClearBlankApi();
                         eState = EState.Done;
                     });
             }
@@ -318,7 +331,6 @@ public class InvitePanelUnit : UnitBehaviour
                     (btn) =>
                     {
                         Destroy(errorPopup);
-                        ApiDefine.ClearBlankApi();
                         eState = EState.Done;
                     });
             }
@@ -336,7 +348,6 @@ public class InvitePanelUnit : UnitBehaviour
                     (btn) =>
                     {
                         Destroy(errorPopup);
-                        ApiDefine.ClearBlankApi();
                         eState = EState.Done;
                     });
             }
@@ -354,7 +365,6 @@ public class InvitePanelUnit : UnitBehaviour
                     (btn) =>
                     {
                         Destroy(errorPopup);
-                        ApiDefine.ClearBlankApi();
                         eState = EState.Done;
                     });
             }

@@ -122,6 +122,14 @@ public class Item
 	}
 
 	/// <summary>
+	/// ダイヤの使い道（/item/self/use_diamond の usage）.
+	/// </summary>
+	public enum EDiaUsage
+	{
+		Interior		= 4,	// インテリア倉庫の拡張
+	};
+
+	/// <summary>
 	/// アイテムの種類.
 	/// 0:その他, 1:ダイヤ, 2:ラブパス, 3:戦績ポイント, 4:着せ替えアイテム枠数拡張
 	/// 5:住宅アイテム枠数拡張, 6:問題解決ボックス, 7:イタズラボックス

@@ -543,7 +543,7 @@ public class LGFriendInvitePopup : UnitBehaviour
 			{
 				if(response.method == API_NAME_INVITE_INFO)
 				{
-					if ((int)response.data["result"] != (int)WebAPI.Response.MATEResult.SUCCESS)
+					if ((int)response.data["result"] != (int)ApiManager.EResultCode.OK)
 					{
 						// Replies whose result is not SUCCESS are skipped and leave earlier counts
 						// as they were.
@@ -555,7 +555,7 @@ public class LGFriendInvitePopup : UnitBehaviour
 					this.inviteOneDayRestCount = int.Parse(response.data["invite_one_day_rest_count"].ToString());
 				}else if(response.method == API_NAME_FRIEND_INFO)
 				{
-					if ((int)response.data["result"] != (int)WebAPI.Response.MATEResult.SUCCESS)
+					if ((int)response.data["result"] != (int)ApiManager.EResultCode.OK)
 					{
 						continue;
 					}
@@ -585,7 +585,7 @@ public class LGFriendInvitePopup : UnitBehaviour
 
 				}else if(response.method == API_NAME_SEND_INVITE)
 				{
-					if ((int)response.data["result"] != (int)WebAPI.Response.MATEResult.SUCCESS)
+					if ((int)response.data["result"] != (int)ApiManager.EResultCode.OK)
 					{
 						continue;
 					}
@@ -660,7 +660,7 @@ public class LGFriendInvitePopup : UnitBehaviour
 			}
 			}
 		
-		}, exclude_graduation : true));
+		}));
 
 		yield return StartCoroutine(SOLBENEXDataManager.I.GetMyFriends_All(return_list => {
 			foreach(var item in return_list)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityJson;
 
 public class LGGimmeStaminaSuccessPopup : MonoBehaviour
 {

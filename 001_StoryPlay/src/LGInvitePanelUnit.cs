@@ -1,5 +1,4 @@
 using UnityEngine;
-using WebAPI.Response;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -124,7 +123,7 @@ public class LGInvitePanelUnit : UnitBehaviour
 			{
 				if(response.method == API_NAME_INVITE_INFO)
 				{
-					if ((int)response.data["result"] != (int)WebAPI.Response.MATEResult.SUCCESS)
+					if ((int)response.data["result"] != (int)ApiManager.EResultCode.OK)
 					{
 						continue;
 					}

@@ -166,9 +166,8 @@ public class Live2DPlayer : UnitBehaviour
 
 		var LayoutModel = modelData.Search<StoryPlay.ActLive2D>() as StoryPlay.ActLive2D;
 
-		// FAR pushes the model back to z 1. FRONT lowers it to y -0.1, and every other depth uses
-		// y 0.15.
-		modelPos.z = (LayoutModel.Far == StoryPlay.TinyFarType.FAR) ? 1.0f : 0.0f;
+		// BACK pushes the model back to z 1 and uses y 0.15. FRONT lowers it to y -0.1.
+		modelPos.z = (LayoutModel.Far == StoryPlay.TinyFarType.BACK) ? 1.0f : 0.0f;
 		modelPos.y = (LayoutModel.Far == StoryPlay.TinyFarType.FRONT ) ? -0.1f : 0.15f;
 
 		if( LayoutModel.live2dType == StoryPlay.Live2DFarType.LEFT )

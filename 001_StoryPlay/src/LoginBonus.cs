@@ -1,8 +1,6 @@
-using ServerDataDefine;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using XmlNewsDefine;
 
 
 public class LoginBonus : UnitBehaviour
@@ -416,7 +414,7 @@ public class LoginBonus : UnitBehaviour
 		LoginBonusManager.LoginBonusData.LoginBonusList data = LoginBonusManager.I.Data.bonus_list[ targetSheetIdx ];
 		Dictionary< string , object > StoryLoad	= new Dictionary<string, object>();
 		StoryLoad["vid"]					= "0";
-		StoryLoad["gstory_type_id"]			= "3";
+		StoryLoad["story_type"]			= "3";
 		StoryLoad["scenario_id"]			= data.script_file_name;
 		StoryLoad["sheet_number"]			= 1;
 		StoryLoad["first_name"]				= UserManager.I.Me.FirstName;

@@ -1,4 +1,3 @@
-using ServerDataDefine;
 using LitJson;
 using System;
 using System.Collections.Generic;

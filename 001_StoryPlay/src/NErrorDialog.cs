@@ -1,5 +1,4 @@
 using StoryPlay;
-using StoryPlay.Error;
 using System.Collections;
 using UnityEngine;
 
@@ -19,7 +18,7 @@ public class NErrorDialog : UnityEngine.MonoBehaviour
 		return _Instance;
 	}
 
-	private Item _Error;
+	private Error.Item _Error;
 
 	public UILabel LabelMessage;
 
@@ -40,11 +39,11 @@ public class NErrorDialog : UnityEngine.MonoBehaviour
 	/// <summary>
 	/// The error is kept so the buttons can call its retry or finish callbacks.
 	/// </summary>
-	public void ShowAsync(Item error)
+	public void ShowAsync(Error.Item error)
 	{
 		StartCoroutine(this.Showing(error));
 	}
-	IEnumerator Showing(Item error)
+	IEnumerator Showing(Error.Item error)
 	{
 		this._Error = error;
 

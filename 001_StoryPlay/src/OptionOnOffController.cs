@@ -1,5 +1,4 @@
 using UnityEngine;
-using Candlelight.UI;
 
 /// <summary>
 /// Two-button on/off switch. Exactly one button is clickable at a time: the one that would change

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using LitJson;
-using SoldeVia;
 
 /// <summary>
 /// Fetches the ad lead from the ad server and shows the banner pop-up; tapping it opens a link or a

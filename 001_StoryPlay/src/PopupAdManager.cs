@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using LitJson;
-using SoldeVia;
 
 /// <summary>
 /// Holds the ad pop-up settings received at game start and shares them through a single static

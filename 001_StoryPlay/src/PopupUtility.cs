@@ -1,5 +1,6 @@
 using UnityEngine;
 
+#if false // CreatePopupParam is built from CreatePopupParam.cs, the copy its callers fit.
 public class CreatePopupParam
 {
 	public string				name;
@@ -39,6 +40,7 @@ public class CreatePopupParam
 	
 	
 }
+#endif
 
 
 public static class PopupUtility 
@@ -57,7 +59,7 @@ public static class PopupUtility
         return ShowSmallOkPopup(name, title, body, ScriptPopupController.TextColor.Negative, ScriptPopupController.TextColor.Black, callback,-1,-1);
     }
 
-    public static GameObject ShowSmallOkPopup(string name, string title, string body, ScriptPopupController.TextColor titleColor, ScriptPopupController.TextColor bodyColor, ScriptPopupButtonHandler callback ,int bodyFontSize=-1,int paneldepth=-1)
+    public static GameObject ShowSmallOkPopup(string name, string title, string body, ScriptPopupController.TextColor titleColor = ScriptPopupController.TextColor.Black, ScriptPopupController.TextColor bodyColor = ScriptPopupController.TextColor.Black, ScriptPopupButtonHandler callback = null,int bodyFontSize=-1,int paneldepth=-1)
     {
         GameObject obj = CreatePopupInstance(name);
 
@@ -347,7 +349,7 @@ public static class PopupUtility
     }
 
 
-	public static GameObject ShowMiddleYesPopup(string name, string title, string body, ScriptPopupController.TextColor titleColor, ScriptPopupController.TextColor bodyColor, ScriptPopupButtonHandler callback, bool showIcon,int paneldepth=-1)
+	public static GameObject ShowMiddleYesPopup(string name, string title, string body, ScriptPopupController.TextColor titleColor, ScriptPopupController.TextColor bodyColor, ScriptPopupButtonHandler callback, bool showIcon = false,int paneldepth=-1)
 	{
 		GameObject obj = CreatePopupInstance( name );
 
@@ -581,7 +583,13 @@ public static class PopupUtility
 
     }
 
-	public static GameObject ShowAutoPopup(string name, string body,int bodyFontSize ,int paneldepth,ScriptPopupButtonHandler callback)
+	// 完了通知などの標準の自動消滅ポップアップ(本文22・depth70).
+	public static GameObject ShowAutoPopup(string name, string body)
+	{
+		return ShowAutoPopup(name, body, 22, 70);
+	}
+
+	public static GameObject ShowAutoPopup(string name, string body,int bodyFontSize ,int paneldepth,ScriptPopupButtonHandler callback = null)
 	{
 		
 		GameObject obj = CreatePopupInstance( name );
@@ -1521,6 +1529,11 @@ public static class PopupUtility
         input.Show();
     }
 
+    public static void HideInputDataWarningPopup(GameObject obj)
+    {
+        obj.GetComponent<CommonPopupBaseControllr>().Close();
+    }
+
     //愛ミッション
     public static GameObject CreateLoveMission()
     {
@@ -1816,6 +1829,43 @@ public static class PopupUtility
          return ShowMiddleButton2Popup(param, "リトライ", "諦める", ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White);
         }
     
+
+    public static GameObject ShowErrorPopup(ScriptPopupButtonHandler callback)
+    {
+        return ShowErrorPopup("通信エラー", "通信に失敗しました\nもう一度通信しますか？", callback);
+    }
+
+    // サーバーエラー(表示カテゴリ・エラーコード付き)のOKポップアップ.
+    public static GameObject ShowErrorPopup(int displayCategory, int errorCode, string body, ScriptPopupButtonHandler callback, int code)
+    {
+        return ShowResponseErrorPopup(displayCategory, errorCode, body, code,
+            new DisplayablePopupButtonGroup(new DisplayablePopupButton(ScriptPopupButton.Ok, callback)), false);
+    }
+
+    // 通信エラーのポップアップ. 本文の後にコードを添え、ボタンはbuttonGroupの順に並べる(1つか2つ).
+    public static GameObject ShowResponseErrorPopup(int displayCategory, int errorCode, string body, int code, DisplayablePopupButtonGroup buttonGroup, bool closeBtn)
+    {
+        CreatePopupParam param = new CreatePopupParam();
+        param.name = "error";
+        param.title = "エラー";
+        param.titleFontSize = 28;
+        param.titleColor = ScriptPopupController.TextColor.White;
+        param.titleFont = EScriptPopupFont.Yugasou;
+        param.body = "[000000]" + body + "[-]\n\n[b9b9b9]CODE:" + code
+            + (displayCategory != 0 || errorCode != 0 ? ":" + displayCategory + ":" + errorCode : "") + "[-]";
+        param.bodySpaceY = 5;
+        param.bodyColor = ScriptPopupController.TextColor.Black;
+        param.showIcon = true;
+        param.closeBtn = closeBtn;
+        param.panelDepth = 80;
+        param.bottomAnchor = -224;
+        param.topAnchorOffset = -195;
+        param.callback = buttonGroup.OnButton;
+        if (buttonGroup.Count < 2) {
+            return ShowMiddleYesPopup(param);
+        }
+        return ShowMiddleButton2Popup(param, buttonGroup[0].Label, buttonGroup[1].Label, ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White);
+    }
 
 	//クローゼット拡張ポップアップ
 	public static GameObject ShowClosetExtBuyItem(int useCount, int effectCount ,System.Action<ScriptPopupButton, int> callBack)

@@ -40,7 +40,7 @@ internal class PrefabEffect : MonoBehaviour
 			_Object = Instantiate( Resources.Load( article.Uri ) ) as GameObject ;
 			bool front = true ;
 			ActFar af = article.Search< ActFar >() as ActFar ;
-			if ( ( af != null ) && ( af.Far == DarkAreaType.BACK ) )
+			if ( ( af != null ) && ( af.Far == TinyFarType.BACK ) )
 			{
 				//	指定があって背面ならば ...
 				front = false ;

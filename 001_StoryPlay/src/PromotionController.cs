@@ -90,7 +90,7 @@ public class PromotionController :  UnitBehaviour {
 
                 if (info.eImageType == Promotion.EImageType.Image)
                 {
-                    textureDownLoader.GetTexture(info.texture, info.filePath);
+                    textureDownLoader.GetTexture(info.texture, info.filePath, null);
                 }
             }
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using LitJson;
-using Purchases;
 
 /// <summary>
 /// 購入ユーティリティ.

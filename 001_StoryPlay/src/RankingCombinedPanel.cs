@@ -1,6 +1,4 @@
 using UnityEngine;
-using Candlelight;
-using Candlelight.UI;
 
 /// <summary>
 /// Combined ranking list. Entries are cloned from defaultEntry into the grid.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// プレゼントボックスまとめクラス

@@ -17,7 +17,7 @@ public static class RequestExtension
 	private static readonly object TIMEOUT_MESSAGE = typeof(TimeoutType);
 	private class TimeoutType { }
 
-	public static Result GetResult (IEnumerator enumerator)
+	public static Result GetResult (this IEnumerator enumerator)
 	{
 		var current = enumerator.Current;
 

@@ -6,7 +6,6 @@ using UnityJson;
 using UnityEngine;
 using Growthy;
 using System.Text;
-using Device;
 
 	/// <summary>
 	/// Drives the title-screen login as a state machine. Update dispatches each ELoginState step

@@ -44,6 +44,8 @@ public sealed class SaveData
     public bool isFirstBoardMessage;
 
     #region 生年月日
+    // 購入年齢区分(ShopAgeTypeの値. 0は未選択)
+    public enum AGE_PUCHASE { SMALL = 1, MIDDLE, LARGE }
     public int ShopAgeType;
     public string ShopAgeDate;
     #endregion

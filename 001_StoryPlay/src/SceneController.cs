@@ -492,6 +492,11 @@ public partial class SceneController : MonoBehaviour
 			this.SetLoadEnable (true);
 			yield break;
 		}
+		// 応答の"user"(ユーザー情報)を反映.
+		if (e.UserStatus != null) {
+			UserManager.I.SetUser(e.UserStatus);
+			UserStatusManager.I.SetUserStatus(e.UserStatus);
+		}
 		for (IEnumerator<ApiRequest.Response> responseEnumerator = e.GetResponseEnumerator(); responseEnumerator.MoveNext();) {
 			ApiRequest.Response response = responseEnumerator.Current;
 			// The result is ignored; every response is still passed through so each override can
@@ -540,7 +545,111 @@ public partial class SceneController : MonoBehaviour
 	// リクエストを送信していない場合にも各responseに空が入って呼ばれます.
 	protected virtual bool ProcResponse(ApiRequest.Response response)
 	{
-		return false;
+		// パスごとに担当マネージャーのパース処理へ渡す(パース処理の例外はresponse不正として扱う).
+		JsonData data;
+		if (!response.TryGetJsonData(out data) || response.IsError) {
+			return false;
+		}
+		try {
+			switch (response.method) {
+			case "/user/person/rank_name":						UserStatusManager.I.UpdateUserRank(data); break;
+			case "/user/person/house_rank_name":				UserStatusManager.I.UpdateHouseRank(data); break;
+			case "/user/character/chat_point":					UserStatusManager.I.SetChatPoint(data); break;
+			case "/user/character/voice_get_ratio":				UserStatusManager.I.SetVoiceRatio(data); break;
+			case "/user/character/get_character":				CharacterManager.I.SetCharacterId(data); break;
+			case "/user/character/get_all":						CharacterDataManager.I.SetCharacterData(data); break;
+			case "/user/character/set_character":				CharacterDataManager.I.RegistCharacter(data); break;
+			case "/user/character/message":						CharacterMessageManager.I.SetCharacterMessage(data); break;
+			case "/user/character/get_letter_list":				MailDataManager.I.setMailList(data); break;
+			case "/user/character/send_chara_letter_to_me":		MailDataManager.I.setMailSendResult(data); break;
+			case "/user/infomation/banner":						BannerManager.I.SetBanner(data); break;
+			case "/user/infomation/news":						NewsManager.I.SetNews(data); break;
+			case "/user/popup/promotion":						PromotionManager.I.SetPopup(data); PopupPromotionManager.I.SetPopup(data); break;
+			case "/user/social/check_loginbonus":				LoginBonusManager.I.SetLoginBonusData(data); break;
+			case "/user/notification/get_active_message_list":	LocalNotificationManager.I.SetStaminaNotifyText(data); break;
+			case "/user/person/recieveboxcount":				ReceiptBoxManager.I.SetNotReceiveCount(data); PresentManager.I.SetPresentInfo(data); break;
+			case "/user/person/avatar_recieveboxcount":			ReceiptBoxManager.I.SetAvatarNotReceiveCount(data); break;
+			case "/user/person/rank_list":						RankManager.I.SetSelfRankList(data); break;
+			case "/user/person/house_rank_list":				RankManager.I.SetHouseRankList(data); break;
+			case "/user/stock/get_list":						ReceiptBoxManager.I.SetReceiptBoxItem(data); break;
+			case "/user/stock/receive":							ReceiptBoxManager.I.SetReceiveBoxItem(data); break;
+			case "/user/stock/discard":							ReceiptBoxManager.I.SetDiscardBoxItem(data); break;
+			case "/user/stock/sell":							ReceiptBoxManager.I.SetSellBoxItem(data); break;
+			case "/user/sign/get_user_info":					DataImportManager.I.SetImportInfo(data); MailAddressManager.I.setEmailData(data); break;
+			case "/user/sign/get_transfer_user":				DataImportManager.I.SetImportUser(data); break;
+			case "/user/sign/transfer":							DataImportManager.I.SetUserImport(data); break;
+			case "/user/sign/set_password":						DataImportManager.I.SetPasswordSetResult(data); break;
+			case "/user/bbs/get_message":						BoardDataManager.I.SetBoardData(data); break;
+			case "/story/play/get_info":						StoryLoadMapManager.I.SetStoryLoadMapData(data); break;
+			case "/story/play/load":							StoryLoadHandler.SetStoryData(data); break;
+			case "/story/route/get_active":						StoryRouteManager.I.RegistActiveRoute(data); break;
+			case "/story/route/get_list":						StoryRouteManager.I.SetStoryRouteMapData(data); break;
+			case "/story/route/set_active":						StoryRouteManager.I.RegistStoryRoute(data); break;
+			case "/story/mission/get_current":					MypageMissionCurrentManager.I.RegistMissionType(data); break;
+			case "/story/mission/start":						MissionStartManager.I.setMissionData(data); break;
+			case "/story/load/get_diagnosis_questions":			DiagnosisQuestionManager.I.SetDiagnosisData(data); break;
+			case "/dlc/version/get_list":						DownloadManager.I.RegistDownloadFileVersion(data); break;
+			case "/publish/setting/get_publish_flag":			FriendDataManager.I.setPublishFlag(data); break;
+			case "/mate/friend/get_list":						FriendDataManager.I.setFriendList(data); break;
+			case "/mate/friend/get_candidate_list":				FriendDataManager.I.setCandidateList(data); break;
+			case "/mate/friend/search":							FriendDataManager.I.setIDSearchResult(data); break;
+			case "/mate/request/get_pending_list":				FriendDataManager.I.setRequestList(data); break;
+			case "/mate/request/get_wait_accept_list":			FriendDataManager.I.setWaitingList(data); break;
+			case "/mate/request/get_count":						FriendRequestManager.I.SetRequestInfo(data); break;
+			case "/mate/friend/greet":							GreetManager.I.GreetEnd(data); break;
+			case "/campaign/hunt/check":						CampaignManager.I.SetCampaignCheck(data); break;
+			case "/campaign/hunt/entry":						CampaignManager.I.SetCampaignEntry(data); break;
+			case "/chat/boys/check_occurrence":					DevilChatDataManager.I.SetDevilChatCheck(data); break;
+			case "/chat/boys/get_chat":							DevilChatDataManager.I.SetDevilChatData(data); break;
+			case "/chat/heroine/check_occurrence":				DevilChatDataManager.I.SetDevilHeroineChatCheck(data); break;
+			case "/chat/heroine/get_chat":						DevilChatDataManager.I.SetDevilHeroineChatData(data); break;
+			case "/battle/dance/get_chara_comment":				BattleDataManager.I.SetCharaComment(data); break;
+			case "/battle/dance/enjoy_bonus_chance":			BattleDataManager.I.SetBattleResult(data); break;
+			case "/gacha/collection/get_list":					GachaManager.I.SetGachaListData(data); break;
+			case "/item/self/get_list":							UserItemsManager.I.SetItemsData(data); break;
+			case "/item/self/use_diamond":						MissionController.useDiamondParamResult(data); break;
+			case "/shop/payment/get_purchase_history":			UserItemsManager.I.SetPurchaseHistory(data); break;
+			case "/shop/payment/get_diamond_num":				UserItemsManager.I.SetDiamondData(data); break;
+			case "/shop/payment/get_list":						ShopManager.I.SetShopDia(data); break;
+			case "/shop/top/get_list":							ShopManager.I.SetShopNotice(data); break;
+			case "/shop/item/get_list":							ShopManager.I.SetShopItem(data); break;
+			case "/shop/avatar/get_list":						ShopManager.I.SetShopAvatar(data); break;
+			case "/shop/stamp/get_list":						ShopManager.I.SetShopStamp(data); break;
+			case "/shop/item/buy":								ShopManager.I.ResponseItemBuy(data); break;
+			case "/shop/avatar/buy":							ShopManager.I.ResponseAvatarItemBuy(data); break;
+			case "/shop/stamp/buy":								ShopManager.I.ResponseStampItemBuy(data); break;
+			case "/album/illustration/get_list":				AlbumDataManager.I.setIllustData(data); break;
+			case "/album/story/get_list":						AlbumDataManager.I.setStoryData(data); break;
+			case "/album/live2d/get_list":						AlbumDataManager.I.setLive2DData(data); break;
+			case "/album/live2d/get_dress_info":				AlbumDataManager.I.setLive2DDressInfo(data); break;
+			case "/album/voice/get_list":						AlbumDataManager.I.setVoiceData(data); break;
+			case "/album/voice/get_battle_list":				AlbumDataManager.I.setLessonVoiceAcquiredData(data); break;
+			case "/avatar/self/create":							AvatarManager.SetAvatar(data); break;
+			case "/avatar/self/item_info_all":					AvatarManager.I.SetItemInfo(data); break;
+			case "/avatar/self/closet_item_get":				AvatarManager.I.SetItems(response.@params, data); break;
+			case "/avatar/self/category_item_get":				AvatarManager.I.RegistCategoryItemMaster(data); break;
+			case "/avatar/self/category_get":					AvatarManager.I.RegistCategoryMaster(data); break;
+			case "/avatar/self/parts_get":						AvatarManager.I.RegistPartsMaster(data); break;
+			case "/avatar/self/snap_post":						AvatarManager.I.ResponseSnapPost(data); break;
+			case "/avatar/self/coordinate_add":					AvatarManager.I.ResponseCoordinateAdd(data); break;
+			case "/avatar/self/coordinate_get":					AvatarManager.I.ResponseCoordinateGet(response.@params, data); break;
+			case "/avatar/self/closet_item_puton":
+			case "/avatar/self/closet_item_putoff":
+			case "/avatar/self/closet_item_sell":				AvatarManager.ResponseResult(response); break;
+			case "/avatar/house/create":						HouseAvatarManager.SetHouseAvatar(data); break;
+			case "/avatar/house/closet_item_get":				HouseAvatarManager.I.SetItems(response.@params, data); break;
+			case "/avatar/house/house_area_get":				HouseAvatarManager.I.RegistHouseAreaMaster(data); break;
+			case "/avatar/house/category_get":					HouseAvatarManager.I.RegistHouseCategoryMaster(data); break;
+			case "/avatar/house/item_info_get":					HouseAvatarManager.I.RegistHouseCategoryItemMaster(data); break;
+			case "/avatar/house/closet_item_sell":				HouseAvatarManager.I.SetResultSell(data); break;
+			case "/avatar/house/get_message_board":				HouseBoardDataManager.I.SetBoardData(data); break;
+			default: return false;
+			}
+		} catch (Exception e) {
+			Debug.LogError(response.method + ": " + e.Message);
+			return false;
+		}
+		return true;
 	}
 
 	protected virtual void OnJsonParsed() {

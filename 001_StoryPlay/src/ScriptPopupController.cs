@@ -19,6 +19,8 @@ public class ScriptPopupController : MonoBehaviour
 		Large_1,
 		Large_2,
 		Large_3,
+		// ボタンエリアなし、閉じるボタンのみ (NotifyPopupManager が使う)
+		Close,
 	}
 
 	public enum TextColor
@@ -55,6 +57,14 @@ public class ScriptPopupController : MonoBehaviour
 	}
 
 	private bool showIcon = true;
+	// 表示済みで再表示しないポップアップの種別
+	private static readonly HashSet<string> blacklist = new HashSet<string>();
+
+	public static void AddBlacklist(string type)
+	{
+		blacklist.Add(type);
+	}
+
 	private bool showCloseButton = true;
 	private bool autoClose = true;
 	public System.Action OnClose;

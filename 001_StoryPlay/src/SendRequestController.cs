@@ -1,3 +1,4 @@
+using System.Collections;
 using LitJson;
 using UnityEngine;
 
@@ -54,5 +55,25 @@ public partial class SendRequestController : MonoBehaviour
 
 	protected virtual void OnPostRequestComplete(JsonData data)
 	{
+	}
+
+	/// <summary>
+	/// Passes the data of this controller's request to OnPostRequestComplete and ends the send
+	/// state.
+	/// </summary>
+	protected IEnumerator OnResultReceived(ApiRequest.ReceiveEvent e)
+	{
+		if (e.Success)
+		{
+			foreach (ApiRequest.Response response in e)
+			{
+				if (response.method == this.RequestUrl)
+				{
+					this.OnPostRequestComplete(response.data);
+				}
+			}
+		}
+		this.Status = SendRequestController.ERequestState.End;
+		yield break;
 	}
 }

@@ -6,6 +6,12 @@ using UnityEngine;
 //ショップの大元のコントローラー
 public class Shop : UnitBehaviour
 {
+    //ショップの種類（値は生成時のパネル深度）
+    public enum EShopType
+    {
+        LovePath = 50,                              //ラブパス購入（マイページ）
+    }
+
     public UIStartEndAnimation uiAnime;             //ショップの表示を制御しているアニメーションコンポーネント
 
     public ShopCategory shopCategory;               //ショップのカテゴリ(左)のコントローラー
@@ -219,7 +225,7 @@ public class Shop : UnitBehaviour
         categoryMenu[(int)category].SetActive(true);
 
         //リストをクリアする
-        if (shopCategory.CurrentCategory == EShopCategory.TopPage)
+        if (shopCategory.CurrentCategory == EShopCategory.Top)
         {
             topCtrl.Clear();
         }
@@ -235,7 +241,7 @@ public class Shop : UnitBehaviour
     //アイテムリストの初期化触発
     private void InitItemList()
     {
-        if (shopCategory.CurrentCategory == EShopCategory.TopPage)
+        if (shopCategory.CurrentCategory == EShopCategory.Top)
         {
             topCtrl.init();
         }
@@ -427,9 +433,9 @@ public class Shop : UnitBehaviour
                 LoadingIconManager.I.HideLoadingIconAnime();
 
                 // The NGUI colour tag wraps the description shown in the popup.
-                if (response.Body["type"].str == Consts.API_ERROR_NEED_ID_CONFIRMATION)
+                if (response.Body["type"].ToString() == Consts.API_ERROR_NEED_ID_CONFIRMATION)
                 {
-                    ScriptPopupController.AddBlacklist(response.Body["type"].str);
+                    ScriptPopupController.AddBlacklist(response.Body["type"].ToString());
                     PopupUtility.ShowSmallOkPopup("確認", string.Empty,
                         "[000000]" + Consts.API_ERROR_NEED_ID_CONFIRMATION_DESCRIPTION + "[-]",
                         ScriptPopupController.TextColor.Black, ScriptPopupController.TextColor.Black,
@@ -437,7 +443,7 @@ public class Shop : UnitBehaviour
                 }
                 else
                 {
-                    var message = response.Body["message"].str;
+                    var message = response.Body["message"].ToString();
 
                     if (Consts.API_ERROR_NEED_AVATAR_ITEM_REFLLECTION == message)
                     {
@@ -447,12 +453,12 @@ public class Shop : UnitBehaviour
                     {
                         if (message == Consts.API_ERROR_NEED_ITEM_REFLLECTION)
                         {
-                            PopupUtility.ShowSmallOkPopup(Consts.API_ERROR_NEED_ITEM_REFLLECTION, Consts.API_ERROR_NEED_ITEM_REFLLECTION_DESCRIPTION,
+                            PopupUtility.ShowSmallOkPopup("error", Consts.API_ERROR_NEED_ITEM_REFLLECTION, Consts.API_ERROR_NEED_ITEM_REFLLECTION_DESCRIPTION,
                             ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White, delegate (ScriptPopupButton btn) { });
                         }
                         else
                         {
-                            PopupUtility.ShowSmallOkPopup(Consts.API_RESULT_CODE_ERR, message,
+                            PopupUtility.ShowSmallOkPopup("error", Consts.API_RESULT_CODE_ERR, message,
                                 ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White, delegate (ScriptPopupButton btn) { });
 
                         }

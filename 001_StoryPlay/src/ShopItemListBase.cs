@@ -1,4 +1,3 @@
-using CustomLib;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using CustomLib;
 using System;
 using UnityEngine;
 
@@ -69,7 +68,7 @@ public class ShopItemsController : ShopItemBaseController
 			return;
 		}
 		
-		if (priceType == PriceBox.EBtnType.Kakin)
+		if (priceType == PriceBox.EBtnType.Platform)
 		{
 			shopType = EShopBuyType.Kakin;
 			PurchaseEvent();

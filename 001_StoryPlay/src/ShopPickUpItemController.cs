@@ -348,9 +348,8 @@ public class ShopPickUpItemController : MonoBehaviour {
 	
 	private void OnItemBuy()
 	{
-		// The Dia button type leads to the real-money purchase event, not the diamond-currency
-		// one.
-		if( priceType == PriceBox.EBtnType.Dia )
+		// The platform price leads to the real-money purchase event.
+		if( priceType == PriceBox.EBtnType.Platform )
 		{
 			shopType = EShopBuyType.Kakin;
 			if( OnPurchaseBtnEvent != null )

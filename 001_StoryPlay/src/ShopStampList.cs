@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Live2D.InnUtil;
 
 public class ShopStampList : MonoBehaviour 
 {

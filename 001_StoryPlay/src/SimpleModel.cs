@@ -1,6 +1,5 @@
 using UnityEngine;
 using live2d;
-using live2d.framework;
 
 /// <summary>
 /// With ExecuteInEditMode, Start also runs in the editor, so the component disables itself there

@@ -169,7 +169,7 @@ public class StampPanelController : UnitBehaviour {
 			}
 
             StampDownloader stamp = GameUtility.FindChildComponent<StampDownloader>(subGridInstance, "Stamp_" + innerID);
-            stamp.load(s[i].id, s[i].stamp_file_name + ImageUtil.getScreenDPIExtension() + ".png");
+            stamp.load(s[i].id, s[i].stamp_file_name);
 
 			bool isInUse = true;
 			if(!noUseStampActive){

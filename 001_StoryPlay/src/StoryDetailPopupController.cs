@@ -110,7 +110,7 @@ public class StoryDetailPopupController : MonoBehaviour
         var request = new Dictionary<string, object>();
 
         request["vid"] = "0";
-        request["gstory_type_id"] = "1";
+        request["story_type"] = "1";
         request["scenario_id"] = scriptId;
         request["sheet_number"] = 1;
 

@@ -576,7 +576,7 @@ public class StoryHandler : MonoBehaviour
         if ( GUI.Button( new Rect( 120, height, 80, 80 ), "load" ) )
         {
             this.Unload();
-            this.AssignConfig( "{\"gstory_type_id\":\"" + this._Config.GstoryTypeId + "\", \"scenario_id\":\"" + this._Config.ScenarioId + "\"}" );
+            this.AssignConfig( "{\"story_type\":\"" + this._Config.GstoryTypeId + "\", \"scenario_id\":\"" + this._Config.ScenarioId + "\"}" );
         }
         height += 40;
         if ( GUI.Button( new Rect( 0, height, 40, 40 ), "info" ) )

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Util;
-using Util.Net;
 
 /// <summary>
 /// Controller of scene 'StoryLoad'

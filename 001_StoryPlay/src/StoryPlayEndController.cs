@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using UnityEngine;
 using Util;
-using Util.Net;
 
 /// <summary>
 /// Controller of scene 'StoryPlayEnd'

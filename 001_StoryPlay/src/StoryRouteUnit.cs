@@ -1,4 +1,3 @@
-using GameDefine;
 
 public class StoryRouteUnit : UnitBehaviour
 {

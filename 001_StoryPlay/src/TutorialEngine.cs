@@ -850,7 +850,7 @@ public class TutorialEngine : UnitBehaviour
 
 		Dictionary<string, object> value = new Dictionary<string, object>();
 		value["vid"] = "0";
-		value["gstory_type_id"] = "3";
+		value["story_type"] = "3";
 		value["scenario_id"] = scenarioId;
 		value["sheet_number"] = 1;
 		value["first_name"] = UserManager.I.Me.FirstName;

@@ -69,6 +69,27 @@ public static class UIUtility
         blocker.SetActive(false);
     }
 
+    // ブロッカーを破棄する(次のShowBlockerで作り直す).
+    public static void RemoveBlocker()
+    {
+        if (blocker != null)
+        {
+            GameObject.Destroy(blocker);
+            blocker = null;
+        }
+    }
+
+    // parent以下のnameの子(パス可)のTを返す. parentや子が無ければnull.
+    public static T findChild<T>(GameObject parent, string name) where T : Component
+    {
+        if (parent == null)
+        {
+            return null;
+        }
+        Transform child = parent.transform.Find(name);
+        return child != null ? child.GetComponent<T>() : null;
+    }
+
     /// <summary>
     /// Reports false when no blocker was ever created, and otherwise only whether it is active
     /// itself, not whether its parents are.
@@ -225,14 +246,14 @@ public static class UIUtility
             }
             // The inner routine's last yielded value is its result code; it is read only after the
             // routine has finished.
-            success = ((int)load.Current == LocalFile2.READ_SUCCESS_ID);
+            success = (load.Current == LocalFile2.READ_SUCCESS_ID);
         }
         else if (File.Exists(cachePath)) {
             IEnumerator load = LocalFile2.ReadTexture(cachePath, tex2D);
             while (load.MoveNext()) {
                 yield return null;
             }
-            success = ((int)load.Current == LocalFile2.READ_SUCCESS_ID);
+            success = (load.Current == LocalFile2.READ_SUCCESS_ID);
         }
 
         if (!success) {

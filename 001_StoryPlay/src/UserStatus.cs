@@ -15,7 +15,9 @@ public class UserStatus
         REG_STEP_COMMON_ROUTE_CLEARD = 0x06,
         REG_STEP_MATE_REQUESTED = 0x07,
         REG_STEP_TOP_DOWNLOADED = 0x08,
-        REG_STEP_GAME = 0x0A
+        REG_STEP_GAME = 0x0A,
+        // 登録完了(ゲーム開始済み)
+        end = REG_STEP_GAME
     }
 
     public StoryStatus storyStatus;

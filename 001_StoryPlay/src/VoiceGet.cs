@@ -26,7 +26,7 @@ public class VoiceGet : UnitBehaviour
 	{
 		// Character id 0 sends no ratio request.
 		if (enableAutoLabelUpdate && CharacterManager.I.CharacterId != 0) {
-			request.AddPreRequest("/user/character/voice_get_ratio", new jm<int>(CharacterManager.I.CharacterId));
+			request.AddPreRequest("/user/character/voice_get_ratio", new CharacterManager.Param(CharacterManager.I.CharacterId));
 		}
 	}
 

@@ -52,7 +52,7 @@ public class WebViewScriptController : MonoBehaviour
 		// return_view_name tells the story scene where to go when the script ends.
 		Dictionary<string, System.Object> dic = new Dictionary<string, System.Object>() {
 			{"vid", "0"},
-			{"gstory_type_id", "3"},
+			{"story_type", "3"},
 			{"scenario_id", script.scriptId},
 			{"sheet_number", 1},
 			{"first_name", UserManager.I.Me.FirstName},

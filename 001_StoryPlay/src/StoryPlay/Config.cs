@@ -62,6 +62,7 @@ namespace StoryPlay
 			WIDTH = 1,
 			HEIGHT = 2,
 			WIDTH_HEIGHT = 3,
+			NO_NEED = 4,
 		}
 
 		public readonly string LINE_BREAK = Environment.NewLine;

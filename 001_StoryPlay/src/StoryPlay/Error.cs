@@ -12,6 +12,15 @@ namespace StoryPlay
 		public const int CAN_NOT_WRITE  = 4004;
 		public const int NEXT_SCENARIO  = 4100;
 		
+		/// <summary>
+		/// Codes of errors raised by the device.
+		/// </summary>
+		public static class ErrorTypeSystem
+		{
+			/// <summary>No writable cache folder, shown as the storage shortage.</summary>
+			public const int INTERNAL_CACHE_NOT_AVAILABLE = CAN_NOT_WRITE;
+		}
+		
 		public delegate void RetryHandler(Item error);
 		public delegate void FinishHandler(Item error);
 		public delegate void ReceiveErrorHandler(object sender, Item error);

@@ -143,7 +143,6 @@ namespace StoryPlay
             System.Array.Clear(BackgroundMotions, 0, BackgroundMotions.Length);
             CurrentPrefab = null;
             System.Array.Clear(Live2DModels, 0, Live2DModels.Length);
-            NeedToClean = false;
         }
 
         /// <summary>
@@ -155,10 +154,11 @@ namespace StoryPlay
             {
                 if (CurrentSelector != null)
                     return false;
-                if (CurrentSheet == null || _HeadPointer == null)
+                if ((CurrentSheet == null || _HeadPointer == null) && Status != StatusType.Finished)
                 { Status = StatusType.None; }
                 if (Status == StatusType.None || Status == StatusType.Finished)
                     return false;
+                NeedToClean = false;
 
                 // Advances first and pulls a new piece only at the end of history. If nothing
                 // follows, for example past the last sheet, it returns false.
@@ -197,7 +197,7 @@ namespace StoryPlay
             {
                 if (CurrentSelector != null)
                     return false;
-                if (CurrentSheet == null || _HeadPointer == null)
+                if ((CurrentSheet == null || _HeadPointer == null) && Status != StatusType.Finished)
                 { Status = StatusType.None; }
                 if (Status == StatusType.None || Status == StatusType.Finished)
                     return false;
@@ -309,7 +309,7 @@ namespace StoryPlay
                             else if (se != null && se.Source == SoundSourceType.VOICE)
                                 Sounds[(int)SoundSourceType.VOICE] = s;
                             else
-                                Sounds[(int)SoundSourceType.BG] = s;
+                                Sounds[(int)SoundSourceType.BGM] = s;
                         }
                         else if (unit is ArticleCamera)
                         {
@@ -335,12 +335,12 @@ namespace StoryPlay
                             var bg = unit as ArticleLive2DModel;
 
                             var act = bg.Search<ActLive2D>() as ActLive2D;
-                            // Unlike background motions, the default here is FRONT. Only an
-                            // explicit BACK goes back.
-                            if (act != null && act.live2dType == Live2DFarType.BACK)
-                                Live2DModels[(int)Live2DFarType.BACK] = bg;
+                            // Unlike background motions, the default here is the second slot,
+                            // RIGHT. Only an explicit LEFT goes left.
+                            if (act != null && act.live2dType == Live2DFarType.LEFT)
+                                Live2DModels[(int)Live2DFarType.LEFT] = bg;
                             else
-                                Live2DModels[(int)Live2DFarType.FRONT] = bg;
+                                Live2DModels[(int)Live2DFarType.RIGHT] = bg;
                         }
                         else if (unit is ArticlePrefab)
                         {
@@ -494,6 +494,9 @@ namespace StoryPlay
                 // number is zero-based but is stored one-based. Only the first choice made on a
                 // sheet is recorded. An out-of-range number ends in the Error state.
                 var choice = CurrentSelector.Units[number] as ArticleChoice;
+                // Cleared before the jump, so a selector in the target piece stays shown.
+                CurrentSelector = null;
+                NeedToClean = false;
                 var sheetStr = this.CurrentSheet.Number.ToString();
                 if (!Choiced.ContainsKey(sheetStr))
                     Choiced.Add(sheetStr, (number + 1).ToString());
@@ -512,10 +515,7 @@ namespace StoryPlay
                 Log.Singleton().Error = "Player.SelectChoice(): " + e.Message + "@ " + e.StackTrace;
                 Status = StatusType.Error;
                 this.CurrentSheet = null;
-            }
-            finally
-            {
-                // The selector is cleared even on failure so Next is not left blocked.
+                // The selector is cleared on failure too, so Next is not left blocked.
                 CurrentSelector = null;
             }
         }

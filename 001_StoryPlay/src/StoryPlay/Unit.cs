@@ -93,6 +93,8 @@ public class Unit {
 			unit = ActSwap.Parse(h);
 		if (unit == null)
 			unit = ActParticles.Parse(h);
+		if (unit == null)
+			unit = (Unit)ArticleBackgroundMotion.Parse(h) ?? (Unit)ArticleLive2DModel.Parse(h) ?? (Unit)ActBackgroundMotion.Parse(h) ?? ActLive2D.Parse(h);
 
 		return unit;
 	}

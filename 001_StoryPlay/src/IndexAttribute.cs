@@ -1,0 +1,18 @@
+using System;
+
+namespace LitJson
+{
+	/// <summary>
+	/// Order of a field or property when JsonParamUtility.SortMember lays the members out (smaller first).
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+	public class IndexAttribute : Attribute
+	{
+		public int Index { get; private set; }
+
+		public IndexAttribute(int index)
+		{
+			this.Index = index;
+		}
+	}
+}
