@@ -41,7 +41,7 @@ public class SOLBENEXPictureUtility
 
             
             // Any read result other than success, cache miss included, leads to a download.
-            if (((bool)subTask.Current) != LocalFile2.READ_SUCCESS_ID)
+            if (subTask.Current != LocalFile2.READ_SUCCESS_ID)
             {
                 //cacheにファイルが存在しないのでDLしにいく
                 Downloader downloader = new Downloader();

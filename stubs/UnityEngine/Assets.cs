@@ -61,6 +61,7 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] m_pixels;
+		internal override void OnCloned() { if (m_pixels != null) m_pixels = (Color[])m_pixels.Clone(); }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { m_width = width; m_height = height; this.format = format; mipmapCount = mipmap ? 1 : 1; }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
@@ -297,7 +298,8 @@ namespace UnityEngine
 	/// <summary>A material that keeps the properties set on it.</summary>
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> m_props = new Dictionary<string, object>();
+		Dictionary<string, object> m_props = new Dictionary<string, object>();
+		internal override void OnCloned() { m_props = new Dictionary<string, object>(m_props); }
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { if (source != null) { shader = source.shader; CopyPropertiesFromMaterial(source); name = source.name; } }
 		public Material(string contents) { shader = new Shader { name = "Custom" }; }

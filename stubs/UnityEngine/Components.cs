@@ -506,6 +506,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		Material[] m_materials = new Material[0];
+		internal override void ResetForClone(GameObject owner) { base.ResetForClone(owner); m_materials = (Material[])m_materials.Clone(); }
 		public bool enabled { get; set; } = true;
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Material sharedMaterial { get { return m_materials.Length > 0 ? m_materials[0] : null; } set { m_materials = value == null ? new Material[0] : new[] { value }; } }

@@ -155,11 +155,15 @@ namespace UnityEngine
 			return map[original];
 		}
 
+		/// <summary>Engine part: a shallow copy gets its own copies of mutable state here.</summary>
+		internal virtual void OnCloned() { }
+
 		internal Object CloneShallow()
 		{
 			Object copy = (Object)MemberwiseClone();
 			copy.m_id = Interlocked.Increment(ref s_nextId);
 			copy.m_destroyed = false;
+			copy.OnCloned();
 			return copy;
 		}
 
@@ -176,7 +180,7 @@ namespace UnityEngine
 			foreach (Component c in src.ComponentsSnapshot())
 			{
 				if (c is Transform) continue;
-				Component copy = (Component)c.CloneShallow();
+				Component copy = IsEngineType(c.GetType()) ? (Component)c.CloneShallow() : CloneScript(c, go);
 				copy.ResetForClone(go);
 				go.m_components.Add(copy);
 				map[c] = copy;
@@ -189,6 +193,54 @@ namespace UnityEngine
 			return go;
 		}
 
+		static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine", StringComparison.Ordinal); }
+
+		/// <summary>As Unity does: a new instance (its constructor gives the fields their start values), then the
+		/// serialized fields copied over: public or [SerializeField] fields of serializable types. Auto-property
+		/// values are copied too, as the plain stand-ins keep their inspector values in auto-properties.</summary>
+		static Component CloneScript(Component src, GameObject owner)
+		{
+			Type type = src.GetType();
+			Component.s_constructingFor = owner;
+			Component copy;
+			try { copy = (Component)Activator.CreateInstance(type, true); }
+			catch (TargetInvocationException e) { throw e.InnerException; }
+			finally { Component.s_constructingFor = null; }
+			foreach (FieldInfo f in SerializedFields(type)) f.SetValue(copy, f.GetValue(src));
+			Behaviour b = src as Behaviour;
+			if (b != null) ((Behaviour)copy).m_enabled = b.m_enabled;
+			return copy;
+		}
+
+		static readonly Dictionary<Type, FieldInfo[]> s_serialized = new Dictionary<Type, FieldInfo[]>();
+		static FieldInfo[] SerializedFields(Type type)
+		{
+			lock (s_serialized)
+			{
+				FieldInfo[] result;
+				if (s_serialized.TryGetValue(type, out result)) return result;
+				List<FieldInfo> list = new List<FieldInfo>();
+				foreach (FieldInfo f in UserFields(type))
+				{
+					if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+					bool backing = f.Name.EndsWith("k__BackingField", StringComparison.Ordinal);
+					if (!f.IsPublic && !backing && !f.IsDefined(typeof(SerializeField), true)) continue;
+					if (backing || IsSerializableType(f.FieldType)) list.Add(f);
+				}
+				result = list.ToArray();
+				s_serialized[type] = result;
+				return result;
+			}
+		}
+		static bool IsSerializableType(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsGenericType || t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
+			return IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
 		static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
 		static FieldInfo[] UserFields(Type type)
 		{
@@ -197,9 +249,8 @@ namespace UnityEngine
 				FieldInfo[] result;
 				if (s_fields.TryGetValue(type, out result)) return result;
 				List<FieldInfo> list = new List<FieldInfo>();
-				for (Type t = type; t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsInitOnly || true) list.Add(f);
+				for (Type t = type; t != null && !IsEngineType(t); t = t.BaseType)
+					list.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
 				result = list.ToArray();
 				s_fields[type] = result;
 				return result;
@@ -209,7 +260,7 @@ namespace UnityEngine
 		/// <summary>Points references into the cloned tree at the clones, and copies arrays and lists (Unity serializes them).</summary>
 		static void RemapFields(Object target, Dictionary<Object, Object> map)
 		{
-			if (target.GetType().Assembly == typeof(Object).Assembly) return;
+			if (IsEngineType(target.GetType())) return;
 			foreach (FieldInfo f in UserFields(target.GetType()))
 			{
 				object value = f.GetValue(target);

@@ -197,6 +197,8 @@ namespace UnityEngine
 			if (s_quit) return;
 			s_quit = true;
 			foreach (MonoBehaviour mb in ActiveBehaviours()) CallLifecycle(mb, "OnApplicationQuit", null);
+			foreach (GameObject go in GameObject.SceneObjects())
+				if (!go.m_destroyed && go.transform.parent == null) Guard(go.DestroyNow, go);
 			PlayerPrefs.Save();
 		}
 

@@ -84,7 +84,12 @@ static class Program
 	static int Main(string[] args)
 	{
 		string first = args.Length > 0 ? args[0] : "Start";
-		int frames = args.Length > 1 ? int.Parse(args[1]) : 600;
+		int frames = 600;
+		if (args.Length > 2 || (args.Length > 1 && !int.TryParse(args[1], out frames)))
+		{
+			Console.Error.WriteLine("usage: UnityHost [Scene] [frames]   (default: Start 600)");
+			return 2;
+		}
 
 		foreach (string line in SceneTable.Split('\n'))
 		{

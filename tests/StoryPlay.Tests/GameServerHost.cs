@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 // Starts the server stand-in (stubs/GameServer) as a process on a free 127.0.0.1 port, answering from a
@@ -23,9 +24,7 @@ public sealed class GameServerHost : IDisposable
 		probe.Start();
 		Port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		string root = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(root, "StoryPlay.slnx"))) { root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar)); }
-		ProcessStartInfo info = new ProcessStartInfo("dotnet") { WorkingDirectory = root, UseShellExecute = false };
+		ProcessStartInfo info = new ProcessStartInfo("dotnet") { WorkingDirectory = RepositoryRoot(), UseShellExecute = false };
 		foreach (string arg in new[] { "run", "--project", "stubs/GameServer", "--", Port.ToString(), Folder }) { info.ArgumentList.Add(arg); }
 		process = Process.Start(info);
 		for (DateTime end = DateTime.Now.AddMinutes(3); ; Thread.Sleep(200)) {
@@ -33,6 +32,9 @@ public sealed class GameServerHost : IDisposable
 			try { using (TcpClient client = new TcpClient("127.0.0.1", Port)) { return; } } catch (SocketException) { }
 		}
 	}
+
+	// The repository holding this file (the test's own output may be elsewhere, e.g. under --artifacts-path).
+	static string RepositoryRoot([CallerFilePath] string file = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "..")); }
 
 	// The answer to API path "/a/b" is the JSON {"status":..,"data":[..],"user":{..}} in <Folder>/a/b.json.
 	public void Respond(string apiPath, string json) { Write(apiPath.TrimStart('/') + ".json", json); }
