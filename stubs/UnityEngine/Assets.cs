@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (namespace UnityEngine), which these machines lack: see README.
 // Assets: TextAsset, textures, sprites, audio clips, materials, shaders, fonts, meshes; Resources.Load from the game's
-// Resources folder (a blank placeholder where art is missing, null for a missing TextAsset); AssetBundle (holds nothing).
+// Resources folder (a blank placeholder where art is missing, null for a missing TextAsset; a "*.prefab" text file
+// there is a prefab: its GameObjects and components); AssetBundle (holds nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;

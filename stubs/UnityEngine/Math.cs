@@ -593,8 +593,6 @@ namespace UnityEngine
 		public Matrix4x4 inverse { get { return Inverse(this); } }
 		public static Matrix4x4 Inverse(Matrix4x4 m)
 		{
-			float[] a = new float[16], inv = new float[16];
-			for (int i = 0; i < 16; i++) a[i] = m[i % 4, i / 4];
 			// Gauss-Jordan on a row-major copy.
 			float[,] g = new float[4, 8];
 			for (int r = 0; r < 4; r++) { for (int c = 0; c < 4; c++) g[r, c] = m[r, c]; g[r, r + 4] = 1f; }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (namespace UnityEngine), which these machines lack: see README.
 // Object: Unity's base object with its "destroyed means null" test, Destroy, DontDestroyOnLoad,
-// FindObject(s)OfType and Instantiate (a clone of a GameObject tree with references inside it remapped).
+// FindObject(s)OfType and Instantiate (a clone of a GameObject tree: scripts are constructed anew and get the
+// serialized fields copied, references inside the tree point at the clones).
 using System;
 using System.Collections;
 using System.Collections.Generic;

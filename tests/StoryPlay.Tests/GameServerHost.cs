@@ -5,10 +5,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using Xunit;
 
 // Starts the server stand-in (stubs/GameServer) as a process on a free 127.0.0.1 port, answering from a
-// folder of response files the test writes; Dispose stops it and removes the folder. Share one host per
-// test class (IClassFixture), as each start builds the server with `dotnet run`.
+// folder of response files the test writes; Dispose stops it and removes the folder. Test classes share one
+// host through the "GameServer" collection (each start builds the server with `dotnet run`), which also keeps
+// them from running at once.
 public sealed class GameServerHost : IDisposable
 {
 	public readonly int Port;
@@ -53,3 +55,6 @@ public sealed class GameServerHost : IDisposable
 		if (Directory.Exists(Folder)) { Directory.Delete(Folder, true); }
 	}
 }
+
+[CollectionDefinition("GameServer")]
+public class GameServerCollection : ICollectionFixture<GameServerHost> { }
