@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
-using System.IO;
 using System.Collections;
-using System.Collections.Generic;
 
 /// <summary>
 /// Full-screen viewer for selectedImage; downloads the image when missing or outdated, then fades

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Util;
 
 /// <summary>
 /// Album screen for animated scenes of one character. A static Update state machine drives fades

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Story album top screen. The navigation handlers only record the next scene, and the exit
 /// animations then run before it loads.

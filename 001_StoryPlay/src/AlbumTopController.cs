@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Top menu for the album. Each button sets the kind of album and opens character select.
 /// </summary>

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using UnityEngine;
 
-using LitJson;
 
 
 /** APIをラップしてインターフェース化 */

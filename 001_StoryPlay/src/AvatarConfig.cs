@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// アバター関連の細かい定義
 /// </summary>

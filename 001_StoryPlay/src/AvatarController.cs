@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using LitJson;
 
 // アバター保持データ
 public class AvatarController : UnitBehaviour

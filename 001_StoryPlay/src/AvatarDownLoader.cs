@@ -1,8 +1,6 @@
 using System.Collections;
-using System.Collections.Generic;
 
 using UnityEngine;
-using LitJson;
 
 //アバター表示用画像の取得専用　UITextureのmainTextureにロードする
 public class AvatarDownLoader : UnitBehaviour 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using System;
 
 /// <summary>
 /// Screen driver for the beginner lesson list. Update advances subTask one step per frame: load

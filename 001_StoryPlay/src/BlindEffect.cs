@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using StoryPlay;
 
 /// <summary>
 /// 画面を暗くするエフェクト

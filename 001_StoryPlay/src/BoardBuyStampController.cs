@@ -1,6 +1,4 @@
-using LitJson;
 using UnityEngine;
-using System;
 
 /// <summary>
 /// Lists every stamp for sale and runs the buy flow with gems, then refreshes the player's item

@@ -1,6 +1,4 @@
-using LitJson;
 using UnityEngine;
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -484,7 +482,7 @@ public class BoardController : SceneController
     }
 
 	/// <summary>
-	/// ポストメッセージとスタンプを送信した後に書き込みの座標を動かしてスタンプの音をだす。
+	/// ポストメッセージを送信した後にポップアップを削除する(書き込みの追加と音はProcResponseで行う)。
 	/// </summary>
 	/// <returns>
 	/// The massage result received.
@@ -499,15 +497,6 @@ public class BoardController : SceneController
             // ポップアップを削除
           Destroy(popupInstance);
           popupInstance = null;
-
-            if( !response.method.Equals("/user/bbs/post_message") )
-                break;
-            postedMessage.msgID = int.Parse( response.data["u_bbs_message_id"].ToString() );
-            if(this.postedMessage.stampID != 0)
-                SoundManager.I.PlaySound( SoundConfig.SE.seu27 );
-            SoundManager.I.PlaySecondSound( SoundConfig.SE.seu25 );
-            addMessageToGrid( postedMessage );
-            updateBoard = true;
             break;
         }
         yield break;

@@ -1,4 +1,3 @@
-using UnityEngine;
 using LitJson;
 using System;
 using System.Collections.Generic;

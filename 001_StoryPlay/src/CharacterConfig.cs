@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// キャラクター描画定数クラス.
 /// </summary>

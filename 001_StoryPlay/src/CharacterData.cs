@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 
 /// <summary>
 /// Character master data: voice file names and six initial house avatar ids.

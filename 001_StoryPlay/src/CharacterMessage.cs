@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One character line with its text and the Live2D, motion, facial and voice files to play with it.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 public class CharacterMessageRequestController : TextRequestController
 {
 	public override void PreRequest( ApiRequest request )

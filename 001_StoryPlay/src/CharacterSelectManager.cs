@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Single shared instance that keeps the selection between scene loads.
 /// </summary>

@@ -1,7 +1,6 @@
 using LitJson;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Singleton holding closet avatar items; the list is filled by nothing shown, so Count starts and

@@ -1,7 +1,5 @@
-using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LitJson;
 
 /// <summary>
 /// Plain data holder for the state of one dance battle.

@@ -1,4 +1,3 @@
-using System.Linq;
 using System.Collections;
 using System;
 using UnityEngine;

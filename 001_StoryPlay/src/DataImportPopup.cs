@@ -1,6 +1,3 @@
-using System;
-using UnityEngine;
-
 /// <summary>
 /// データ引継ぎ用のポップアップ
 /// </summary>

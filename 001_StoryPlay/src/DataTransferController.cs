@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using System.Text.RegularExpressions;
 
 /// <summary> データ引き継ぎシーンのコントローラクラス </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// デバッグ用メニュー
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 #region DiagnosisController
 
 public class DiagnosisController : SceneController

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// Runs the intro and the question sequence, storing each choice on the shared question data and

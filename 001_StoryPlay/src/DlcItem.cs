@@ -1,6 +1,4 @@
-using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
 
 /// <summary>
 /// Path and player-prefs key used by the downloader.

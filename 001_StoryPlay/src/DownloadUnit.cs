@@ -1,5 +1,3 @@
-using LitJson;
-using System;
 using UnityEngine;
 
 public class DownloadUnit : UnitBehaviour

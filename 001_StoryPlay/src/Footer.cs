@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 // フッターデータを制御するためのクラス
 public class Footer : MonoBehaviour

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Force Script
 ///   Server側から強制的に発生させるScript

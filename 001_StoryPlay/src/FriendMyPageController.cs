@@ -1,7 +1,5 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 /// <summary>
 /// Screen for viewing another player's page. Update drives a sub-task state machine: wait for the

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Process-wide holder that carries the selected player's details into the friend page scene.
 /// Values persist across scene loads until they are overwritten.

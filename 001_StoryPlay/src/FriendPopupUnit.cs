@@ -1,7 +1,5 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
-using System.Linq;
 using LitJson;
 using System.Collections;
 

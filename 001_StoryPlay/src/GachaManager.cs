@@ -1,7 +1,6 @@
 using LitJson;
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Lazily created singleton holding the lottery listing, collection sheet, draw result and

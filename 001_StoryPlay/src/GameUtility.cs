@@ -1,5 +1,3 @@
-using System;
-using System.Security.Cryptography;
 using LitJson;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Placement of one room item: item, closet slot, layer and front/back side.
 /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using LitJson;
-using UnityEngine;
 
 public class HouseAvatarManager
 {

@@ -1,5 +1,3 @@
-using System;
-
 /// <summary>
 /// One drop zone for a single house layer; the GameObject's name must equal a HouseLayerInfo.Layer
 /// member, because Start parses the layer from it.

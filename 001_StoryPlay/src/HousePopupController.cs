@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 public class HousePopupController : UnitBehaviour

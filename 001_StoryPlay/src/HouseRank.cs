@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Same shape as Rank, used for the house rank.
 /// </summary>

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Process-wide holder for how the house screen was entered; callers set BootType and SideType
 /// before the scene starts and read them afterwards.

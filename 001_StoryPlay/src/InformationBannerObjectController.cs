@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Adds nothing to BannerObjectController's click handling.
 /// </summary>

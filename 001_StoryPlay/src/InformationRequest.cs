@@ -1,4 +1,3 @@
-using UnityEngine;
 using LitJson;
 
 // 新着情報一覧を通信で取得するクラス

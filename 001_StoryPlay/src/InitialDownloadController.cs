@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Downloads download group 2 while the diagnosis scene runs, then reports the download as
 /// finished.

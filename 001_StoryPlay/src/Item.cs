@@ -1,5 +1,3 @@
-using LitJson;
-
 /// <summary>
 /// アイテムクラス.
 /// </summary>

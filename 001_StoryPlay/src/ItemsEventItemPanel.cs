@@ -1,4 +1,3 @@
-using LitJson;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Text;
-using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 

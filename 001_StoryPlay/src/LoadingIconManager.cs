@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// A reference-counted front for one LoadingIconController: every show must be matched by a hide,
 /// and the icon hides only when the count reaches zero.

@@ -1,7 +1,5 @@
 using LitJson;
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 public sealed class LoginBonusManager
 {

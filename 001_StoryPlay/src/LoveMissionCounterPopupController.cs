@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Number picker for spending diamonds on love points; the caller receives the chosen count through
 /// counterAction.
