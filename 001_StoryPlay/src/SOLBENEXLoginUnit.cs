@@ -655,7 +655,7 @@ using System.Text;
 			}
 			
 			// Queued after either branch and sent in the same batch, so the message list is
-			// fetched right after sign-in. The response is ignored.
+			// fetched right after sign-in. The scene's ProcResponse reads the response.
 			apiRequest.AddPreRequest(
 				path: "/user/notification/get_active_message_list"
 				, onSuccess: response =>

@@ -160,7 +160,7 @@ public class WaitingPanelUnit : UnitBehaviour
 					is_not_lgfriend_flag = false;
 				}
 
-				FriendListController.EntryData item = default(FriendListController.EntryData);
+				FriendListController.EntryData item = new FriendListController.EntryData();
 				item.id = friendData.snsid;
 				item.requestID = friendData.requestID;
 				item.name = friendData.firstName;

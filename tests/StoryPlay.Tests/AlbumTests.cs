@@ -1,0 +1,102 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Issue 8, job 8: the album's illustration, voice, Live2D and story lists, and opening a story, through the
+// server stand-in.
+[Collection("GameServer")]
+public class AlbumTests
+{
+	readonly GameServerHost server;
+
+	public AlbumTests(GameServerHost server) {
+		this.server = server;
+		SceneRun.UseServer(server);
+	}
+
+	// A child object at `path` under `parent` (made along the way), with component T.
+	static T Add<T>(GameObject parent, string path) where T : Component {
+		Transform at = parent.transform;
+		foreach (string name in path.Split('/')) {
+			Transform next = at.Find(name);
+			if (next == null) { next = new GameObject(name).transform; next.parent = at; }
+			at = next;
+		}
+		return at.gameObject.GetComponent<T>() ?? at.gameObject.AddComponent<T>();
+	}
+
+	static Animation Clip(GameObject parent, string name) {
+		Animation animation = Add<Animation>(parent, "Animation");
+		animation.AddClip(new AnimationClip(), name);
+		animation.clip = animation.GetClip(name);
+		return animation;
+	}
+
+	static string Album(string key, string extra) {
+		return "{\"status\":0,\"data\":[{\"result\":0,\"album_data\":[{\"title\":\"t\",\"m_chara_id\":1,\"category_type\":1,\"lock_flag\":0,"
+			+ "\"" + key + "\":5," + extra + "}]}]}";
+	}
+
+	[Fact]
+	public void AlbumListsArriveAndAStoryOpens() {
+		server.Respond("/user/character/get_all", "{\"status\":0,\"data\":[{\"result\":0,\"capture_target_list\":[],\"all_chara_list\":[]}]}");
+		server.Respond("/album/illustration/get_list", Album("m_illust_album_id", "\"illust_file_name\":\"i.png\",\"description\":\"d\""));
+		server.Respond("/album/voice/get_list", Album("m_voice_album_id", "\"voice_file_name\":\"v.ogg\""));
+		server.Respond("/album/live2d/get_list", Album("m_live2d_album_id", "\"script_file_name\":\"l.txt\""));
+		server.Respond("/album/story/get_list", Album("m_story_album_id", "\"story_file_name\":\"s.txt\",\"new_flag\":1"));
+		server.Respond("/album/story/open", "{\"status\":0,\"data\":[{\"result\":0}]}");
+		string log;
+		foreach (AlbumCharSelectController.AlbumType type in Enum.GetValues(typeof(AlbumCharSelectController.AlbumType))) {
+			AlbumCharSelectController.albumType = type;
+			AlbumCharSelectController select = null;
+			bool done = SceneRun.Until(() => {
+				new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+				GameObject scene = new GameObject("Scene");
+				select = scene.AddComponent<AlbumCharSelectController>();
+				select.tab_A = Add<UIButton>(scene, "A").gameObject;
+				select.tab_B = Add<UIButton>(scene, "B").gameObject;
+				select.tab_C = Add<UIButton>(scene, "C").gameObject;
+				foreach (GameObject tab in new[] { select.tab_A, select.tab_B, select.tab_C }) { tab.AddComponent<UISprite>(); }
+				select.selectIcons = Add<AlbumCharaSelectIcons>(scene, "Icons");
+				Add<Transform>(select.selectIcons.gameObject, "Grid/000");
+				select.mainAnimation = Clip(scene, "Main");
+				select.titleLabel = Add<UILabel>(scene, "Title");
+			}, () => select.enabled && CharacterDataManager.I.Datas != null && (type == AlbumCharSelectController.AlbumType.Illustration ? AlbumDataManager.I.illustDataList
+				: type == AlbumCharSelectController.AlbumType.Voice ? (System.Collections.IList)AlbumDataManager.I.voiceDataList : AlbumDataManager.I.live2DDataList) != null, out log);
+			Assert.True(done, type + ": " + log);
+		}
+		Assert.Equal("i.png", AlbumDataManager.I.getCharIllust(1, 1).Single().filename);
+		Assert.Equal("v.ogg", AlbumDataManager.I.findVoiceDataByID(5).filename);
+		Assert.Equal("l.txt", AlbumDataManager.I.findLive2DDataByID(5).filename);
+
+		AlbumTheatreMainController.characterID = 1;
+		AlbumTheatreMainController.albumType = AlbumTheatreMainController.AlbumType.Main;
+		AlbumTheatreMainController theatre = null;
+		AlbumSelectPanel panel = null;
+		SceneRun.Until(() => {
+			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			GameObject scene = new GameObject("Scene");
+			theatre = scene.AddComponent<AlbumTheatreMainController>();
+			theatre.character = Add<AlbumCharaSelectBig>(scene, "Character").gameObject;
+			theatre.common = Add<Transform>(scene, "Common").gameObject;
+			theatre.selectPanelNormal = (panel = Add<AlbumSelectPanel>(scene, "Normal")).gameObject;
+			theatre.selectPanelEvent = Add<AlbumSelectPanel>(scene, "Event").gameObject;
+			theatre.eventBanner = Add<UITexture>(scene, "Banner").gameObject;
+			theatre.NextArrow = Add<Transform>(scene, "Next").gameObject;
+			theatre.PrevArrow = Add<Transform>(scene, "Prev").gameObject;
+			theatre.mainAnimation = Clip(scene, "AlbumEventMain_Main");
+		}, () => theatre.enabled && panel.buttons != null, out log);
+		Assert.True(panel.buttons != null && panel.buttons.Length == 1 && panel.buttons[0].id == 5 && panel.buttons[0].isNew, log);
+
+		theatre.onTheaterStart(0, false, 5);
+		Assert.True(Frames(() => PlayerLoop.sceneRequests.Contains("StoryLoad")));
+		Assert.Equal("s.txt", StoryLoadHandler.forceStoryData["scenario_id"]);
+		Assert.Equal("AlbumTheaterMain", StoryLoadHandler.forceStoryData["return_view_name"]);
+	}
+
+	static bool Frames(Func<bool> done) {
+		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
+		return done();
+	}
+}

@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// Issue 8, job 14: the data transfer screen sets a transfer password and imports a user through the server.
+[Collection("GameServer")]
+public class DataTransferTests
+{
+	readonly GameServerHost server;
+
+	public DataTransferTests(GameServerHost server) {
+		this.server = server;
+		SceneRun.UseServer(server);
+	}
+
+	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
+
+	// Runs more frames of the loaded scene until `done` holds; `log` gets the warnings and errors meanwhile.
+	static bool Frames(Func<bool> done, out string log) {
+		string seen = "";
+		Application.LogCallback keep = (message, trace, type) => { if (type != LogType.Log) { seen += type + ": " + message + "\n"; } };
+		Application.logMessageReceived += keep;
+		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
+		Application.logMessageReceived -= keep;
+		log = seen;
+		return done();
+	}
+
+	[Fact]
+	public void ThePasswordIsSetAndTheUserImported() {
+		server.Respond("/user/sign/get_user_info", "{\"status\":0,\"data\":[{\"result\":0,\"invite_code\":4711,\"has_password\":0}]}");
+		server.Respond("/user/sign/set_password", "{\"status\":0,\"data\":[{\"result\":0}]}");
+		server.Respond("/user/sign/get_transfer_user", "{\"status\":0,\"data\":[{\"user\":{\"sns_id\":82,\"appli_point\":300,\"jewel_count\":5,\"character_id\":2,\"first_name\":\"hana\",\"last_name\":\"oka\"}}]}");
+		server.Respond("/user/sign/transfer", "{\"status\":0,\"data\":[{\"result\":0,\"user\":{\"sns_id\":82,\"user_hash\":\"uh82\",\"login_hash\":\"lh82\"}}]}");
+		server.Respond("/tutorial/flow/get_list", "{\"status\":0,\"data\":[{\"finish_flag\":1}]}");
+		server.Respond("/tutorial/flow/get_status", "{\"status\":0,\"data\":[{\"result\":1}]}");
+		server.Respond("/user/notification/get_active_message_list", "{\"status\":0,\"data\":[{\"result\":0}]}");
+		DataTransferController scene = null;
+		DataImportConfirmPopup confirm = null;
+		Action build = () => {
+			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			GameObject popup = new GameObject("DataImportConfirm");
+			popup.SetActive(false);
+			confirm = popup.AddComponent<DataImportConfirmPopup>();
+			confirm.thumbNail = Make<UITexture>("Thumb");
+			confirm.iconTexture = Make<UITexture>("Icon");
+			confirm.iconLoader = Make<CharacterIconLoader>("IconLoader");
+			confirm.labels = new[] { Make<UILabel>("Name"), Make<UILabel>("Coin"), Make<UILabel>("Dia") };
+			popup.SetActive(true);
+			scene = Make<DataTransferController>("Scene");
+			scene.panels = new[] { Make<UIPanel>("Save"), Make<UIPanel>("Transfer") };
+			scene.password = new[] { Make<UIInput>("Password0"), Make<UIInput>("Password1") };
+			scene.transferID = new[] { Make<UIInput>("Id0"), Make<UIInput>("Id1") };
+			scene.title = Make<UILabel>("Title");
+			scene.dataImportConfirm = confirm;
+		};
+		string log;
+
+		// Password mode: the user info comes first, then the password is sent.
+		DataTransferController.type = DataTransferController.Type.SavePassword;
+		Assert.True(SceneRun.Until(build, () => scene.transferID[0].value == "4711", out log), log);
+		Assert.Equal("未登録", scene.password[0].defaultText);
+		scene.password[0].value = "abc123";
+		scene.onSavePassword();
+		Assert.True(Frames(() => DataImportManager.I.PasswordApiResult, out log), log);
+
+		// Transfer mode: the ID and password find the user, and the confirmation imports it.
+		DataTransferController.type = DataTransferController.Type.DataTransfer;
+		SceneRun.Until(build, () => scene.title.text == "データ引き継ぎ", out log);
+		scene.transferID[1].value = "4712";
+		scene.password[1].value = "pw99";
+		scene.onTransferData();
+		Assert.True(Frames(() => confirm.labels[0].text == "oka hana", out log), log);
+		confirm.OnBtnOk();
+		Assert.True(Frames(() => UserManager.I.Me.Id == 82, out log), log);
+		Assert.Equal(82, SaveData.I.UserID);
+		Assert.Equal("uh82", SaveData.I.user_hash);
+	}
+}

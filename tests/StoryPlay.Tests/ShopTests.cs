@@ -1,0 +1,69 @@
+using UnityEngine;
+using Xunit;
+
+// Issue 8, shop: the top, avatar, item and stamp lists and a buy with diamonds go through the server stand-in to
+// ShopManager and the player's User.
+[Collection("GameServer")]
+public class ShopTests
+{
+	readonly GameServerHost server;
+
+	public ShopTests(GameServerHost server) {
+		this.server = server;
+		SceneRun.UseServer(server);
+	}
+
+	// The "user" block every answer may carry (UserManager.SetUser and UserStatusManager.SetUserStatus read all of it).
+	static string User(int jewel) {
+		string json = "\"user\":{\"reg_step\":5,\"jewel_count\":" + jewel;
+		foreach (string key in ("appli_point loveness total_loveness charm max_charm room_charm max_room_charm gacha_point avatar_item_count avatar_item_count_max"
+			+ " avatar_room_item_count avatar_room_item_count_max mate_count mate_count_max jewel_paid_count jewel_free_count ticket_count charge_ticket_count vitality rest_heal_stamina_time").Split(' ')) {
+			json += ",\"" + key + "\":0";
+		}
+		return json + "}";
+	}
+
+	[Fact]
+	public void ListsAndADiamondBuyReachTheShop() {
+		server.Respond("/item/self/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_data\":[],\"item_data\":[]}]," + User(50) + "}");
+		server.Respond("/story/route/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"route_num\":0,\"route_data\":[]}]}");
+		server.Respond("/shop/top/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"pickup\":{\"m_item_id\":0,\"item_category_type\":0,\"m_avatar_item_id\":0,"
+			+ "\"m_avatar_room_item_id\":0,\"m_stamp_series_id\":0,\"name\":\"dress\",\"image_file_name\":\"\",\"buy_limit_count\":0,\"solicitation_text\":\"\",\"product_id\":\"\","
+			+ "\"price\":{}},\"ranking_item\":[],\"banner\":[]}}]}");
+		server.Respond("/shop/avatar/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"mission_avatar_list\":[],\"dress_avatar_list\":[{\"NAME\":\"skirt\"}],"
+			+ "\"beauty_avatar_list\":[],\"house_avatar_list\":[]}}]}");
+		server.Respond("/shop/item/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"ticket_item_list\":[{\"m_shop_id\":4,\"item_category_type\":2,\"name\":\"pass\","
+			+ "\"price\":{\"diamond_price\":30}}],\"set_item_list\":[],\"closet_item_list\":[],\"warehouse_item_list\":[]},\"closet_dia_use\":{},\"house_dia_use\":{}}]}");
+		server.Respond("/shop/stamp/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_list\":[{\"name\":\"cats\",\"stamps\":[]}]}]}");
+		server.Respond("/shop/item/buy", "{\"status\":0,\"data\":[{\"result\":0}]," + User(20) + "}");
+		Shop shop = null;
+		int step = 0;
+		string log;
+		bool done = SceneRun.Until(() => {
+			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			GameObject popup = new GameObject("Shop");
+			shop = popup.AddComponent<Shop>();
+			GameObject blocker = new GameObject("ShopColliderPanel");
+			blocker.AddComponent<UIPanel>();
+			blocker.transform.parent = popup.transform;
+			GameObject collider = new GameObject("ShopCollider");
+			collider.AddComponent<BoxCollider>();
+			collider.AddComponent<UIWidget>();
+			collider.transform.parent = blocker.transform;
+			shop.shopBlocker = popup.AddComponent<ShopBlocker>();
+			new GameObject("Scene").AddComponent<SceneController>();
+		}, () => {
+			if (step == 0 && UserManager.I.Me.Jewel == 50) {
+				step = 1;
+				foreach (EShopCategory category in new[] { EShopCategory.Top, EShopCategory.Avatar, EShopCategory.Item, EShopCategory.Stamp }) { shop.StartItemLoading(category); }
+			} else if (step == 1 && ShopManager.I.PickUpItem.name == "dress" && ShopManager.I.DressAvatarCount == 1 && ShopManager.I.TicketCount == 1 && ShopManager.I.StampListCount == 1) {
+				step = 2;
+				shop.OnBuyBtnDelegate(ShopManager.I.TicketItems[0], EShopBuyType.Dia);
+			}
+			return step == 2 && UserManager.I.Me.Jewel == 20;
+		}, out log);
+		Assert.True(done, "step " + step + "\n" + log);
+		Assert.Equal("skirt", ShopManager.I.DressAvatarItems[0].NAME);
+		Assert.Equal("cats", ShopManager.I.StampDataList[0].name);
+	}
+}
