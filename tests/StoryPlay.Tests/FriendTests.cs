@@ -30,10 +30,10 @@ public class FriendTests
 	}
 
 	// The Friend scene's controller; `units` adds the panels the run needs.
-	static FriendController Scene(System.Action<GameObject> units) {
+	static FriendController Scene(System.Action units) {
 		Child<Camera>(new GameObject("UI Root"), "Camera");
 		GameObject scene = new GameObject("FriendController");
-		units(scene);
+		units();
 		FriendController friends = scene.AddComponent<FriendController>();
 		friends.panels = new GameObject("Panels");
 		friends.tabs = scene.AddComponent<FriendTabController>();
@@ -59,7 +59,7 @@ public class FriendTests
 		// The lists, the count and the invite code come with the scene's first request; then a search by ID.
 		SearchPanelUnit search = null;
 		bool searched = false;
-		bool done = SceneRun.Until(() => Scene(scene => {
+		bool done = SceneRun.Until(() => Scene(() => {
 			new GameObject("Friends").AddComponent<FriendsPanelUnit>();
 			new GameObject("Requests").AddComponent<RequestPanelUnit>();
 			new GameObject("Waiting").AddComponent<WaitingPanelUnit>();
@@ -91,7 +91,7 @@ public class FriendTests
 		// The waiting panel draws its rows; accepting one moves it to the friends, denying the other drops it.
 		WaitingPanelUnit waiting = null;
 		int step = 0;
-		done = SceneRun.Until(() => Scene(scene => {
+		done = SceneRun.Until(() => Scene(() => {
 			waiting = new GameObject("Waiting").AddComponent<WaitingPanelUnit>();
 			GameObject pager = new GameObject("Pager");
 			Child<UILabel>(pager, "Label");
@@ -109,7 +109,7 @@ public class FriendTests
 			if (step == 0 && rows.Find("ID_3") && rows.Find("ID_4")) {
 				step = 1;
 				waiting.onAcceptRequest(rows.Find("ID_3").gameObject);
-				waiting.acceptRequest();
+				waiting.acceptRequest(); // what the confirmation's Yes calls
 			} else if (step == 1 && FriendDataManager.findByID(FriendDataManager.I.friendList, 3) != null) {
 				step = 2;
 				waiting.onRefuseRequest(rows.Find("ID_4").gameObject);

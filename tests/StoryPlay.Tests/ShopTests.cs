@@ -1,8 +1,9 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, shop: the top, avatar, item and stamp lists and a buy with diamonds go through the server stand-in to
-// ShopManager and the player's User.
+// Issue 8, shop: the top, avatar, item, stamp and diamond lists and a buy with diamonds go through the server stand-in
+// to ShopManager and the player's User; a diamond purchase the billing stand-in answers unpaid is not bought.
 [Collection("GameServer")]
 public class ShopTests
 {
@@ -11,6 +12,12 @@ public class ShopTests
 	public ShopTests(GameServerHost server) {
 		this.server = server;
 		SceneRun.UseServer(server);
+		// The script popup's serialized values (its prefab file holds the objects and components only): the billing
+		// reports an unpaid purchase through it.
+		GameObject popup = (GameObject)Resources.Load("ScriptPopup");
+		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
+		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
+		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
 	}
 
 	// The "user" block every answer may carry (UserManager.SetUser and UserStatusManager.SetUserStatus read all of it).
@@ -24,7 +31,7 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void ListsAndADiamondBuyReachTheShop() {
+	public void ListsAndADiamondBuyReachTheShopAndAnUnpaidPurchaseIsNotBought() {
 		server.Respond("/item/self/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_data\":[],\"item_data\":[]}]," + User(50) + "}");
 		server.Respond("/story/route/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"route_num\":0,\"route_data\":[]}]}");
 		server.Respond("/shop/top/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"pickup\":{\"m_item_id\":0,\"item_category_type\":0,\"m_avatar_item_id\":0,"
@@ -35,6 +42,10 @@ public class ShopTests
 		server.Respond("/shop/item/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"ticket_item_list\":[{\"m_shop_id\":4,\"item_category_type\":2,\"name\":\"pass\","
 			+ "\"price\":{\"diamond_price\":30}}],\"set_item_list\":[],\"closet_item_list\":[],\"warehouse_item_list\":[]},\"closet_dia_use\":{},\"house_dia_use\":{}}]}");
 		server.Respond("/shop/stamp/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_list\":[{\"name\":\"cats\",\"stamps\":[]}]}]}");
+		server.Respond("/shop/payment/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"diamond_item_list\":[{\"m_shop_id\":8,\"item_category_type\":1,"
+			+ "\"product_id\":\"dia_100\",\"price\":{\"platform_price\":120}}]}}]}");
+		server.Respond("/solbenex/billing/purchase", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"status\":0,\"orderId\":\"o1\",\"productId\":\"dia_100\","
+			+ "\"price\":\"120\",\"currency\":\"JPY\",\"location\":\"JP\",\"cpId\":\"\"}}]}");
 		server.Respond("/shop/item/buy", "{\"status\":0,\"data\":[{\"result\":0}]," + User(20) + "}");
 		Shop shop = null;
 		int step = 0;
@@ -52,18 +63,36 @@ public class ShopTests
 			collider.transform.parent = blocker.transform;
 			shop.shopBlocker = popup.AddComponent<ShopBlocker>();
 			new GameObject("Scene").AddComponent<SceneController>();
+			// What the sign-in sets up for the billing: the SDK bridge with its purchase listener.
+			GameObject sdk = new GameObject(LGUnity.LGUnityBehavior.gGameObjectName);
+			sdk.AddComponent<SOLBENEXListener>();
+			LGUnity.LGUnityBehavior bridge = sdk.AddComponent<LGUnity.LGUnityBehavior>();
+			bridge.onInAppBillingResult = SOLBENEXListener.onInAppBillingResult;
+			SOLBENEXDataManager.I.SetLGUnityBehavior(bridge);
+			SOLBENEXBilling.I.Init();
 		}, () => {
 			if (step == 0 && UserManager.I.Me.Jewel == 50) {
 				step = 1;
-				foreach (EShopCategory category in new[] { EShopCategory.Top, EShopCategory.Avatar, EShopCategory.Item, EShopCategory.Stamp }) { shop.StartItemLoading(category); }
-			} else if (step == 1 && ShopManager.I.PickUpItem.name == "dress" && ShopManager.I.DressAvatarCount == 1 && ShopManager.I.TicketCount == 1 && ShopManager.I.StampListCount == 1) {
+				foreach (EShopCategory category in new[] { EShopCategory.Top, EShopCategory.Avatar, EShopCategory.Item, EShopCategory.Stamp, EShopCategory.Dia }) { shop.StartItemLoading(category); }
+			} else if (step == 1 && ShopManager.I.PickUpItem.name == "dress" && ShopManager.I.DressAvatarCount == 1 && ShopManager.I.TicketCount == 1 && ShopManager.I.StampListCount == 1
+					&& ShopManager.I.DiaItemCount == 1) {
 				step = 2;
 				shop.OnBuyBtnDelegate(ShopManager.I.TicketItems[0], EShopBuyType.Dia);
+			} else if (step == 2 && UserManager.I.Me.Jewel == 20) {
+				// Buying diamonds, from the order the billing issues (PurchaseStart's own first step, the SDK loading UI,
+				// needs prefabs the engine stand-in lacks): the billing stand-in answers the store purchase unpaid.
+				step = 3;
+				Dictionary<string, object> order = new Dictionary<string, object> { { "productId", ShopManager.I.DiaItems[0].ItemData.ProductCode } };
+				new GameObject("SOLBENEXApiRequest").AddComponent<SOLBENEXApiRequest>().RequestStart(SOLBENEXConfig.SERVERAPI_PURCHASE, order, SOLBENEXBilling.I.IssueOrderIdEnd);
 			}
-			return step == 2 && UserManager.I.Me.Jewel == 20;
+			return step == 3 && GameObject.Find("SOLBENEXBillingErrorPopup") != null;
 		}, out log);
 		Assert.True(done, "step " + step + "\n" + log);
 		Assert.Equal("skirt", ShopManager.I.DressAvatarItems[0].NAME);
 		Assert.Equal("cats", ShopManager.I.StampDataList[0].name);
+		// The store's answer was taken as cancelled: its message is up and no diamonds were added.
+		UILabel message = GameObject.Find("SOLBENEXBillingErrorPopup").transform.Find("ScriptPopupPanel/BodyLabel").GetComponent<UILabel>();
+		Assert.Equal(SOLBENEXConfig.BILLING_API_ERROR_POP_MSG_DO_IN_APP_PURCHASE_CANCEL, message.text);
+		Assert.Equal(20, UserManager.I.Me.Jewel);
 	}
 }
