@@ -291,7 +291,7 @@ public class ApiRequest
 		public IEnumerator WaitOtherRequest()
 		{
 			DateTime limit = DateTime.UtcNow.AddSeconds( TIMEOUT );
-			while ( ApiRequest.waitingRequests.Any( r => r != this.owner ) && DateTime.UtcNow < limit )
+			while ( ApiRequest.waitingRequests.Any( r => r.Key != this.owner && !r.Value.isDone ) && DateTime.UtcNow < limit )
 			{
 				yield return null;
 			}
@@ -384,8 +384,8 @@ public class ApiRequest
 		public JsonData Current { get; private set; }
 	}
 
-	/** 応答待ちのリクエスト */
-	private static readonly List<ApiRequest> waitingRequests = new List<ApiRequest>();
+	/** 応答待ちのリクエストと通信中のWWW(シーンが破棄されて残った分も通信が終われば待たない) */
+	private static readonly Dictionary<ApiRequest, WWW> waitingRequests = new Dictionary<ApiRequest, WWW>();
 
 	/** 応答成功時の処理(リクエストID別) */
 	private Dictionary<int, Action<Response>> successActions = new Dictionary<int, Action<Response>>();
@@ -551,9 +551,8 @@ public class ApiRequest
 			string error;
 
 			WWW www = null;
-			waitingRequests.Add( this );
 			IEnumerator it = RequestExtension.WithTimoutAndTries(
-				() => { return www = new WWW( url, postData, cryptedHeader ); },
+				() => { return waitingRequests[this] = www = new WWW( url, postData, cryptedHeader ); },
 				TIMEOUT,
 				TRIES
 			);

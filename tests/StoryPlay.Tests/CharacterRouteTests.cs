@@ -56,7 +56,7 @@ public class CharacterRouteTests
 		typeof(CharacterSelectDetailController).GetMethod("CharacterSelectPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, new object[] { ScriptPopupButton.Yes });
 		typeof(CharacterSelectDetailController).GetMethod("SelectPopupEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, null);
 		// The answer to set_active switches the route's voices: the other route's file goes.
-		Assert.True(Frames(() => !File.Exists(voices + "route_1.acb")));
+		Assert.True(Frames(() => !File.Exists(voices + "route_1.acb") && detail.enabled));
 		Assert.True(File.Exists(voices + "route_7.acb"));
 
 		server.Respond("/story/play/get_info", "{\"status\":0,\"data\":[{\"result\":0,\"act_u_game\":{\"story_game_score\":40,\"m_route_id\":7},\"route_num\":1,"
