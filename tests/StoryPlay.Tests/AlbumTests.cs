@@ -46,14 +46,18 @@ public class AlbumTests
 		server.Respond("/album/live2d/get_list", Album("m_live2d_album_id", "\"script_file_name\":\"l.txt\""));
 		server.Respond("/album/story/get_list", Album("m_story_album_id", "\"story_file_name\":\"s.txt\",\"new_flag\":1"));
 		server.Respond("/album/story/open", "{\"status\":0,\"data\":[{\"result\":0}]}");
+		// The list each album type asks for (AlbumType order).
+		Func<object>[] lists = { () => AlbumDataManager.I.illustDataList, () => AlbumDataManager.I.voiceDataList, () => AlbumDataManager.I.live2DDataList };
+		AlbumDataManager.I.illustDataList = null;
+		AlbumDataManager.I.voiceDataList = null;
+		AlbumDataManager.I.live2DDataList = null;
 		string log;
 		foreach (AlbumCharSelectController.AlbumType type in Enum.GetValues(typeof(AlbumCharSelectController.AlbumType))) {
 			AlbumCharSelectController.albumType = type;
-			AlbumCharSelectController select = null;
 			bool done = SceneRun.Until(() => {
 				new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 				GameObject scene = new GameObject("Scene");
-				select = scene.AddComponent<AlbumCharSelectController>();
+				AlbumCharSelectController select = scene.AddComponent<AlbumCharSelectController>();
 				select.tab_A = Add<UIButton>(scene, "A").gameObject;
 				select.tab_B = Add<UIButton>(scene, "B").gameObject;
 				select.tab_C = Add<UIButton>(scene, "C").gameObject;
@@ -62,8 +66,7 @@ public class AlbumTests
 				Add<Transform>(select.selectIcons.gameObject, "Grid/000");
 				select.mainAnimation = Clip(scene, "Main");
 				select.titleLabel = Add<UILabel>(scene, "Title");
-			}, () => select.enabled && CharacterDataManager.I.Datas != null && (type == AlbumCharSelectController.AlbumType.Illustration ? AlbumDataManager.I.illustDataList
-				: type == AlbumCharSelectController.AlbumType.Voice ? (System.Collections.IList)AlbumDataManager.I.voiceDataList : AlbumDataManager.I.live2DDataList) != null, out log);
+			}, () => lists[(int)type]() != null, out log);
 			Assert.True(done, type + ": " + log);
 		}
 		Assert.Equal("i.png", AlbumDataManager.I.getCharIllust(1, 1).Single().filename);

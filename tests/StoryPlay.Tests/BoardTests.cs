@@ -82,7 +82,7 @@ public class BoardTests
 	}
 
 	[Fact]
-	public void BoardShowsPostsAndDeletesMessages() {
+	public void BoardListsPostsDeletesAndBuysStamps() {
 		server.Respond("/user/bbs/get_message", "{\"status\":0,\"data\":[{\"result\":0,\"messages\":[{\"writer_sns_id\":5,\"u_bbs_message_id\":2,\"message\":\"hello\",\"first_name\":\"ai\",\"unixtime\":1,\"avatar_url\":\"\",\"m_stamp_id\":0}]}]}");
 		server.Respond("/item/self/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_data\":[],\"item_data\":[]}]}");
 		server.Respond("/shop/stamp/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_list\":[{\"m_stamp_series_id\":3,\"sale_flag\":1,\"stamps\":[{\"m_stamp_id\":31,\"stamp_file_name\":\"s31.png\"}]}]}]}");
