@@ -15,24 +15,6 @@ public class AlbumTests
 		SceneRun.UseServer(server);
 	}
 
-	// A child object at `path` under `parent` (made along the way), with component T.
-	static T Add<T>(GameObject parent, string path) where T : Component {
-		Transform at = parent.transform;
-		foreach (string name in path.Split('/')) {
-			Transform next = at.Find(name);
-			if (next == null) { next = new GameObject(name).transform; next.parent = at; }
-			at = next;
-		}
-		return at.gameObject.GetComponent<T>() ?? at.gameObject.AddComponent<T>();
-	}
-
-	static Animation Clip(GameObject parent, string name) {
-		Animation animation = Add<Animation>(parent, "Animation");
-		animation.AddClip(new AnimationClip(), name);
-		animation.clip = animation.GetClip(name);
-		return animation;
-	}
-
 	static string Album(string key, string extra) {
 		return "{\"status\":0,\"data\":[{\"result\":0,\"album_data\":[{\"title\":\"t\",\"m_chara_id\":1,\"category_type\":1,\"lock_flag\":0,"
 			+ "\"" + key + "\":5," + extra + "}]}]}";
@@ -58,14 +40,14 @@ public class AlbumTests
 				new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 				GameObject scene = new GameObject("Scene");
 				AlbumCharSelectController select = scene.AddComponent<AlbumCharSelectController>();
-				select.tab_A = Add<UIButton>(scene, "A").gameObject;
-				select.tab_B = Add<UIButton>(scene, "B").gameObject;
-				select.tab_C = Add<UIButton>(scene, "C").gameObject;
+				select.tab_A = SceneRun.Add<UIButton>(scene, "A").gameObject;
+				select.tab_B = SceneRun.Add<UIButton>(scene, "B").gameObject;
+				select.tab_C = SceneRun.Add<UIButton>(scene, "C").gameObject;
 				foreach (GameObject tab in new[] { select.tab_A, select.tab_B, select.tab_C }) { tab.AddComponent<UISprite>(); }
-				select.selectIcons = Add<AlbumCharaSelectIcons>(scene, "Icons");
-				Add<Transform>(select.selectIcons.gameObject, "Grid/000");
-				select.mainAnimation = Clip(scene, "Main");
-				select.titleLabel = Add<UILabel>(scene, "Title");
+				select.selectIcons = SceneRun.Add<AlbumCharaSelectIcons>(scene, "Icons");
+				SceneRun.Add<Transform>(select.selectIcons.gameObject, "Grid/000");
+				select.mainAnimation = SceneRun.Clip(scene, "Animation", "Main");
+				select.titleLabel = SceneRun.Add<UILabel>(scene, "Title");
 			}, () => lists[(int)type]() != null, out log);
 			Assert.True(done, type + ": " + log);
 		}
@@ -81,25 +63,20 @@ public class AlbumTests
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 			GameObject scene = new GameObject("Scene");
 			theatre = scene.AddComponent<AlbumTheatreMainController>();
-			theatre.character = Add<AlbumCharaSelectBig>(scene, "Character").gameObject;
-			theatre.common = Add<Transform>(scene, "Common").gameObject;
-			theatre.selectPanelNormal = (panel = Add<AlbumSelectPanel>(scene, "Normal")).gameObject;
-			theatre.selectPanelEvent = Add<AlbumSelectPanel>(scene, "Event").gameObject;
-			theatre.eventBanner = Add<UITexture>(scene, "Banner").gameObject;
-			theatre.NextArrow = Add<Transform>(scene, "Next").gameObject;
-			theatre.PrevArrow = Add<Transform>(scene, "Prev").gameObject;
-			theatre.mainAnimation = Clip(scene, "AlbumEventMain_Main");
+			theatre.character = SceneRun.Add<AlbumCharaSelectBig>(scene, "Character").gameObject;
+			theatre.common = SceneRun.Add<Transform>(scene, "Common").gameObject;
+			theatre.selectPanelNormal = (panel = SceneRun.Add<AlbumSelectPanel>(scene, "Normal")).gameObject;
+			theatre.selectPanelEvent = SceneRun.Add<AlbumSelectPanel>(scene, "Event").gameObject;
+			theatre.eventBanner = SceneRun.Add<UITexture>(scene, "Banner").gameObject;
+			theatre.NextArrow = SceneRun.Add<Transform>(scene, "Next").gameObject;
+			theatre.PrevArrow = SceneRun.Add<Transform>(scene, "Prev").gameObject;
+			theatre.mainAnimation = SceneRun.Clip(scene, "Animation", "AlbumEventMain_Main");
 		}, () => theatre.enabled && panel.buttons != null, out log);
 		Assert.True(panel.buttons != null && panel.buttons.Length == 1 && panel.buttons[0].id == 5 && panel.buttons[0].isNew, log);
 
 		theatre.onTheaterStart(0, false, 5);
-		Assert.True(Frames(() => PlayerLoop.sceneRequests.Contains("StoryLoad")));
+		Assert.True(SceneRun.Frames(() => PlayerLoop.sceneRequests.Contains("StoryLoad")));
 		Assert.Equal("s.txt", StoryLoadHandler.forceStoryData["scenario_id"]);
 		Assert.Equal("AlbumTheaterMain", StoryLoadHandler.forceStoryData["return_view_name"]);
-	}
-
-	static bool Frames(Func<bool> done) {
-		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
-		return done();
 	}
 }

@@ -15,24 +15,6 @@ public class BattleTests
 		SceneRun.UseServer(server);
 	}
 
-	// A child object at `path` under `parent` (made along the way), with component T.
-	static T Add<T>(GameObject parent, string path) where T : Component {
-		Transform at = parent.transform;
-		foreach (string name in path.Split('/')) {
-			Transform next = at.Find(name);
-			if (next == null) { next = new GameObject(name).transform; next.parent = at; }
-			at = next;
-		}
-		return at.gameObject.GetComponent<T>() ?? at.gameObject.AddComponent<T>();
-	}
-
-	static Animation Clip(GameObject parent, string name) {
-		Animation animation = Add<Animation>(parent, name);
-		animation.AddClip(new AnimationClip(), name);
-		animation.clip = animation.GetClip(name);
-		return animation;
-	}
-
 	static string Data(string json) { return "{\"status\":0,\"data\":[{\"result\":0," + json + "}]}"; }
 
 	[Fact]
@@ -48,14 +30,14 @@ public class BattleTests
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 			GameObject scene = new GameObject("Scene");
 			top = scene.AddComponent<BattleTopController>();
-			top.mainAnimation = Clip(scene, "Main");
-			top.selectFriendPopup = Add<Transform>(scene, "Friend");
+			top.mainAnimation = SceneRun.Clip(scene, "Main", "Main");
+			top.selectFriendPopup = SceneRun.Add<Transform>(scene, "Friend");
 			GameObject rival = new GameObject("Rival");
-			Add<UIPanel>(rival, "ScrollPanel").gameObject.AddComponent<UIScrollView>();
-			Add<UIGrid>(rival, "ScrollPanel/Grid");
-			Add<UIWidget>(rival, "ScrollPanel/Grid/BackToTopButton/Label");
-			Add<UIWidget>(rival, "ScrollPanel/Grid/BackToTopButton");
-			Add<RivalEntry>(rival, "ScrollPanel/Grid/RivalEntry").icon = Add<UITexture>(rival, "ScrollPanel/Grid/RivalEntry/Icon").gameObject.AddComponent<AvatarIconController>();
+			SceneRun.Add<UIPanel>(rival, "ScrollPanel").gameObject.AddComponent<UIScrollView>();
+			SceneRun.Add<UIGrid>(rival, "ScrollPanel/Grid");
+			SceneRun.Add<UIWidget>(rival, "ScrollPanel/Grid/BackToTopButton/Label");
+			SceneRun.Add<UIWidget>(rival, "ScrollPanel/Grid/BackToTopButton");
+			SceneRun.Add<RivalEntry>(rival, "ScrollPanel/Grid/RivalEntry").icon = SceneRun.Add<UITexture>(rival, "ScrollPanel/Grid/RivalEntry/Icon").gameObject.AddComponent<AvatarIconController>();
 			rival.AddComponent<RivalPopupUnit>();
 			top.selectRivalPopup = rival.transform;
 			new GameObject("Boyfriend").AddComponent<BoyfriendController>();
@@ -82,9 +64,9 @@ public class BattleTests
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 			GameObject scene = new GameObject("Scene");
 			BattleResultController result = scene.AddComponent<BattleResultController>();
-			result.battleResultAnimation = Clip(scene, "Result");
-			result.greatSuccessStart = Clip(scene, "Great");
-			result.itemGetPopup = Add<Transform>(scene, "Popup").gameObject;
+			result.battleResultAnimation = SceneRun.Clip(scene, "Result", "Result");
+			result.greatSuccessStart = SceneRun.Clip(scene, "Great", "Great");
+			result.itemGetPopup = SceneRun.Add<Transform>(scene, "Popup").gameObject;
 		}, () => BattleDataManager.I.Data.isSet, out log), log);
 		Assert.Equal("lesson_end", BattleDataManager.I.Data.script_file_name);
 	}

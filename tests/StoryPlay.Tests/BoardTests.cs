@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -69,12 +67,6 @@ public class BoardTests
 		return popup;
 	}
 
-	// Runs frames of the loaded scene until `done` holds.
-	static bool Frames(Func<bool> done) {
-		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
-		return done();
-	}
-
 	static string Texts(BoardController board) {
 		string texts = "";
 		foreach (Transform row in board.messageGrid.transform) { texts += row.Find("Balloon/Message").GetComponent<UILabel>().text + ";"; }
@@ -103,7 +95,7 @@ public class BoardTests
 			board.messageInput = new GameObject("Input").AddComponent<UIInput>();
 			board.selfMessage = Row();
 			board.friendMessage = Row();
-			typeof(BoardController).GetField("SaleIcon", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(board, sale);
+			SceneRun.Set(board, "SaleIcon", sale);
 			buy = StampShop();
 		}, () => board.enabled && board.messageGrid.transform.childCount == 1, out log);
 		Assert.True(Texts(board) == "hello;", log);
@@ -115,16 +107,16 @@ public class BoardTests
 		server.Respond("/item/self/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_data\":[{\"m_stamp_id\":31,\"name\":\"n\",\"details\":\"d\",\"stamp_file_name\":\"s31.png\",\"reg_date\":0,\"stamp_date\":0}],\"item_data\":[]}]}");
 		buy.onStampSelected(buy.grid.GetChild(0).gameObject);
 		buy.onConfirmBuy();
-		Assert.True(Frames(() => UserItemsManager.I.stamps.Count == 1 && !buy.stampBuyPopup.targetPanel.gameObject.activeSelf));
+		Assert.True(SceneRun.Frames(() => UserItemsManager.I.stamps.Count == 1 && !buy.stampBuyPopup.targetPanel.gameObject.activeSelf));
 
 		board.messageInput.value = "hi";
 		board.onSendPopup(ScriptPopupButton.Yes);
-		Frames(() => board.enabled && board.messageGrid.transform.childCount >= 2);
+		SceneRun.Frames(() => board.enabled && board.messageGrid.transform.childCount >= 2);
 		Assert.Equal("hello;hi;", Texts(board));
 
 		board.OnDeleteMessage(7, SaveData.I.UserID, 0, board.messageGrid.transform.GetChild(1).gameObject);
 		board.onDeletePopup(ScriptPopupButton.Yes);
-		Frames(() => board.enabled && board.messageGrid.transform.childCount == 1);
+		SceneRun.Frames(() => board.enabled && board.messageGrid.transform.childCount == 1);
 		Assert.Equal("hello;", Texts(board));
 	}
 }

@@ -16,11 +16,6 @@ public class CharacterRouteTests
 		SceneRun.UseServer(server);
 	}
 
-	static bool Frames(Func<bool> done) {
-		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
-		return done();
-	}
-
 	static void Scene(Action<GameObject> build) {
 		new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 		build(new GameObject("Scene"));
@@ -56,7 +51,7 @@ public class CharacterRouteTests
 		typeof(CharacterSelectDetailController).GetMethod("CharacterSelectPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, new object[] { ScriptPopupButton.Yes });
 		typeof(CharacterSelectDetailController).GetMethod("SelectPopupEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(detail, null);
 		// The answer to set_active switches the route's voices: the other route's file goes.
-		Assert.True(Frames(() => !File.Exists(voices + "route_1.acb") && detail.enabled));
+		Assert.True(SceneRun.Frames(() => !File.Exists(voices + "route_1.acb") && detail.enabled));
 		Assert.True(File.Exists(voices + "route_7.acb"));
 
 		server.Respond("/story/play/get_info", "{\"status\":0,\"data\":[{\"result\":0,\"act_u_game\":{\"story_game_score\":40,\"m_route_id\":7},\"route_num\":1,"

@@ -13,19 +13,6 @@ public class DataTransferTests
 		SceneRun.UseServer(server);
 	}
 
-	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
-
-	// Runs more frames of the loaded scene until `done` holds; `log` gets the warnings and errors meanwhile.
-	static bool Frames(Func<bool> done, out string log) {
-		string seen = "";
-		Application.LogCallback keep = (message, trace, type) => { if (type != LogType.Log) { seen += type + ": " + message + "\n"; } };
-		Application.logMessageReceived += keep;
-		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
-		Application.logMessageReceived -= keep;
-		log = seen;
-		return done();
-	}
-
 	[Fact]
 	public void ThePasswordIsSetAndTheUserImported() {
 		server.Respond("/user/sign/get_user_info", "{\"status\":0,\"data\":[{\"result\":0,\"invite_code\":4711,\"has_password\":0}]}");
@@ -42,16 +29,16 @@ public class DataTransferTests
 			GameObject popup = new GameObject("DataImportConfirm");
 			popup.SetActive(false);
 			confirm = popup.AddComponent<DataImportConfirmPopup>();
-			confirm.thumbNail = Make<UITexture>("Thumb");
-			confirm.iconTexture = Make<UITexture>("Icon");
-			confirm.iconLoader = Make<CharacterIconLoader>("IconLoader");
-			confirm.labels = new[] { Make<UILabel>("Name"), Make<UILabel>("Coin"), Make<UILabel>("Dia") };
+			confirm.thumbNail = SceneRun.Make<UITexture>("Thumb");
+			confirm.iconTexture = SceneRun.Make<UITexture>("Icon");
+			confirm.iconLoader = SceneRun.Make<CharacterIconLoader>("IconLoader");
+			confirm.labels = new[] { SceneRun.Make<UILabel>("Name"), SceneRun.Make<UILabel>("Coin"), SceneRun.Make<UILabel>("Dia") };
 			popup.SetActive(true);
-			scene = Make<DataTransferController>("Scene");
-			scene.panels = new[] { Make<UIPanel>("Save"), Make<UIPanel>("Transfer") };
-			scene.password = new[] { Make<UIInput>("Password0"), Make<UIInput>("Password1") };
-			scene.transferID = new[] { Make<UIInput>("Id0"), Make<UIInput>("Id1") };
-			scene.title = Make<UILabel>("Title");
+			scene = SceneRun.Make<DataTransferController>("Scene");
+			scene.panels = new[] { SceneRun.Make<UIPanel>("Save"), SceneRun.Make<UIPanel>("Transfer") };
+			scene.password = new[] { SceneRun.Make<UIInput>("Password0"), SceneRun.Make<UIInput>("Password1") };
+			scene.transferID = new[] { SceneRun.Make<UIInput>("Id0"), SceneRun.Make<UIInput>("Id1") };
+			scene.title = SceneRun.Make<UILabel>("Title");
 			scene.dataImportConfirm = confirm;
 		};
 		string log;
@@ -62,7 +49,7 @@ public class DataTransferTests
 		Assert.Equal("未登録", scene.password[0].defaultText);
 		scene.password[0].value = "abc123";
 		scene.onSavePassword();
-		Assert.True(Frames(() => DataImportManager.I.PasswordApiResult, out log), log);
+		Assert.True(SceneRun.Frames(() => DataImportManager.I.PasswordApiResult, out log), log);
 
 		// Transfer mode: the ID and password find the user, and the confirmation imports it.
 		DataTransferController.type = DataTransferController.Type.DataTransfer;
@@ -70,9 +57,9 @@ public class DataTransferTests
 		scene.transferID[1].value = "4712";
 		scene.password[1].value = "pw99";
 		scene.onTransferData();
-		Assert.True(Frames(() => confirm.labels[0].text == "oka hana", out log), log);
+		Assert.True(SceneRun.Frames(() => confirm.labels[0].text == "oka hana", out log), log);
 		confirm.OnBtnOk();
-		Assert.True(Frames(() => UserManager.I.Me.Id == 82, out log), log);
+		Assert.True(SceneRun.Frames(() => UserManager.I.Me.Id == 82, out log), log);
 		Assert.Equal(82, SaveData.I.UserID);
 		Assert.Equal("uh82", SaveData.I.user_hash);
 	}

@@ -39,10 +39,6 @@ public class FestivalTests
 		return parent;
 	}
 
-	static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(target, value);
-	}
-
 	static object Get(string unit, string field) {
 		Component c = GameObject.Find(unit).GetComponent(unit);
 		return c.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
@@ -75,20 +71,20 @@ public class FestivalTests
 
 		Fes1stMyPageUnit myPage = Unit<Fes1stMyPageUnit>(typeof(Fes1stMyPageSlideMenu), typeof(Fes1stMyPageCharaMessage));
 		Fes1stMyPageSlideMenu menu = myPage.GetComponent<Fes1stMyPageSlideMenu>();
-		Set(myPage, "mypageSlideMenu", menu);
-		Set(menu, "viewMax", 99);
+		SceneRun.Set(myPage, "mypageSlideMenu", menu);
+		SceneRun.Set(menu, "viewMax", 99);
 		foreach (string badge in new[] { "notReceiveCount", "friendCount" }) {
-			Set(menu, badge + "Object", Child(myPage.transform, badge).gameObject);
-			Set(menu, badge + "Label", Child(myPage.transform, badge + "/Label", typeof(UILabel)).GetComponent<UILabel>());
+			SceneRun.Set(menu, badge + "Object", Child(myPage.transform, badge).gameObject);
+			SceneRun.Set(menu, badge + "Label", Child(myPage.transform, badge + "/Label", typeof(UILabel)).GetComponent<UILabel>());
 		}
-		Set(myPage, "mypageCharaMessage", myPage.GetComponent<Fes1stMyPageCharaMessage>());
+		SceneRun.Set(myPage, "mypageCharaMessage", myPage.GetComponent<Fes1stMyPageCharaMessage>());
 		Fes1stMyPageStatusPopupUnit status = Unit<Fes1stMyPageStatusPopupUnit>(typeof(UILabel), typeof(UITexture));
 		foreach (string label in new[] { "statusPopupRouteValueLabel", "statusPopupLoveRankLabel", "statusPopupHeartCatchRankLabel", "statusPopupRouteNameLabel", "heartShopFesPointLabel" }) {
 			GameObject child = PlayerLoop.CreatePrefab(label, typeof(UILabel));
 			child.transform.parent = status.transform;
-			Set(status, label, child.GetComponent<UILabel>());
+			SceneRun.Set(status, label, child.GetComponent<UILabel>());
 		}
-		Set(status, "playerThumbNail", status.GetComponent<UITexture>());
+		SceneRun.Set(status, "playerThumbNail", status.GetComponent<UITexture>());
 		Fes1stBattleTopUnit battle = Unit<Fes1stBattleTopUnit>();
 		foreach (string popup in new[] { "SelectFriendPopup", "SelectRivalPopup" }) {
 			Child(battle.transform, popup + "/ScrollPanel/Grid", typeof(UIGrid));
@@ -98,7 +94,7 @@ public class FestivalTests
 		battle.selectFriendPopup = battle.transform.Find("SelectFriendPopup");
 		battle.selectRivalPopup = battle.transform.Find("SelectRivalPopup");
 		Fes1stFriendUnit friends = Unit<Fes1stFriendUnit>(typeof(UILabel));
-		Set(friends, "selfID", friends.GetComponent<UILabel>());
+		SceneRun.Set(friends, "selfID", friends.GetComponent<UILabel>());
 		AttachSceneController scene = null;
 		string log;
 		bool done = SceneRun.Until(() => {

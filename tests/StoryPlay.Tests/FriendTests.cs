@@ -13,10 +13,7 @@ public class FriendTests
 		SceneRun.UseServer(server);
 		// The script popup's serialized values (its prefab file holds the objects and components only): accepting and
 		// denying ask through it first.
-		GameObject popup = (GameObject)Resources.Load("ScriptPopup");
-		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
-		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
-		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
+		SceneRun.FillScriptPopup();
 	}
 
 	static string Friend(int id, string name) {

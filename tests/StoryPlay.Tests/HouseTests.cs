@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,23 +11,6 @@ public class HouseTests
 	public HouseTests(GameServerHost server) {
 		this.server = server;
 		SceneRun.UseServer(server);
-	}
-
-	static T Make<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
-
-	static void Set(object target, string field, object value) {
-		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(target, value);
-	}
-
-	// Runs more frames of the loaded scene until `done` holds; `log` gets the warnings and errors meanwhile.
-	static bool Frames(Func<bool> done, out string log) {
-		string seen = "";
-		Application.LogCallback keep = (message, trace, type) => { if (type != LogType.Log) { seen += type + ": " + message + "\n"; } };
-		Application.logMessageReceived += keep;
-		for (DateTime end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; ) { PlayerLoop.Tick(); }
-		Application.logMessageReceived -= keep;
-		log = seen;
-		return done();
 	}
 
 	void Closets(string closets) {
@@ -82,16 +63,16 @@ public class HouseTests
 			GameObject unit = new GameObject("HouseAvatar");
 			unit.AddComponent<UIPanel>();
 			avatar = unit.AddComponent<HouseAvatarUnit>();
-			foreach (string part in new[] { "Background", "Roof", "Sf1", "Interior", "Exterior", "Others" }) { Set(avatar, part, new GameObject(part)); }
-			Make<HouseMainUI>("HouseMainUI");
+			foreach (string part in new[] { "Background", "Roof", "Sf1", "Interior", "Exterior", "Others" }) { SceneRun.Set(avatar, part, new GameObject(part)); }
+			SceneRun.Make<HouseMainUI>("HouseMainUI");
 			GameObject scene = new GameObject("Scene");
 			scene.SetActive(false);
 			house = scene.AddComponent<HouseController>();
 			house.headerPrefab = PlayerLoop.CreatePrefab("Header", typeof(Header));
 			house.footerPrefab = PlayerLoop.CreatePrefab("Footer", typeof(Footer));
 			house.fadePrefab = PlayerLoop.CreatePrefab("Fade", typeof(UIPanel));
-			Set(house, "houseAvatar", avatar);
-			Set(house, "salePopupPrefab", SalePopupPrefab());
+			SceneRun.Set(house, "houseAvatar", avatar);
+			SceneRun.Set(house, "salePopupPrefab", SalePopupPrefab());
 			scene.SetActive(true);
 		}, () => RankManager.I.HouseCount == 2 && avatar.Visible, out log);
 		Assert.True(loaded, log);
@@ -105,7 +86,7 @@ public class HouseTests
 		// Saving the room: 12 is put on, 11 taken off, and the items come back from the server.
 		Closets("{\"CLOSET_ID\":11,\"ITEM_ID\":101,\"SET_FLAG\":0,\"LAYER_ID\":60},{\"CLOSET_ID\":12,\"ITEM_ID\":102,\"SET_FLAG\":1,\"LAYER_ID\":60}");
 		house.OnClosetItemPuton(new[] { 12 }, new[] { 60 }, new[] { 0 }, new[] { 11 });
-		Assert.True(Frames(() => HouseAvatarManager.I.GetClosetItem(5, 12).SET_FLAG == 1, out log), log);
+		Assert.True(SceneRun.Frames(() => HouseAvatarManager.I.GetClosetItem(5, 12).SET_FLAG == 1, out log), log);
 		Assert.Equal(0, HouseAvatarManager.I.GetClosetItem(5, 11).SET_FLAG);
 
 		// Selling 11, the one item not set, through the house's sale popup.
@@ -114,7 +95,7 @@ public class HouseTests
 		sale.initList(SaleItemListUtility.createSaleItemList(UserStatusManager.I.GetUserStatus(5).houseAvatar.closets, HouseAvatarManager.I.GetAvatarSellRate()));
 		UnityEngine.Object.FindObjectOfType<SaleItemUI>().OnClick();
 		sale.OnConfirmResult(ScriptPopupButton.Yes);
-		Assert.True(Frames(() => UserStatusManager.I.GetUserStatus(5).houseAvatar.closets.Count == 1, out log), log);
+		Assert.True(SceneRun.Frames(() => UserStatusManager.I.GetUserStatus(5).houseAvatar.closets.Count == 1, out log), log);
 		Assert.Null(HouseAvatarManager.I.GetClosetItem(5, 11));
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -24,11 +23,7 @@ public class RoundTripTests
 		this.server = server;
 		PlayerLoop.Reset();
 		SceneRun.UseServer(server);
-		// The script popup's serialized values (its prefab file holds the objects and components only).
-		GameObject popup = (GameObject)Resources.Load("ScriptPopup");
-		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
-		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
-		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
+		SceneRun.FillScriptPopup();
 	}
 
 	void Respond(string path, string data) {
@@ -49,10 +44,6 @@ public class RoundTripTests
 		return found;
 	}
 
-	static void SetField(object target, string name, object value) {
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
 	[Fact]
 	public void SignInCreatesANewPlayerThenLogsTheReturningOneIn() {
 		PlayerPrefs.DeleteAll();
@@ -65,7 +56,7 @@ public class RoundTripTests
 		// The login scene as built: AttachSceneController with the login unit's prefab (its UI under "Panel"), which holds the restarter's prefab.
 		GameObject unit = PlayerLoop.CreatePrefab("SOLBENEXLoginUnit", typeof(SOLBENEXLoginUnit));
 		PlayerLoop.CreatePrefab("Panel", typeof(UIPanel)).transform.SetParent(unit.transform, false);
-		SetField(unit.GetComponent<SOLBENEXLoginUnit>(), "SOLBENEXRestarter", PlayerLoop.CreatePrefab("SOLBENEXRestarter", typeof(SOLBENEXRestarter)));
+		SceneRun.Set(unit.GetComponent<SOLBENEXLoginUnit>(), "SOLBENEXRestarter", PlayerLoop.CreatePrefab("SOLBENEXRestarter", typeof(SOLBENEXRestarter)));
 		PlayerLoop.AddScene("SOLBENEXLogin", () => {
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
 			GameObject scene = new GameObject("SOLBENEXLogin");
@@ -77,7 +68,7 @@ public class RoundTripTests
 		Application.LoadLevel("SOLBENEXLogin");
 		RunUntil(() => UnityEngine.Object.FindObjectOfType<SOLBENEXRestarter>());
 		// The restarter checks the verify answer against its txid: seeded, it sends the txids the answers carry.
-		SetField(UnityEngine.Object.FindObjectOfType<SOLBENEXRestarter>(), "random", new System.Random(7));
+		SceneRun.Set(UnityEngine.Object.FindObjectOfType<SOLBENEXRestarter>(), "random", new System.Random(7));
 		RunUntil(() => PlayerLoop.sceneRequests.Contains("Top"));
 		Assert.Equal("created", UserManager.I.LoginHash);
 		Assert.Equal(1001, SaveData.I.UserID);
