@@ -1,4 +1,4 @@
-// Stand-in for the LINE game SDK's bridge (LGUnityBehavior); plain: signs in one test user with no friends, and every purchase comes back cancelled (not paid).
+// Stand-in for the LINE game SDK's bridge (LGUnityBehavior); plain: signs in one test user with no friends, lists the products asked for, and every purchase comes back cancelled (not paid).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -63,7 +63,11 @@ namespace LGUnity
 					rst = new Dictionary<string, object> { { "total", "0" }, { "userList", new List<object>() } };
 					break;
 				case "getProductsInfo":
-					rst = new List<object>();
+					// The store knows every product the game asks for, by its id alone (no price or currency).
+					var products = new List<object>();
+					foreach (LitJson.JsonData productId in LitJson.JsonMapper.ToObject(model.request)["productIds"])
+						products.Add(new Dictionary<string, object> { { "productId", productId.ToString() } });
+					rst = products;
 					break;
 				case "doInAppPurchase":
 					command = (int)LGUnityCommand.LGUNITY_LISTENER_COMMAND_BILLING;

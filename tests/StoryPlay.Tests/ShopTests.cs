@@ -1,9 +1,10 @@
-using System.Collections.Generic;
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // Issue 8, shop: the top, avatar, item, stamp and diamond lists and a buy with diamonds go through the server stand-in
-// to ShopManager and the player's User; a diamond purchase the billing stand-in answers unpaid is not bought.
+// to ShopManager and the player's User; a diamond purchase from the shop's own entry, which the billing stand-in answers unpaid, is not bought.
 [Collection("GameServer")]
 public class ShopTests
 {
@@ -18,6 +19,13 @@ public class ShopTests
 		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
 		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
 		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
+		// The loading animation's serialized roots (likewise): the billing shows and hides it around each step.
+		LoadingIconController icon = ((GameObject)Resources.Load("LoadingIcon")).GetComponent<LoadingIconController>();
+		Transform panel = icon.transform.Find("LoadingIconPanel");
+		icon.decoLoadingRoot = panel.Find("DecoLoading").gameObject;
+		icon.tapIconRoot = panel.Find("TapIcon").gameObject;
+		icon.textIconRoot = panel.Find("TextIcon").gameObject;
+		icon.characterRoot = panel.Find("Character").gameObject;
 	}
 
 	// The "user" block every answer may carry (UserManager.SetUser and UserStatusManager.SetUserStatus read all of it).
@@ -44,6 +52,8 @@ public class ShopTests
 		server.Respond("/shop/stamp/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_list\":[{\"name\":\"cats\",\"stamps\":[]}]}]}");
 		server.Respond("/shop/payment/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"diamond_item_list\":[{\"m_shop_id\":8,\"item_category_type\":1,"
 			+ "\"product_id\":\"dia_100\",\"price\":{\"platform_price\":120}}]}}]}");
+		// The restarter's verify answer carries the txid its seeded random sends (set below), as the verify before an order needs.
+		server.Respond("/solbenex/verify/verify", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"statusCode\":0,\"txid\":\"" + new System.Random(7).Next(0, 100000000) + "\"}}]}");
 		server.Respond("/solbenex/billing/purchase", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"status\":0,\"orderId\":\"o1\",\"productId\":\"dia_100\","
 			+ "\"price\":\"120\",\"currency\":\"JPY\",\"location\":\"JP\",\"cpId\":\"\"}}]}");
 		server.Respond("/shop/item/buy", "{\"status\":0,\"data\":[{\"result\":0}]," + User(20) + "}");
@@ -70,6 +80,8 @@ public class ShopTests
 			bridge.onInAppBillingResult = SOLBENEXListener.onInAppBillingResult;
 			SOLBENEXDataManager.I.SetLGUnityBehavior(bridge);
 			SOLBENEXBilling.I.Init();
+			typeof(SOLBENEXRestarter).GetField("random", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(new GameObject("SOLBENEXRestarter").AddComponent<SOLBENEXRestarter>(), new System.Random(7));
 		}, () => {
 			if (step == 0 && UserManager.I.Me.Jewel == 50) {
 				step = 1;
@@ -79,13 +91,16 @@ public class ShopTests
 				step = 2;
 				shop.OnBuyBtnDelegate(ShopManager.I.TicketItems[0], EShopBuyType.Dia);
 			} else if (step == 2 && UserManager.I.Me.Jewel == 20) {
-				// Buying diamonds, from the order the billing issues (PurchaseStart's own first step, the SDK loading UI,
-				// needs prefabs the engine stand-in lacks): the billing stand-in answers the store purchase unpaid.
+				// The diamond item's store product, asked of the SDK and kept on the item as the diamond list does.
 				step = 3;
-				Dictionary<string, object> order = new Dictionary<string, object> { { "productId", ShopManager.I.DiaItems[0].ItemData.ProductCode } };
-				new GameObject("SOLBENEXApiRequest").AddComponent<SOLBENEXApiRequest>().RequestStart(SOLBENEXConfig.SERVERAPI_PURCHASE, order, SOLBENEXBilling.I.IssueOrderIdEnd);
+				SOLBENEXBilling.I.GetProductsInfo(new ArrayList { ShopManager.I.DiaItems[0].ItemData.ProductCode },
+					products => ShopManager.I.DiaItems[0].PurchaseModel = products.Find(p => p.productID == ShopManager.I.DiaItems[0].ItemData.ProductCode));
+			} else if (step == 3 && ShopManager.I.DiaItems[0].PurchaseModel != null && !SOLBENEXBilling.I.IsProcessing) {
+				// Its buy button: the shop's purchase entry runs the billing (verify, order, store), which answers unpaid.
+				step = 4;
+				shop.OnPurchaseBtnCallBack(ShopManager.I.DiaItems[0]);
 			}
-			return step == 3 && GameObject.Find("SOLBENEXBillingErrorPopup") != null;
+			return step == 4 && GameObject.Find("SOLBENEXBillingErrorPopup") != null;
 		}, out log);
 		Assert.True(done, "step " + step + "\n" + log);
 		Assert.Equal("skirt", ShopManager.I.DressAvatarItems[0].NAME);
