@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -13,13 +12,9 @@ public class ShopTests
 	public ShopTests(GameServerHost server) {
 		this.server = server;
 		SceneRun.UseServer(server);
-		// The script popup's serialized values (its prefab file holds the objects and components only): the billing
-		// reports an unpaid purchase through it.
-		GameObject popup = (GameObject)Resources.Load("ScriptPopup");
-		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
-		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
-		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
-		// The loading animation's serialized roots (likewise): the billing shows and hides it around each step.
+		// The billing reports an unpaid purchase through the script popup.
+		SceneRun.FillScriptPopup();
+		// The loading animation's serialized roots (its prefab file holds the objects and components only): the billing shows and hides it around each step.
 		LoadingIconController icon = ((GameObject)Resources.Load("LoadingIcon")).GetComponent<LoadingIconController>();
 		Transform panel = icon.transform.Find("LoadingIconPanel");
 		icon.decoLoadingRoot = panel.Find("DecoLoading").gameObject;
@@ -80,8 +75,7 @@ public class ShopTests
 			bridge.onInAppBillingResult = SOLBENEXListener.onInAppBillingResult;
 			SOLBENEXDataManager.I.SetLGUnityBehavior(bridge);
 			SOLBENEXBilling.I.Init();
-			typeof(SOLBENEXRestarter).GetField("random", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(new GameObject("SOLBENEXRestarter").AddComponent<SOLBENEXRestarter>(), new System.Random(7));
+			SceneRun.Set(new GameObject("SOLBENEXRestarter").AddComponent<SOLBENEXRestarter>(), "random", new System.Random(7));
 		}, () => {
 			if (step == 0 && UserManager.I.Me.Jewel == 50) {
 				step = 1;
