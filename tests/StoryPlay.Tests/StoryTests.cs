@@ -76,7 +76,7 @@ public class StoryTests
 		// What StoryHandler saves after each step.
 		config.SheetNumber = player.CurrentSheetNumber;
 		config.Choiced = player.Choiced;
-		string saved = config.ToJson();
+		config.SaveLocal();
 
 		Assert.False(player.Next());
 		Assert.Equal(Player.StatusType.Finished, player.Status);
@@ -85,9 +85,12 @@ public class StoryTests
 		Assert.Equal(Player.StatusType.Finished, player.Status);
 		Assert.Equal(new[] { "Ren" + NL + "Hi Aoi.", "Ren" + NL + "Tea or coffee?", "Ren" + NL + "Tea it is.", NL + "The end." }, player.History);
 
-		var resumed = Config.Factory(saved);
-		Assert.Equal("3", resumed.GstoryTypeId);
-		Assert.Equal(2, resumed.SheetNumber);
+		// The halt point the story load sends back to resume from.
+		StoryHandler.HaltStatus halt = StoryHandler.GetHaltStatus("3");
+		Assert.Equal(2, halt.SheetNumber);
+		var resumed = NewConfig();
+		resumed.SheetNumber = halt.SheetNumber;
+		resumed.Choiced = halt.Choiced;
 		var again = Start(resumed);
 		Assert.Equal("2.bye[0/1]", again.CurrentPointerString);
 		Assert.Equal("1", again.Choiced["1"]);
