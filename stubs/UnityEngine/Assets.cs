@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 
 namespace UnityEngine
@@ -547,14 +548,17 @@ namespace UnityEngine
 		}
 
 		/// <summary>A prefab written as text (the stand-in for Unity's prefab files): one line per GameObject,
-		/// "Path/To/Object: ComponentType, ComponentType" (the first line is the root; '#' starts a comment).</summary>
+		/// "Path/To/Object: ComponentType, ComponentType" (the first line is the root; '#' starts a comment), and the
+		/// serialized values as "Path/To/Object.ComponentType.field = value" (see PrefabValue).</summary>
 		static GameObject LoadPrefab(string name, string[] lines)
 		{
 			GameObject root = null;
+			List<string> links = new List<string>();
 			foreach (string raw in lines)
 			{
 				string line = raw.Split('#')[0].Trim();
 				if (line.Length == 0) continue;
+				if (line.Contains("=")) { links.Add(line); continue; }
 				int colon = line.IndexOf(':');
 				string path = (colon < 0 ? line : line.Substring(0, colon)).Trim();
 				string[] types = colon < 0 ? new string[0] : line.Substring(colon + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -575,7 +579,42 @@ namespace UnityEngine
 					else go.AddComponent(type);
 				}
 			}
-			return root ?? new GameObject(name, false);
+			root = root ?? new GameObject(name, false);
+			foreach (string link in links)
+			{
+				string left = link.Split('=')[0].Trim(), target = link.Split('=')[1].Trim();
+				int fieldDot = left.LastIndexOf('.'), typeDot = left.LastIndexOf('.', fieldDot - 1);
+				Component owner = PrefabChild(root, left.Substring(0, typeDot)).GetComponent(PlayerLoop.FindType(left.Substring(typeDot + 1, fieldDot - typeDot - 1)));
+				const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+				string member = left.Substring(fieldDot + 1);
+				System.Reflection.FieldInfo field = owner.GetType().GetField(member, any);
+				if (field != null) field.SetValue(owner, PrefabValue(root, target, field.FieldType));
+				else { System.Reflection.PropertyInfo property = owner.GetType().GetProperty(member, any); property.SetValue(owner, PrefabValue(root, target, property.PropertyType)); }
+			}
+			return root;
+		}
+
+		/// <summary>A serialized value: text for a string, "A, B" for an array, an object of this prefab, or a resource.</summary>
+		static object PrefabValue(GameObject root, string target, Type type)
+		{
+			if (type == typeof(string)) return target;
+			if (type.IsArray)
+			{
+				string[] parts = target.Split(',');
+				Array values = Array.CreateInstance(type.GetElementType(), parts.Length);
+				for (int i = 0; i < parts.Length; i++) values.SetValue(PrefabValue(root, parts[i].Trim(), type.GetElementType()), i);
+				return values;
+			}
+			if (target.Split('/')[0] != root.name) return Load(target, type);
+			GameObject go = PrefabChild(root, target);
+			return typeof(Component).IsAssignableFrom(type) ? (object)go.GetComponent(type) : go;
+		}
+
+		static GameObject PrefabChild(GameObject root, string path)
+		{
+			Transform t = root.transform;
+			foreach (string part in path.Split('/').Skip(1)) t = t.Find(part);
+			return t.gameObject;
 		}
 
 		/// <summary>The blank stand-in for art that is not in the Resources folder; null for data (TextAsset).</summary>

@@ -11,9 +11,6 @@ public class FriendTests
 	public FriendTests(GameServerHost server) {
 		this.server = server;
 		SceneRun.UseServer(server);
-		// The script popup's serialized values (its prefab file holds the objects and components only): accepting and
-		// denying ask through it first.
-		SceneRun.FillScriptPopup();
 	}
 
 	static string Friend(int id, string name) {

@@ -23,7 +23,6 @@ public class RoundTripTests
 		this.server = server;
 		PlayerLoop.Reset();
 		SceneRun.UseServer(server);
-		SceneRun.FillScriptPopup();
 	}
 
 	void Respond(string path, string data) {

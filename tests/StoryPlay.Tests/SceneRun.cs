@@ -77,12 +77,4 @@ public static class SceneRun
 	public static void Set(object target, string field, object value) {
 		target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(target, value);
 	}
-
-	// The script popup's serialized values (its prefab file holds the objects and components only).
-	public static void FillScriptPopup() {
-		GameObject popup = (GameObject)Resources.Load("ScriptPopup");
-		popup.GetComponent<ScriptPopupController>().uiFont = new UIFont[2];
-		popup.GetComponent<ScriptPopupController>().scriptBlock = popup.transform.Find("ScriptBlock").gameObject;
-		foreach (UISprite sprite in popup.GetComponentsInChildren<UISprite>(true)) { sprite.spriteName = "BtnPopUp1"; }
-	}
 }

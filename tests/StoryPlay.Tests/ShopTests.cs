@@ -12,15 +12,6 @@ public class ShopTests
 	public ShopTests(GameServerHost server) {
 		this.server = server;
 		SceneRun.UseServer(server);
-		// The billing reports an unpaid purchase through the script popup.
-		SceneRun.FillScriptPopup();
-		// The loading animation's serialized roots (its prefab file holds the objects and components only): the billing shows and hides it around each step.
-		LoadingIconController icon = ((GameObject)Resources.Load("LoadingIcon")).GetComponent<LoadingIconController>();
-		Transform panel = icon.transform.Find("LoadingIconPanel");
-		icon.decoLoadingRoot = panel.Find("DecoLoading").gameObject;
-		icon.tapIconRoot = panel.Find("TapIcon").gameObject;
-		icon.textIconRoot = panel.Find("TextIcon").gameObject;
-		icon.characterRoot = panel.Find("Character").gameObject;
 	}
 
 	// The "user" block every answer may carry (UserManager.SetUser and UserStatusManager.SetUserStatus read all of it).
