@@ -3,6 +3,7 @@
 // player loop), messages (SendMessage/BroadcastMessage) and the old shortcut properties (animation, camera ...).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -143,13 +144,7 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive)
 		{
-			foreach (GameObject go in transform.WalkTree())
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				Component c = go.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
+			return InChildren(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
 		}
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -165,13 +160,7 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
-			List<Component> l = new List<Component>();
-			foreach (GameObject go in transform.WalkTree())
-			{
-				if (!includeInactive && !go.activeInHierarchy) continue;
-				l.AddRange(go.GetComponents(type));
-			}
-			return l.ToArray();
+			return InChildren(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
 		}
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
@@ -179,13 +168,7 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
 		public Component GetComponentInParent(Type type, bool includeInactive)
 		{
-			for (Transform t = transform; t != null; t = t.m_parent)
-			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-				Component c = t.gameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
+			return InParents(includeInactive).Select(go => go.GetComponent(type)).FirstOrDefault(c => c != null);
 		}
 		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
 		public T[] GetComponentsInParent<T>(bool includeInactive)
@@ -200,13 +183,18 @@ namespace UnityEngine
 		public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
 		public Component[] GetComponentsInParent(Type type, bool includeInactive)
 		{
-			List<Component> l = new List<Component>();
+			return InParents(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
+		}
+
+		// This object and its descendants, and this object and its ancestors (active ones unless includeInactive).
+		IEnumerable<GameObject> InChildren(bool includeInactive)
+		{
+			return transform.WalkTree().Where(go => includeInactive || go.activeInHierarchy);
+		}
+		IEnumerable<GameObject> InParents(bool includeInactive)
+		{
 			for (Transform t = transform; t != null; t = t.m_parent)
-			{
-				if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-				l.AddRange(t.gameObject.GetComponents(type));
-			}
-			return l.ToArray();
+				if (includeInactive || t.gameObject.activeInHierarchy) yield return t.gameObject;
 		}
 
 		// ---- old shortcut properties ----
