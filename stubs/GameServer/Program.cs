@@ -1,6 +1,7 @@
 // Stand-in for the game's server: answers each API path from a response file; no game rules.
 // Usage: GameServer <port> <folder>. The API path "/a/b/c" is answered from <folder>/a/b/c.json, a file
-// {"status":..,"data":[..],"user":{..}}; any other URL path is served as a plain file of <folder> (the CDN).
+// {"status":..,"data":[..],"user":{..}} (the verify answer gets its request's txid); any other URL path is
+// served as a plain file of <folder> (the CDN). stubs/GameServer/answers holds the sign-in's answers.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,6 +12,7 @@ using LitJson;
 public static class GameServer
 {
 	const string API = "/index.php/akuma/api";
+	const string VERIFY = "/solbenex/verify/verify";
 
 	public static void Main( string[] args )
 	{
@@ -62,6 +64,7 @@ public static class GameServer
 		for ( int i = 0; i < requests.Count; i++ )
 		{
 			string method = (string)requests[i]["method"];
+			Console.WriteLine( "answering " + method );
 			string file = Path.Combine( folder, method.TrimStart( '/' ) + ".json" );
 			JsonData answer = !query.Contains( method ) ? Error( "path not in the query: " + method )
 				: File.Exists( file ) ? JsonMapper.ToObject( File.ReadAllText( file ) )
@@ -71,7 +74,13 @@ public static class GameServer
 			{
 				if ( key == "data" )
 				{
-					foreach ( JsonData element in answer[key] ) { element["id"] = requests[i]["id"]; result["data"].Add( element ); }
+					foreach ( JsonData element in answer[key] )
+					{
+						element["id"] = requests[i]["id"];
+						// The verify protocol answers with the txid its request sent.
+						if ( method == VERIFY ) { element["data"]["txid"] = requests[i]["params"]["txid"]; }
+						result["data"].Add( element );
+					}
 				}
 				else if ( key != "status" && key != "error" && key != "error_code" || first )
 				{

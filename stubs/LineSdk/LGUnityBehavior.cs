@@ -12,11 +12,13 @@ namespace LGUnity
 
 		public static string Mid { get; set; } = "test-user";
 		public static string DisplayName { get; set; } = "Test User";
+		// The setting STORYPLAY_SERVER ("host:port", e.g. the server stand-in's) is the game, API and CDN server.
+		static readonly string Server = Environment.GetEnvironmentVariable("STORYPLAY_SERVER");
 		// "SANDBOX", "ALPHA" or "REAL", reported by init.
-		public static string Phase { get; set; } = "SANDBOX";
-		// Reported with the notice result; the game points its servers at them outside SANDBOX.
-		public static string GameServerIP { get; set; } = "";
-		public static string CdnServerIP { get; set; } = "";
+		public static string Phase { get; set; } = Server == null ? "SANDBOX" : "ALPHA";
+		// Reported with the notice result ("web,api" and the CDN); the game points its servers at them outside SANDBOX.
+		public static string GameServerIP { get; set; } = Server == null ? "" : Server + "," + Server;
+		public static string CdnServerIP { get; set; } = Server ?? "";
 		// Nothing in the program sets this; only a test may make a purchase come back paid.
 		public static bool AnswerPurchasePaid { get; set; }
 
@@ -49,6 +51,9 @@ namespace LGUnity
 				case "showNotice":
 					var extras = new Dictionary<string, object> { { "gameServerIP", GameServerIP }, { "cdnServerIP", CdnServerIP } };
 					var info = new Dictionary<string, object> { { "appInfo", new Dictionary<string, object> { { "extras", extras } } } };
+					// The server addresses come in a successful (status 0) result, before the one that finishes the notice.
+					if (GameServerIP != "")
+						StartCoroutine(Later(() => onNoticeResult, Answer(0, 0, id, tx, info)));
 					StartCoroutine(Later(() => onNoticeResult, Answer((int)LGUnityStatus.LGUNITY_LISTENER_STAT_FINISH_SHOW_NOTIFICATIONS, 0, id, tx, info)));
 					break;
 				case "login":

@@ -141,11 +141,23 @@ static class Program
 				Type panel = PlayerLoop.FindType("UIPanel");
 				GameObject child = PlayerLoop.CreatePrefab("Panel", panel != null ? new[] { panel } : new Type[0]);
 				child.transform.SetParent(prefabs[i - 1].transform, false);
+				if (parts[i] == "SOLBENEXLoginUnit") AddLoginObjects(prefabs[i - 1]);
 			}
 			FieldInfo field = controller.GetField("unitPrefabs");
 			if (field != null) field.SetValue(c, prefabs);
 		}
 		go.SetActive(true);
+	}
+
+	/// <summary>What the login unit's prefab holds: its state label under Panel, and the restarter's prefab.</summary>
+	static void AddLoginObjects(GameObject unit)
+	{
+		UILabel label = PlayerLoop.CreatePrefab("StateLabel", typeof(UILabel)).GetComponent<UILabel>();
+		label.transform.SetParent(unit.transform.Find("Panel"), false);
+		SOLBENEXLoginUnit login = unit.GetComponent<SOLBENEXLoginUnit>();
+		const BindingFlags field = BindingFlags.NonPublic | BindingFlags.Instance;
+		typeof(SOLBENEXLoginUnit).GetField("stateLabel", field).SetValue(login, label);
+		typeof(SOLBENEXLoginUnit).GetField("SOLBENEXRestarter", field).SetValue(login, PlayerLoop.CreatePrefab("SOLBENEXRestarter", typeof(SOLBENEXRestarter)));
 	}
 
 	/// <summary>Start's logo animation: a 5-second clip whose last frame calls StartController.GotoTop.</summary>

@@ -46,9 +46,8 @@ public class RoundTripTests
 	[Fact]
 	public void SignInCreatesANewPlayerThenLogsTheReturningOneIn() {
 		PlayerPrefs.DeleteAll();
-		System.Random txids = new System.Random(7);
-		Action verified = () => Respond("/solbenex/verify/verify", @"{""result"":0,""data"":{""statusCode"":0,""txid"":""" + txids.Next(0, 100000000) + @"""}}");
-		verified();
+		// The server stand-in answers the verify with the txid the restarter sent.
+		Respond("/solbenex/verify/verify", @"{""result"":0,""data"":{""statusCode"":0}}");
 		Respond("/user/sign/create", @"{""result"":0,""user"":{""sns_id"":""1001"",""user_hash"":""uh"",""login_hash"":""created""}}");
 		Respond("/user/sign/login", @"{""result"":0,""user"":{""login_hash"":""logged-in""}}");
 		Respond("/user/notification/get_active_message_list", @"{""result"":0,""data"":[]}");
@@ -65,9 +64,6 @@ public class RoundTripTests
 		});
 
 		Application.LoadLevel("SOLBENEXLogin");
-		RunUntil(() => UnityEngine.Object.FindObjectOfType<SOLBENEXRestarter>());
-		// The restarter checks the verify answer against its txid: seeded, it sends the txids the answers carry.
-		SceneRun.Set(UnityEngine.Object.FindObjectOfType<SOLBENEXRestarter>(), "random", new System.Random(7));
 		RunUntil(() => PlayerLoop.sceneRequests.Contains("Top"));
 		Assert.Equal("created", UserManager.I.LoginHash);
 		Assert.Equal(1001, SaveData.I.UserID);
@@ -80,7 +76,6 @@ public class RoundTripTests
 		SaveData.I.SetUserId(0);
 		SaveData.I.Load();
 		Assert.Equal(1001, SaveData.I.UserID);
-		verified();
 		Application.LoadLevel("SOLBENEXLogin");
 		RunUntil(() => PlayerLoop.sceneRequests.Count(name => name == "Top") == 2);
 		Assert.Equal("logged-in", UserManager.I.LoginHash);

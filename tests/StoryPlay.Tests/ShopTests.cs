@@ -38,8 +38,8 @@ public class ShopTests
 		server.Respond("/shop/stamp/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"stamp_list\":[{\"name\":\"cats\",\"stamps\":[]}]}]}");
 		server.Respond("/shop/payment/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"shop_data\":{\"diamond_item_list\":[{\"m_shop_id\":8,\"item_category_type\":1,"
 			+ "\"product_id\":\"dia_100\",\"price\":{\"platform_price\":120}}]}}]}");
-		// The restarter's verify answer carries the txid its seeded random sends (set below), as the verify before an order needs.
-		server.Respond("/solbenex/verify/verify", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"statusCode\":0,\"txid\":\"" + new System.Random(7).Next(0, 100000000) + "\"}}]}");
+		// The verify before an order; the server stand-in gives it the restarter's txid.
+		server.Respond("/solbenex/verify/verify", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"statusCode\":0}}]}");
 		server.Respond("/solbenex/billing/purchase", "{\"status\":0,\"data\":[{\"result\":0,\"data\":{\"status\":0,\"orderId\":\"o1\",\"productId\":\"dia_100\","
 			+ "\"price\":\"120\",\"currency\":\"JPY\",\"location\":\"JP\",\"cpId\":\"\"}}]}");
 		server.Respond("/shop/item/buy", "{\"status\":0,\"data\":[{\"result\":0}]," + User(20) + "}");
@@ -66,7 +66,7 @@ public class ShopTests
 			bridge.onInAppBillingResult = SOLBENEXListener.onInAppBillingResult;
 			SOLBENEXDataManager.I.SetLGUnityBehavior(bridge);
 			SOLBENEXBilling.I.Init();
-			SceneRun.Set(new GameObject("SOLBENEXRestarter").AddComponent<SOLBENEXRestarter>(), "random", new System.Random(7));
+			new GameObject("SOLBENEXRestarter").AddComponent<SOLBENEXRestarter>();
 		}, () => {
 			if (step == 0 && UserManager.I.Me.Jewel == 50) {
 				step = 1;
