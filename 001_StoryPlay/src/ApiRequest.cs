@@ -343,12 +343,6 @@ public class ApiRequest
 		/** リクエストID(0は対応なし) */
 		internal int requestId;
 
-		/** 要素の走査位置 */
-		private int index = -1;
-
-		/** リクエストのパス */
-		public string url { get { return this.method; } }
-
 		/** レスポンスの結果 */
 		public JsonData JsonData { get { return this.data; } }
 		public JsonData Body { get { return this.data; } }
@@ -365,23 +359,6 @@ public class ApiRequest
 			json = this.data;
 			return this.data != null && this.data.IsObject;
 		}
-
-		/** 結果の要素数 */
-		public int GetNextCount()
-		{
-			return this.data != null && ( this.data.IsArray || this.data.IsObject ) ? this.data.Count : 0;
-		}
-
-		/** 次の要素へ進む(Currentで参照) */
-		public bool MoveNext()
-		{
-			if ( this.index + 1 >= this.GetNextCount() ) { return false; }
-			this.Current = this.data[++this.index];
-			return true;
-		}
-
-		/** 現在の要素 */
-		public JsonData Current { get; private set; }
 	}
 
 	/** 応答待ちのリクエストと通信中のWWW(シーンが破棄されて残った分も通信が終われば待たない) */

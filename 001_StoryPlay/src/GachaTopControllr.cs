@@ -765,7 +765,20 @@ public class GachaTopControllr : GachaBase
 							yield break;
 						}
 
+#if false // CollectionSheetResult and MonstarIdData exist nowhere; GachaManager.SetCollectionSheat reads the sheet.
+						CollectionSheetResult result
+							= Json.Deserialize<CollectionSheetResult>((string)response.data);
+
+						GachaManager.I.CollectionSheetData.Setting(result);
+						GachaManager.I.CollectionSheetData.monstarIdArry = new MonstarIdData[result.user_m_monstar_ids.Count];
+						for (int j = 0; j < result.user_m_monstar_ids.Count; ++j)
+						{
+							GachaManager.I.CollectionSheetData.monstarIdArry[j] =
+								Json.Deserialize<MonstarIdData>(result.user_m_monstar_ids[j].ToString());
+						}
+#else
 						GachaManager.I.SetCollectionSheat(response.data);
+#endif
 						eSubState = ESubState.PlayCollectionSetup;
 
 						break;
@@ -877,6 +890,116 @@ public class GachaTopControllr : GachaBase
 						eSubState = ESubState.PlayGacha;
 						break;
 					}
+#if false // No request sends the gacha-kind path; MasterDataManager, SetApiText, CreateGachaList and SGachaStatus.ResultItem exist nowhere. SetGachaResultPlay reads the play answer.
+				case MasterDataManager.C_APIURL_GACHA_GACHAKIND:
+					{
+						if (ApiWrapper.ErrorCheck((int)ApiWrapper.ErrorType.ServerDefault, response.data))
+						{
+							ScriptPopupButtonHandler popupButtonHandle = delegate(ScriptPopupButton btn)
+							{
+								GachaManager.I.ClearGachaList();
+								CGachaController.OnChangeSelect();
+								eSubState = ESubState.Wait;
+							};
+							PopupUtility.ShowErrorPopup(popupButtonHandle);
+							yield break;
+						}
+
+						// 受信用関数
+						Action<GachaManager.GachaListData.GroupItem[]> recieveGacha =
+						list =>
+						{
+							// This runs once the gacha list is rebuilt. It deserializes the play
+							// response from the same batch, combines it with the new list and
+							// starts the direction.
+							foreach (ApiRequest.Response response2 in e)
+							{
+								switch (response2.url)
+								{
+									case MasterDataManager.C_APIURL_PLAY_GACHA:
+										{
+											GachaManager.GachaResultData resultData =
+													Json.Deserialize<GachaManager.GachaResultData>((string)response2.data);
+											GachaManager.I.ResultData.Setting(resultData, list);
+											IsGachaListRequest = false;
+
+											// 演出開始
+											eSubState = ESubState.PlayGacha;
+											break;
+										}
+								}
+							}
+						};
+						// ガチャ取得レスポンス取得
+						GachaManager.I.SetApiText((string)response.data);
+						// IsGachaListRequest is set here and cleared by the receive callback
+						// above.
+						IsGachaListRequest = true;
+
+						// ガチャリストの初期化
+						GachaManager.I.ClearGachaList();
+
+						// The results are read from the target name and frame arrays starting at
+						// targetItemCounter. For example, a ten-draw with s=0 reads indexes 0..9.
+						int s = GachaManager.I.GachaStatus.targetItemCounter;
+						switch (gachaNum)
+						{
+							case 1:
+								GachaManager.I.GachaStatus.SetResultItem(
+									new GachaManager.SGachaStatus.ResultItem
+									{ itemName = GachaManager.I.GachaStatus.targetItemName[s],
+									  frameType = GachaManager.I.GachaStatus.targetFrameType[s] });
+								break;
+
+							case 10:
+								for (int j = 0; j < (int)GachaManager.ETemp.Ten; ++j)
+								{
+									GachaManager.I.GachaStatus.SetResultItem(
+										new GachaManager.SGachaStatus.ResultItem
+										{ itemName = GachaManager.I.GachaStatus.targetItemName[s + j],
+										  frameType = GachaManager.I.GachaStatus.targetFrameType[s + j] });
+								}
+								break;
+
+							case 20:
+								for (int j = 0; j < (int)GachaManager.ETemp.Twenty; ++j)
+								{
+									GachaManager.I.GachaStatus.SetResultItem(
+										new GachaManager.SGachaStatus.ResultItem
+										{ itemName = GachaManager.I.GachaStatus.targetItemName[s + j],
+										  frameType = GachaManager.I.GachaStatus.targetFrameType[s + j] });
+								}
+								break;
+
+							default:
+								Debug.LogErrorFormat("gacha data fail {0}", gachaNum);
+								break;
+						}
+
+						// ガチャリザルトデータからガチャのタイトルをもらって、
+						// そのタイトルに一致するガチャリストを生成
+						GachaManager.I.CreateGachaList(recieveGacha);
+
+						eSubState = ESubState.SetupPopup;
+						break;
+					}
+#endif
+
+#if false // No request sends the level-top path; MasterDataManager and SetIsBeforeGachaListRequest exist nowhere.
+				//※初回無料ガチャ突破ガチャ操作にてguide_idsが返ってくる可能性が
+				//あるのでここでセットする
+				case MasterDataManager.C_APIURL_GACHA_GACHAKIND_LAVEL_TOP:
+					{
+						// Every guide entry in the response is handed on through GetNextCount and
+						// MoveNext.
+						for (int j = 0; j < response.GetNextCount(); j++)
+						{
+							response.MoveNext();
+							GachaManager.I.SetIsBeforeGachaListRequest(response);
+						}
+						break;
+					}
+#endif
 			}
 			++i;
 		}
