@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// ダンスバトル再生画面. GreatNiceAnimController forwards the animation events that show the
-/// decorations and the praise, and the last event ends the scene, going on to the bonus chance.
+/// The dance battle's playback screen. GreatNiceAnimController forwards the animation events that show
+/// the decorations and the praise, and the last event ends the scene, going on to the bonus chance.
 /// </summary>
 public class BattleMainController : SceneController
 {

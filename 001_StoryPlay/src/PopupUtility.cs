@@ -1861,7 +1861,8 @@ public static class PopupUtility
         param.bottomAnchor = -224;
         param.topAnchorOffset = -195;
         param.callback = buttonGroup.OnButton;
-        if (buttonGroup.Count < 2) {
+        if (buttonGroup.Count < 2)
+        {
             return ShowMiddleYesPopup(param);
         }
         return ShowMiddleButton2Popup(param, buttonGroup[0].Label, buttonGroup[1].Label, ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White);

@@ -38,7 +38,8 @@ public static class Utility
 
 	public static bool VERIFY_MESS(bool condition, string message)
 	{
-		if (!condition) {
+		if (!condition)
+		{
 			Debug.LogError(message + "\n" + Environment.StackTrace);
 		}
 		return condition;
@@ -66,7 +67,8 @@ public static class Utility
 	public static JsonData GetJsonData(string key, JsonData json, string defaultValue = "")
 	{
 		JsonData value;
-		if (json == null || !json.IsObject || !json.TryGetValue(key, out value) || value == null) {
+		if (json == null || !json.IsObject || !json.TryGetValue(key, out value) || value == null)
+		{
 			Debug.LogWarning("json key not found: " + key + " " + defaultValue);
 			return null;
 		}
@@ -77,7 +79,8 @@ public static class Utility
 	public static int JsonToInt(string key, JsonData json, string defaultValue = "")
 	{
 		object value = ConvertJson(GetJsonData(key, json, defaultValue), typeof(int));
-		if (value != null) {
+		if (value != null)
+		{
 			return (int)value;
 		}
 		int result;
@@ -94,16 +97,20 @@ public static class Utility
 	// jsonの同名キーの値をobjの公開フィールド(数値・文字列・bool・enum・JsonData)へ入れる.
 	public static void JsonToObject(object obj, JsonData json)
 	{
-		if (obj == null || json == null || !json.IsObject) {
+		if (obj == null || json == null || !json.IsObject)
+		{
 			return;
 		}
-		foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance)) {
+		foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
 			JsonData value;
-			if (!json.TryGetValue(field.Name, out value)) {
+			if (!json.TryGetValue(field.Name, out value))
+			{
 				continue;
 			}
 			object converted = ConvertJson(value, field.FieldType);
-			if (converted != null) {
+			if (converted != null)
+			{
 				field.SetValue(obj, converted);
 			}
 		}
@@ -112,16 +119,20 @@ public static class Utility
 	// 配列の各要素をTにしてlistへ追加する.
 	public static void JsonToList<T>(List<T> list, JsonData json)
 	{
-		if (list == null || json == null || !json.IsArray) {
+		if (list == null || json == null || !json.IsArray)
+		{
 			return;
 		}
-		for (int i = 0; i < json.Count; i++) {
+		for (int i = 0; i < json.Count; i++)
+		{
 			object item = ConvertJson(json[i], typeof(T));
-			if (item == null && json[i] != null && json[i].IsObject) {
+			if (item == null && json[i] != null && json[i].IsObject)
+			{
 				item = Activator.CreateInstance(typeof(T));
 				JsonToObject(item, json[i]);
 			}
-			if (item != null) {
+			if (item != null)
+			{
 				list.Add((T)item);
 			}
 		}
@@ -135,28 +146,37 @@ public static class Utility
 	// 単純な型への変換. 変換できない場合はnull.
 	private static object ConvertJson(JsonData value, Type type)
 	{
-		if (value == null) {
+		if (value == null)
+		{
 			return null;
 		}
-		if (type == typeof(JsonData)) {
+		if (type == typeof(JsonData))
+		{
 			return value;
 		}
-		if (value.IsObject || value.IsArray) {
+		if (value.IsObject || value.IsArray)
+		{
 			return null;
 		}
 		string text = JsonText(value);
-		if (type == typeof(string)) {
+		if (type == typeof(string))
+		{
 			return text;
 		}
-		try {
-			if (type == typeof(bool)) {
+		try
+		{
+			if (type == typeof(bool))
+			{
 				return value.IsBoolean ? (bool)value : (text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase));
 			}
-			if (type.IsEnum) {
+			if (type.IsEnum)
+			{
 				return Enum.Parse(type, text, true);
 			}
-			if (type.IsPrimitive || type == typeof(decimal)) {
-				if (value.IsBoolean) {
+			if (type.IsPrimitive || type == typeof(decimal))
+			{
+				if (value.IsBoolean)
+				{
 					text = (bool)value ? "1" : "0";
 				}
 				double number = double.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
@@ -164,7 +184,9 @@ public static class Utility
 					? Convert.ChangeType(number, type, CultureInfo.InvariantCulture)
 					: Convert.ChangeType(Math.Truncate(number), type, CultureInfo.InvariantCulture);
 			}
-		} catch (Exception e) {
+		}
+		catch (Exception e)
+		{
 			Debug.LogWarning("json value \"" + text + "\" is not " + type.Name + ": " + e.Message);
 		}
 		return null;
@@ -207,7 +229,8 @@ public static class Utility
 	// 末尾からcount文字を削る.
 	public static string CutTail(string text, int count)
 	{
-		if (string.IsNullOrEmpty(text)) {
+		if (string.IsNullOrEmpty(text))
+		{
 			return text;
 		}
 		return text.Substring(0, Math.Max(0, text.Length - count));
@@ -216,7 +239,8 @@ public static class Utility
 	// サーバー文言中のユーザー名トークンを置き換える.
 	public static string SearchAndReplaceTokens(string text)
 	{
-		if (text == null) {
+		if (text == null)
+		{
 			return null;
 		}
 		User me = UserManager.I.Me;
@@ -239,10 +263,12 @@ public static class Utility
 	// routineの終了後にonEndを呼ぶ.
 	public static IEnumerator Concatnate(IEnumerator routine, Action onEnd)
 	{
-		while (routine.MoveNext()) {
+		while (routine.MoveNext())
+		{
 			yield return routine.Current;
 		}
-		if (onEnd != null) {
+		if (onEnd != null)
+		{
 			onEnd();
 		}
 	}
@@ -255,9 +281,11 @@ public static class Utility
 	public static void DestroyChildrenImmediate(GameObject parent, Predicate<GameObject> match = null)
 	{
 		Transform t = parent.transform;
-		for (int i = t.childCount - 1; i >= 0; i--) {
+		for (int i = t.childCount - 1; i >= 0; i--)
+		{
 			GameObject child = t.GetChild(i).gameObject;
-			if (match == null || match(child)) {
+			if (match == null || match(child))
+			{
 				UnityEngine.Object.DestroyImmediate(child);
 			}
 		}
@@ -266,13 +294,16 @@ public static class Utility
 	// 名前で子孫を深さ優先に探す.
 	public static Transform FindChildRecursive(Transform parent, string name)
 	{
-		for (int i = 0; i < parent.childCount; i++) {
+		for (int i = 0; i < parent.childCount; i++)
+		{
 			Transform child = parent.GetChild(i);
-			if (child.name == name) {
+			if (child.name == name)
+			{
 				return child;
 			}
 			Transform found = FindChildRecursive(child, name);
-			if (found != null) {
+			if (found != null)
+			{
 				return found;
 			}
 		}
@@ -282,7 +313,8 @@ public static class Utility
 	// root以下(root含む)の全Tに処理を行う.
 	public static void ForEachRecursive<T>(this Transform root, Action<T> action) where T : Component
 	{
-		foreach (T component in root.GetComponentsInChildren<T>(true)) {
+		foreach (T component in root.GetComponentsInChildren<T>(true))
+		{
 			action(component);
 		}
 	}
@@ -290,7 +322,8 @@ public static class Utility
 	// root以下のUIPanelに階層順でdepthから連番を振る.
 	public static void SetupDepth(Transform root, int depth)
 	{
-		foreach (UIPanel panel in root.GetComponentsInChildren<UIPanel>(true)) {
+		foreach (UIPanel panel in root.GetComponentsInChildren<UIPanel>(true))
+		{
 			panel.depth = depth++;
 		}
 	}

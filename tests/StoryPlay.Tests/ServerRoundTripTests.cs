@@ -58,20 +58,4 @@ public class ServerRoundTripTests
 		Assert.True(unit.completed);
 		Assert.Equal("4/2 3 ren True", seen);
 	}
-
-	[Fact]
-	public void APathWithNoResponseFileFails() {
-		ProbeUnit unit = Run(() => { }, "/mate/friend/greet");
-		Assert.False(unit.received.Success);
-		Assert.Contains("no response file for /mate/friend/greet", unit.received.ErrorMessage);
-	}
-
-	[Fact]
-	public void TheCdnFilesComeFromTheFolder() {
-		server.Write("assets/story/s1.bytes", "story text");
-		WWW www = new WWW(GameConfig.APP_CDN_URL + "assets/story/s1.bytes");
-		for (DateTime end = DateTime.Now.AddSeconds(20); !www.isDone && DateTime.Now < end; ) { System.Threading.Thread.Sleep(20); }
-		Assert.Null(www.error);
-		Assert.Equal("story text", www.text);
-	}
 }

@@ -1,3 +1,4 @@
+// Stand-in for LitJson's IndexAttribute, which the served LitJson package (0.19.0) lacks: it only holds the order.
 using System;
 
 namespace LitJson
