@@ -585,25 +585,39 @@ namespace UnityEngine
 				string left = link.Split('=')[0].Trim(), target = link.Split('=')[1].Trim();
 				int fieldDot = left.LastIndexOf('.'), typeDot = left.LastIndexOf('.', fieldDot - 1);
 				Component owner = PrefabChild(root, left.Substring(0, typeDot)).GetComponent(PlayerLoop.FindType(left.Substring(typeDot + 1, fieldDot - typeDot - 1)));
-				const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
-				string member = left.Substring(fieldDot + 1);
-				System.Reflection.FieldInfo field = owner.GetType().GetField(member, any);
-				if (field != null) field.SetValue(owner, PrefabValue(root, target, field.FieldType));
-				else { System.Reflection.PropertyInfo property = owner.GetType().GetProperty(member, any); property.SetValue(owner, PrefabValue(root, target, property.PropertyType)); }
+				SetPrefabMember(root, owner, left.Substring(fieldDot + 1), target);
 			}
 			return root;
 		}
 
-		/// <summary>A serialized value: text for a string, "A, B" for an array, an object of this prefab, or a resource.</summary>
+		static void SetPrefabMember(GameObject root, object owner, string member, string target)
+		{
+			const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			System.Reflection.FieldInfo field = owner.GetType().GetField(member, any);
+			if (field != null) field.SetValue(owner, PrefabValue(root, target, field.FieldType));
+			else { System.Reflection.PropertyInfo property = owner.GetType().GetProperty(member, any); property.SetValue(owner, PrefabValue(root, target, property.PropertyType)); }
+		}
+
+		/// <summary>A serialized value: text for a string, "A, B" for an array or list (an empty element is null), an
+		/// object of a plain serializable class as "member: value; member: value", an object of this prefab, or a resource.</summary>
 		static object PrefabValue(GameObject root, string target, Type type)
 		{
 			if (type == typeof(string)) return target;
-			if (type.IsArray)
+			if (target.Length == 0) return null;
+			bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
+			if (type.IsArray || list)
 			{
 				string[] parts = target.Split(',');
-				Array values = Array.CreateInstance(type.GetElementType(), parts.Length);
-				for (int i = 0; i < parts.Length; i++) values.SetValue(PrefabValue(root, parts[i].Trim(), type.GetElementType()), i);
-				return values;
+				Type element = list ? type.GetGenericArguments()[0] : type.GetElementType();
+				Array values = Array.CreateInstance(element, parts.Length);
+				for (int i = 0; i < parts.Length; i++) values.SetValue(PrefabValue(root, parts[i].Trim(), element), i);
+				return list ? Activator.CreateInstance(type, values) : values;
+			}
+			if (type.IsClass && !typeof(Object).IsAssignableFrom(type))
+			{
+				object value = Activator.CreateInstance(type);
+				foreach (string pair in target.Split(';')) SetPrefabMember(root, value, pair.Split(':')[0].Trim(), pair.Split(':')[1].Trim());
+				return value;
 			}
 			if (target.Split('/')[0] != root.name) return Load(target, type);
 			GameObject go = PrefabChild(root, target);

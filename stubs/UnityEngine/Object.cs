@@ -258,14 +258,17 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Points references into the cloned tree at the clones, and copies arrays and lists (Unity serializes them).</summary>
-		static void RemapFields(Object target, Dictionary<Object, Object> map)
+		/// <summary>Points references into the cloned tree at the clones, and copies arrays, lists and objects of plain
+		/// serializable classes (Unity serializes them).</summary>
+		static void RemapFields(object target, Dictionary<Object, Object> map)
 		{
 			if (IsEngineType(target.GetType())) return;
+			FieldInfo[] serialized = SerializedFields(target.GetType());
 			foreach (FieldInfo f in UserFields(target.GetType()))
 			{
 				object value = f.GetValue(target);
 				if (value == null) continue;
+				bool copyPlain = Array.IndexOf(serialized, f) >= 0;
 				Object o = value as Object;
 				Object mapped;
 				if (o != null)
@@ -275,26 +278,31 @@ namespace UnityEngine
 				else if (value is Array && f.FieldType.IsArray)
 				{
 					Array copy = (Array)((Array)value).Clone();
-					if (typeof(Object).IsAssignableFrom(f.FieldType.GetElementType()) && copy.Rank == 1)
-						for (int i = 0; i < copy.Length; i++)
-						{
-							Object e = copy.GetValue(i) as Object;
-							if (e != null && map.TryGetValue(e, out mapped)) copy.SetValue(mapped, i);
-						}
+					if (copy.Rank == 1)
+						for (int i = 0; i < copy.Length; i++) copy.SetValue(RemapElement(copy.GetValue(i), map, copyPlain), i);
 					f.SetValue(target, copy);
 				}
 				else if (value is IList && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
 				{
 					IList src = (IList)value;
 					IList copy = (IList)Activator.CreateInstance(f.FieldType);
-					foreach (object e in src)
-					{
-						Object eo = e as Object;
-						copy.Add(eo != null && map.TryGetValue(eo, out mapped) ? mapped : e);
-					}
+					foreach (object e in src) copy.Add(RemapElement(e, map, copyPlain));
 					f.SetValue(target, copy);
 				}
+				else if (copyPlain) f.SetValue(target, RemapElement(value, map, true));
 			}
 		}
+
+		static object RemapElement(object e, Dictionary<Object, Object> map, bool copyPlain)
+		{
+			Object eo = e as Object;
+			Object mapped;
+			if (eo != null) return map.TryGetValue(eo, out mapped) ? mapped : e;
+			if (e == null || !copyPlain || !e.GetType().IsClass || e is string || !IsSerializableType(e.GetType())) return e;
+			object copy = s_memberwiseClone.Invoke(e, null);
+			RemapFields(copy, map);
+			return copy;
+		}
+		static readonly MethodInfo s_memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 	}
 }
