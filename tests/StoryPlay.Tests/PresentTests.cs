@@ -24,10 +24,8 @@ public class PresentTests
 		string log;
 		bool done = SceneRun.Until(() => {
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
-			GameObject popup = new GameObject("ReceiptBox");
-			box = popup.AddComponent<ReceiptBox>();
-			box.boxCategory = popup.AddComponent<ReceiptBoxCategory>();
-			box.itemBoxList = popup.AddComponent<ReceiptBoxItemList>();
+			// The footer's present box: the prefab, parked off screen under the UI root.
+			box = ReceiptBoxUtility.CreateReceiptBox(new Vector3(1000, 0, 0));
 			new GameObject("Scene").AddComponent<SceneController>();
 		}, () => {
 			if (step == 0 && ++frames > 1) { // the scene's Start has handed the box its request

@@ -47,17 +47,10 @@ public class ShopTests
 		int step = 0;
 		string log;
 		bool done = SceneRun.Until(() => {
-			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
-			GameObject popup = new GameObject("Shop");
-			shop = popup.AddComponent<Shop>();
-			GameObject blocker = new GameObject("ShopColliderPanel");
-			blocker.AddComponent<UIPanel>();
-			blocker.transform.parent = popup.transform;
-			GameObject collider = new GameObject("ShopCollider");
-			collider.AddComponent<BoxCollider>();
-			collider.AddComponent<UIWidget>();
-			collider.transform.parent = blocker.transform;
-			shop.shopBlocker = popup.AddComponent<ShopBlocker>();
+			GameObject camera = new GameObject("Camera");
+			camera.transform.parent = new GameObject("UI Root").transform;
+			// The footer's shop: the prefab, parked off screen under the camera.
+			shop = ShopUtility.CreateShop(50, camera.transform, new Vector3(1000, 0, 0));
 			new GameObject("Scene").AddComponent<SceneController>();
 			// What the sign-in sets up for the billing: the SDK bridge with its purchase listener.
 			GameObject sdk = new GameObject(LGUnity.LGUnityBehavior.gGameObjectName);
