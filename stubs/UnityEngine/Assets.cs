@@ -598,12 +598,14 @@ namespace UnityEngine
 			else { System.Reflection.PropertyInfo property = owner.GetType().GetProperty(member, any); property.SetValue(owner, PrefabValue(root, target, property.PropertyType)); }
 		}
 
-		/// <summary>A serialized value: text for a string, "A, B" for an array or list (an empty element is null), an
-		/// object of a plain serializable class as "member: value; member: value", an object of this prefab, or a resource.</summary>
+		/// <summary>A serialized value: text for a string, a number or bool, "A, B" for an array or list (an empty element is
+		/// null), an object of a plain serializable class as "member: value; member: value", an object of this prefab, or a
+		/// resource.</summary>
 		static object PrefabValue(GameObject root, string target, Type type)
 		{
 			if (type == typeof(string)) return target;
 			if (target.Length == 0) return null;
+			if (type.IsPrimitive) return Convert.ChangeType(target, type, System.Globalization.CultureInfo.InvariantCulture);
 			bool list = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>);
 			if (type.IsArray || list)
 			{

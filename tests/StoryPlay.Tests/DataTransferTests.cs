@@ -25,7 +25,7 @@ public class DataTransferTests
 		DataTransferController scene = null;
 		DataImportConfirmPopup confirm = null;
 		Action build = () => {
-			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			SceneRun.Add<UICamera>(new GameObject("UI Root"), "Camera").gameObject.AddComponent<Camera>();
 			GameObject popup = new GameObject("DataImportConfirm");
 			popup.SetActive(false);
 			confirm = popup.AddComponent<DataImportConfirmPopup>();
@@ -47,6 +47,9 @@ public class DataTransferTests
 		DataTransferController.type = DataTransferController.Type.SavePassword;
 		Assert.True(SceneRun.Until(build, () => scene.transferID[0].value == "4711", out log), log);
 		Assert.Equal("未登録", scene.password[0].defaultText);
+		scene.password[0].value = "abc";
+		scene.onSavePassword();
+		Assert.Equal("[000000]パスワードは[E20065]半角英数字\n4～10文字[-]で入力してください[-]", GameUtility.FindChildComponent<UILabel>(GameObject.Find("InputDataWarning"), "BodyLabel").text);
 		scene.password[0].value = "abc123";
 		scene.onSavePassword();
 		Assert.True(SceneRun.Frames(() => DataImportManager.I.PasswordApiResult, out log), log);
