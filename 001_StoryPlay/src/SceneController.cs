@@ -535,6 +535,8 @@ public partial class SceneController : MonoBehaviour
 		this.enabled = true;
 		// ジャンル別通信待ち.
 		yield return StartCoroutine(e.WaitOtherRequest());
+		// A downloading scene shows its download and drops its DownloadUnit before the units run.
+		yield return this.ExecDownload();
 
 		this.OnJsonParsed();
 	}

@@ -4,7 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 16: a downloading scene asks for the asset list, then fetches the listed files from the CDN.
+// Issue 8, job 16: a downloading scene asks for the asset list, fetches the listed files from the CDN while it shows
+// the download, then drops its DownloadUnit.
 [Collection("GameServer")]
 public class AssetUpdateTests
 {
@@ -25,16 +26,17 @@ public class AssetUpdateTests
 		server.Respond("/dlc/version/get_list", "{\"status\":0,\"data\":[{\"result\":0,\"assetbundle_version\":7,\"dlc_data\":[{\"download_group\":2,\"dlc_path\":\"" + asset + "\",\"version\":3}]}]}");
 		string file = Path.Combine(Application.persistentDataPath, asset);
 		DlcItem kept = null;
+		GameObject scene = null;
 		string log;
 		bool done = SceneRun.Until(() => {
 			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
-			GameObject scene = new GameObject("Scene");
+			scene = new GameObject("Scene");
 			scene.SetActive(false);
 			DownloadingScene controller = scene.AddComponent<DownloadingScene>();
 			typeof(SceneController).GetField("doDownload", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, true);
 			typeof(SceneController).GetField("downLoadGroup", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, DownloadGroup.BootPrologue);
 			scene.SetActive(true);
-		}, () => { kept = DownloadItemUtility.Find(DownloadManager.LoadLocalFileList(), asset); return kept != null && kept.downloaded; }, out log);
+		}, () => { kept = DownloadItemUtility.Find(DownloadManager.LoadLocalFileList(), asset); return kept != null && kept.downloaded && !scene.GetComponent<DownloadUnit>(); }, out log);
 		Assert.True(done, log);
 		Assert.Equal(3, kept.version);
 		Assert.Equal(7, PlayerPrefs.GetInt("assetbundle_version"));
