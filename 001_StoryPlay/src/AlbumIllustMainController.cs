@@ -421,6 +421,8 @@ public class AlbumIllustMainController: SceneController
 	/// </summary>
 	public void onNext()
 	{
+		if (subTask == SubTask.WaitingForAPI || subTask == SubTask.LoadingBundle)
+			return;
 		++characterID;
 		if (characterID > characterCount) {
 			characterID = 0;
@@ -430,6 +432,8 @@ public class AlbumIllustMainController: SceneController
 
 	public void onPrev()
 	{
+		if (subTask == SubTask.WaitingForAPI || subTask == SubTask.LoadingBundle)
+			return;
 		--characterID;
 		if (characterID < 0) {
 			characterID = characterCount;
