@@ -476,10 +476,11 @@ public class AlbumLive2DMainController : SceneController
 
 	private IEnumerator ResultDressInfo (ApiRequest.ReceiveEvent evt)
 	{
-		apiRequest.ResultReceived -= ResultDressInfo;
-
+		// A failed reply keeps the handler attached, so the retried reply clears isConnect.
 		if (!evt.Success)
 			yield break;
+
+		apiRequest.ResultReceived -= ResultDressInfo;
 
 		bool error = false;
 		foreach (ApiRequest.Response response in evt) {
@@ -497,10 +498,11 @@ public class AlbumLive2DMainController : SceneController
 
 	private IEnumerator ResultDressChange(ApiRequest.ReceiveEvent evt)
 	{
-		apiRequest.ResultReceived -= ResultDressChange;
-
+		// A failed reply keeps the handler attached, so the retried reply sets the result.
 		if(!evt.Success)
 			yield break;
+
+		apiRequest.ResultReceived -= ResultDressChange;
 
 		bool error = false;
 		foreach(ApiRequest.Response response in evt)
