@@ -52,6 +52,7 @@ public class AlbumTheatreTopController : SceneController
 		// The grid is built once before the event list request and built again when the reply
 		// arrives.
 		initEventUI();
+		this.subTask = SubTask.WaitingForEventListApi;
 		base.PreRequest(request);
 	}
 	
