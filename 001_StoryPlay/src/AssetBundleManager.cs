@@ -80,9 +80,12 @@ internal class AssetBundleManager
                 return ;
             }
 
-            // The URL is escaped before use. request.assetBundle is read right after creation,
-            // with no wait.
+            // The URL is escaped before use. request.assetBundle is read once the download
+            // has finished.
             WWW request = new WWW( Uri.EscapeUriString( item.Url ) );
+            while( request.isDone == false )
+            {
+            }
 
             AssetBundle bundle = request.assetBundle;
             if( bundle == null )
