@@ -194,6 +194,7 @@ public class AttachSceneController : SceneController {
 
             foreach( AttachUnitBehaviour unit in unitBehaviours )
             {
+                if ( null == unit ) continue;
                 unit.SendMessage( method_name, Data, SendMessageOptions.DontRequireReceiver );
             }
 
@@ -208,6 +209,7 @@ public class AttachSceneController : SceneController {
 
             foreach( AttachUnitBehaviour unit in unitBehaviours )
             {
+                if ( null == unit ) continue;
                 unit.ReloadRequest( apiRequest );
             }
 
