@@ -85,9 +85,12 @@ public class AudioEffectPlayer : MonoBehaviour
 
         if( _Instance == null )
         {
-            // Fallback when none exists. Made with new, it is not attached to a GameObject, and
-            // Start never runs.
-            _Instance = new AudioEffectPlayer();
+            // Fallback when none exists. It is made on a new GameObject with an AudioSource, and
+            // Start is called at once so it is ready to play.
+            GameObject go = new GameObject( "AudioEffectPlayer" );
+            go.AddComponent<AudioSource>();
+            _Instance = go.AddComponent<AudioEffectPlayer>();
+            _Instance.Start();
         }
 
         return _Instance;
