@@ -36,10 +36,11 @@ public class AvatarChibiImgSetter : MonoBehaviour {
   public IEnumerator SetSprites(Dictionary<AvatarChibiConfig.E_BONES, UI2DSprite> bones, string img_path) {
     ObjectCache cache = GetCache();
 
-    // A hit returns the same texture object, possibly one still downloading.
+    // A hit returns the same texture object, already fully loaded.
     Texture2D texture = (Texture2D)cache.FindObject(img_path);
 
     if ( texture ) {
+      SpriteLoadStatus = true;
       SetSprites(bones, texture);
     }
     else {
@@ -49,20 +50,21 @@ public class AvatarChibiImgSetter : MonoBehaviour {
         Resources.UnloadUnusedAssets();
       }
       Texture2D tex = new Texture2D(2, 2, TextureFormat.ARGB32, false);
-      // Cached before the download so later requests for this path reuse the same texture.
-      cache.SetObject(img_path, tex);
       Downloader d = new Downloader();
       IEnumerator download = d.StartDownload(img_path, null, 120f, 1);
       while (download.MoveNext()) {
         yield return download.Current;
       }
 
-      // With no bytes tex stays non-null and keeps its 2x2 placeholder; only a failed decode nulls
-      // it.
-      if ( d.bytes != null && ! tex.LoadImage( d.bytes ) ) {
+      // With no bytes or a failed decode tex is nulled; only a loaded texture is cached
+      // so later requests for this path reuse it.
+      if ( d.bytes == null || ! tex.LoadImage( d.bytes ) ) {
         tex = null;
       }
-      // Set only on a cache miss; a hit leaves the previous value.
+      else {
+        cache.SetObject(img_path, tex);
+      }
+      // Set on a cache miss; a hit sets it to true.
       SpriteLoadStatus = ( tex != null );
       SetSprites(bones, tex);
     }
