@@ -116,7 +116,7 @@ public class AvatarCreateController : SceneController
 
         // On a failed load, the base handler is given an empty event, with no request and no
         // responses.
-        base.OnResultReceived(new ApiRequest.ReceiveEvent(null, null));
+        StartCoroutine(base.OnResultReceived(new ApiRequest.ReceiveEvent(null, null)));
     }
     void OnAvatarLoaded()
     {
