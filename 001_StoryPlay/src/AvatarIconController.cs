@@ -6,6 +6,7 @@ public class AvatarIconController : MonoBehaviour
 {
 	private static ObjectCache cache; 
 	private IEnumerator loadCoroutine = null;
+	private string loadingId = null;
 
 	/// <summary>
 	/// Shared by all instances: reuses an ObjectCache in the scene or creates one on a new object.
@@ -87,7 +88,11 @@ public class AvatarIconController : MonoBehaviour
 			cache.SetObject(snsid, tex);
 			if (loadCoroutine != null) {
 				cache.StopCoroutine(loadCoroutine);
+				if (loadingId != snsid) {
+					cache.SetObject(loadingId, null);
+				}
 			}
+			loadingId = snsid;
 			// Runs on the cache object rather than this one; only a newer load or OnDestroy stops
 			// it.
 			cache.StartCoroutine(loadCoroutine = LoadTextureMemory(tex, url));
@@ -107,6 +112,8 @@ public class AvatarIconController : MonoBehaviour
 			UITexture images = GetComponent<UITexture>();
 			Utility.ASSERT_MESS(images != null, "Make sure this script is attached to an UITexture");
 			images.mainTexture = (Texture)tex;
+		} else {
+			cache.SetObject(loadingId, null);
 		}
 		loadCoroutine = null;
 	}
@@ -116,6 +123,7 @@ public class AvatarIconController : MonoBehaviour
 		if (loadCoroutine != null && cache != null)
 		{
 			cache.StopCoroutine(loadCoroutine);
+			cache.SetObject(loadingId, null);
 			loadCoroutine = null;
 		}
 	}
