@@ -283,8 +283,8 @@ public class BattleTopController : SceneController
     }
 
 	/// <summary>
-	/// Requires stamina from 1 to 5; setStaminaAnimation looks up the child named Lvl plus the
-	/// stamina value.
+	/// Requires stamina of at least 1; setStaminaAnimation looks up the child named Lvl plus the
+	/// stamina value, capped at 5.
 	/// </summary>
 	public void OnBattleStart()
     {
@@ -413,7 +413,7 @@ public class BattleTopController : SceneController
     }
     private void setStaminaAnimation()
     {
-        var lvlName = "Lvl" + BattleTopController.stamina.ToString();
+        var lvlName = "Lvl" + Mathf.Min(BattleTopController.stamina, 5).ToString();
         this.staminaAnimation = staminaDisplay.transform.Find(lvlName).GetComponent<Animation>();
     }
 
