@@ -111,9 +111,8 @@ class BlindEffect : MonoBehaviour
 	/// </summary>
 	IEnumerator CreateMaskImage()
 	{
-		// Waits one frame, then builds a plain white 16x16 texture. Fade types draw with it,
+		// Builds a plain white 16x16 texture right away, then waits one frame. Fade types draw with it,
 		// tinted by SetColor, so they need it to exist first.
-		yield return 0;
 		MaskImage = new Texture2D(16, 16);
 
 		Color[] pixels = new Color[16 * 16];
@@ -125,6 +124,7 @@ class BlindEffect : MonoBehaviour
 
 		MaskImage.SetPixels(pixels);
 		MaskImage.Apply();
+		yield return 0;
 	}
 
 	/// <summary>
@@ -180,6 +180,7 @@ class BlindEffect : MonoBehaviour
 	/// </summary>
 	private void PrepareShutterIn()
 	{
+		SetColor(ImageL, Color.white);
 		SetTexture(ImageL, ShutterImage);
 		SetAngle(ImageL, 0);
 
@@ -208,6 +209,7 @@ class BlindEffect : MonoBehaviour
 
 	private void PrepareShutterOut()
 	{
+		SetColor(ImageL, Color.white);
 		SetTexture(ImageL, ShutterImage);
 		SetAngle(ImageL, 0);
 
