@@ -173,14 +173,14 @@ public class CampaignEntryController : UnitBehaviour
     /// </summary>
     IEnumerator ResultReceivedCampaignEntry(ApiRequest.ReceiveEvent e)
     {
-        // On failure or a non-zero result the state stays as OnEntry set it, so the screen never
-        // leaves the top-ready step.
-        request.ResultReceived -= ResultReceivedCampaignEntry;
-
+        // A failed send keeps the handler attached, so the retried reply comes here; a non-zero
+        // result hides the loading icon and the screen exits.
         if (!e.Success)
         {
             yield break;
         }
+
+        request.ResultReceived -= ResultReceivedCampaignEntry;
 
         foreach (var response in e)
         {
@@ -194,6 +194,8 @@ public class CampaignEntryController : UnitBehaviour
             int result = (int)data["result"];
             if (result != 0)
             {
+                LoadingIconManager.I.HideLoadingIconAnime();
+                this.eSubState = ESubState.Exit;
                 break;
             }
 
