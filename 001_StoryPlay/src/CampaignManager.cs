@@ -220,7 +220,8 @@ public sealed class CampaignManager
 		// Clear info is reset on every entry reply, so a reply with no clear_info leaves it null
 		// rather than keeping stale text.
 		this.campaignClearInfo = null;
-		JsonData jsonClaearInfo = data["clear_info"];
+		JsonData jsonClaearInfo;
+		data.TryGetValue("clear_info", out jsonClaearInfo);
 		if (jsonClaearInfo != null)
 		{
 			this.campaignClearInfo = new CampaignManager.CampaignClearInfo();
