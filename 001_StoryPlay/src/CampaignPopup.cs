@@ -194,7 +194,7 @@ public class CampaignPopup : UnitBehaviour
 	public void Run()
 	{
 		// Blocks input while images load. Both the blocker and the loading icon are hidden again
-		// in eInitHantPopup.
+		// in eInitHantPopup, or in LoadImage when there are no rewards.
 		UIUtility.ShowBlocker(5000);
 		LoadingIconManager.I.ShowLoadingIconAnime();
 		state = EState.eLoad;
@@ -277,6 +277,8 @@ public class CampaignPopup : UnitBehaviour
 		else
 		{
 			// 含まれていない場合は終わる
+			UIUtility.HideBlocker();
+			LoadingIconManager.I.HideLoadingIconAnime();
 			state = EState.eFinish;
 			// With no rewards the component destroys itself after reporting eFinish. Callers
 			// polling IsFinish must handle the component going away.
