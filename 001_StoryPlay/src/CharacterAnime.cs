@@ -37,6 +37,8 @@ public class CharacterAnime
 		if(!Utility.VERIFY(data != null)){ return; }
 		
 		// 時間軸をリロード
+		timeList.Clear();
+		for(int i=0, iMax = (int)ECharaAnimeType.num;i<iMax;++i) curveList[i] = new AnimationCurve();
 		SetTime(data);
 		
 		// 時間軸の用意がされていれば、それぞれのValueについてもリロード
