@@ -347,15 +347,15 @@ public class CharacterController : UnitBehaviour
     if (NaviEnable == true)
     {
       //ログインナビがある場合は、再生開始
-      if (CharacterLive2DNaviManager.I.IsLoginNavi() == false)
+      if (CharacterLive2DNaviManager.I.IsLoginNavi() == false && CharacterLive2DNaviManager.I.GetLoginNavi() != null)
       {
         // A false result means no login line has been played yet, so the login line takes priority
         // over taps and timed lines.
         eCategory = CharacterMessage.ECategory.Login;
         eSubTask  = ESubTask.ESubTaskPlayNavi;
         currentMsg = CharacterLive2DNaviManager.I.GetLoginNavi();
-        // The state is already set to PlayNavi before this check, so with no login message the
-        // controller stays in PlayNavi and never returns to Update.
+        // The condition above already requires a login message, so tap and timed lines still play
+        // when there is none.
         if (currentMsg == null) return;
         StartCoroutine(PlayNavi());
       }
@@ -422,7 +422,7 @@ public class CharacterController : UnitBehaviour
     bundleFace    = assetUtility.GetAssetBundle(assetFaceKey);
 
     //モーションアセットが取得できていなかったら
-    if (bundleMotion == null || bundleFace == null)           yield break;
+    if (bundleMotion == null || bundleFace == null)           { eSubTask = ESubTask.ESubTaskEndNavi; yield break; }
 
     //モーションとフェイシャルモーションを取得
     var resourcePath        = AssetUtility.CreateExternalSourceCharacterPath(curId);
@@ -430,7 +430,7 @@ public class CharacterController : UnitBehaviour
     var faceMotion          = AssetBundleUtility.LoadTextAssetFromAssetBundle(bundleFace,    resourcePath, currentMsg.facial_file_name, ".bytes");
 
     //モーションとフェイシャルモーションが取得できていなかったら
-    if (motion == null || faceMotion == null)                 yield break;
+    if (motion == null || faceMotion == null)                 { eSubTask = ESubTask.ESubTaskEndNavi; yield break; }
 
     //モーション再生
     int motionIdx     = model.AddPlayMotion(motion);
