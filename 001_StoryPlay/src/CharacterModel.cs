@@ -426,6 +426,8 @@ public class CharacterModel : MonoBehaviour
     //モーション
     motionList.Clear();
     motionFiles.Clear();
+    faceMotionList.Clear();
+    faceMotionFiles.Clear();
 
     //テクスチャ
     textureFiles.Clear();
