@@ -299,9 +299,8 @@ public class CharacterSelectDetailController : SceneController
         //  ストーリー２以上は非対応
         for (int stage = 0; stage < stageCount && stage < 2; ++stage)
         {
-            // Every pass reads stage data index 0, so both boxes show the first stage's clear
-            // marks.
-            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, 0);
+            // Each pass reads the data of its own stage.
+            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, stage);
 
             string objPath = (stage == 0) ? "WindowBox" : "WindowBoxNext";
             GameObject objStage = animeRoot.transform.FindChild(objPath).gameObject;
@@ -382,6 +381,7 @@ public class CharacterSelectDetailController : SceneController
         StoryRouteManager.SetStoryRoute(apiRequest, selectRouteId);
 
         // The state stays ESubTaskChange; OnJsonParsed advances it when the response arrives.
+        popupEndAnime = false;
         SendRequests();
 	}
 
@@ -410,8 +410,8 @@ public class CharacterSelectDetailController : SceneController
             manualCtrl.SetLoadRatio(0.0f);
         }
 
-        // Disabling the component stops Update. From here the flow resumes only through the
-        // loading page and OnLoadEnd.
+        // Update stops until the reply to the request sent below turns the component back on;
+        // Update then drives the load bar up to OnLoadEnd.
         enabled = false;
 
 		ShowLoadingIconAnime();
