@@ -25,7 +25,7 @@ public class CloneUI : MonoBehaviour, IEnumerable<GameObject>
 		}
 		set{
 			// Setting the same count does nothing; a new count rebuilds via Apply.
-			if(CopyNumber != value){
+			if(CopyNumber != value || (Application.isPlaying && copyObject && !copyObject.activeSelf && value > 0)){
 				copyNumber = value;
 				Apply();
 			}
@@ -74,6 +74,9 @@ public class CloneUI : MonoBehaviour, IEnumerable<GameObject>
 		Quaternion originalRotation = copyTransform.localRotation;
 		Transform originalParent = copyTransform.parent;
 		
+		
+		if(Application.isPlaying && copyNumber > 0)
+			copyObject.SetActive(true);
 		
 		// Create
 		int createNum = copyNumber - clones.Count;
