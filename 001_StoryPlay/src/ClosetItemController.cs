@@ -113,7 +113,8 @@ public class ClosetItemController : MonoBehaviour {
     public void SetItem(ClosetItem closetitem)
     {
         ClosetItem = closetitem;
-        // Clearing the flag lets the next Update load the thumbnail for the new item.
+        // Clearing the flag and texture lets the next Update load the thumbnail for the new item.
+        itemTexture.mainTexture = null;
         LoadTexture = false;
     }
 
