@@ -205,7 +205,7 @@ public class CounterCustomController : MonoBehaviour
 		public void setMaxValue (int value)
 		{
 				this.maxValue = value;
-				currentValue = Mathf.Clamp (currentValue, 0, maxValue);
+				currentValue = Mathf.Clamp (currentValue, 0, useCount > 0 ? maxValue / useCount : maxValue);
 				valueLabel.text = (currentValue * effectCount).ToString ();
 				ownLabel.text = string.Format ("[000000]{0}:[e20065]{1}{2}[-][-]", unitStr, currentValue * useCount, unitSign);
 		
