@@ -86,9 +86,9 @@ public class CounterPopupController : CommonPopupBaseControllr
         }
         else
         {
-            // The serialized iconTexture field is replaced with the passed-in widget, and only
-            // that widget is enabled.
-            iconTexture = texture;
+            // The passed-in widget's image is copied to iconTexture, and only iconTexture is
+            // enabled.
+            iconTexture.mainTexture = texture.mainTexture;
             iconTexture.enabled = true;
             iconSprite.enabled = false;
         }
