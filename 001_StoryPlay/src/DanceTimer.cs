@@ -61,6 +61,7 @@ public class DanceTimer : MonoBehaviour {
 			leastTime = time;
 			enabled = false;
 		}
+		enabled = false;
 		StartCoroutine( resetAnime = RestartTimerImpl(time) );
 		resetEffect.Play();
 	}
