@@ -186,8 +186,6 @@ public class DataDownloader : MonoBehaviour
 		//WWWにURLを渡して通信開始
 		WWW www = new WWW( requestUrl );
 
-		yield return www;
-				
 		float elapsedTime    = 0.0f;
 
 		//処理が終わるまで監視
@@ -221,7 +219,7 @@ public class DataDownloader : MonoBehaviour
 
 			Debug.LogError( "Download Failed:" + www.error);
 			Debug.LogError( "Access URL:" + requestUrl);
-			Debug.LogError( "Bytes Size:" + www.bytes.Length);
+			Debug.LogError( "Bytes Size:" + (www.isDone ? www.bytes.Length : 0));
 			
 			_isDownloadDoneFlag		= true;
 			_isDownloadErrorFlag	= true;
