@@ -259,9 +259,10 @@ public class DataTransferController : SceneController
 	// データ引継ぎボタンを押した時の処理
 	public void onTransferData()
 	{
-        // An empty field becomes 0, which the check below rejects like a missing ID; non-numeric
-        // text would make int.Parse throw.
-        var id = transferID[1].value == string.Empty ? 0 : int.Parse(transferID[1].value);
+        // An empty or non-numeric field becomes 0, which the check below rejects like a missing
+        // ID.
+        int id;
+        if (!int.TryParse(transferID[1].value, out id)) id = 0;
         var pass = password[1].value;
 
         if (id == 0 || pass == string.Empty) {
