@@ -117,6 +117,9 @@ public class DevilHeroChatController : SceneController
 		}
 
 		if (subtask == Subtask.Idle) {
+			// チャット開始のイベント通知
+			TutorialEngine.FireEvent(TutorialConfig.ETutorialMessage.devilChat.ToString());
+
 			initUI();
 		}
 	}
@@ -444,7 +447,9 @@ public class DevilHeroChatController : SceneController
 		// back button.
 		if (lockResponsePanel && (chatParts != null)) {
 			inputBoxLabel.text = string.Empty;
-			updateMessageGrid(chatParts.Dequeue(), chatParts.Count == 0);
+			if (chatParts.Count > 0) {
+				updateMessageGrid(chatParts.Dequeue(), chatParts.Count == 0);
+			}
 			return;
 		} else {
 			subtask = Subtask.OpenClosePanel;
