@@ -84,7 +84,7 @@ public class DiagnosisResultController : MonoBehaviour {
 		Utility.DestroyChildrenImmediate( bannerGrid.gameObject );
 		
 		// Slots are indexed by ranking; a character with no ranking leaves a null slot, which
-		// AddChild would then be handed.
+		// is skipped when banners are added to the grid.
 		GameObject[] banners = new GameObject[assetUIKeys.Count];
 		foreach( KeyValuePair<int, string> pair in assetUIKeys ) {
 			int charID = pair.Key;
@@ -122,6 +122,8 @@ public class DiagnosisResultController : MonoBehaviour {
 		}
 		
 		foreach ( GameObject banner in banners ) {
+			if ( banner == null )
+				continue;
 			bannerGrid.AddChild( banner.transform );
 		}
 
