@@ -57,7 +57,7 @@ public class EventDataManager
 		eventList = new List<EventData>();
 		
 		// A missing or non-array key leaves an empty list.
-		if (data["TODO"].GetJsonType() == JsonType.Array) {
+		if (((System.Collections.IDictionary)data).Contains("TODO") && data["TODO"] != null && data["TODO"].GetJsonType() == JsonType.Array) {
 			foreach (JsonData jsonData in data["TODO"]) {
 				var eventData = new EventData(jsonData);
 				eventList.Add(eventData);
