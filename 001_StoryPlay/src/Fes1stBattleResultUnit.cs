@@ -76,7 +76,7 @@ public class Fes1stBattleResultUnit : AttachUnitBehaviour
 		public string feverText;
 	}
 
-	public readonly ValuePair[] values = new ValuePair[6];
+	public readonly ValuePair[] values = new ValuePair[7];
 
 	public readonly Parameter[] parameters = new Parameter[2];
 
@@ -434,9 +434,10 @@ public class Fes1stBattleResultUnit : AttachUnitBehaviour
 			case SubTask.PlayPopup:
 				if (_IsSetting)
 				{
+					_IsSetting = false;
 					GameUtility.PlayUIStartAnime(popupAnimation);
 					UIUtility.HideBlocker();
-					subtask = SubTask.EndPopup;
+					subtask = SubTask.Done;
 				}
 				break;
 
