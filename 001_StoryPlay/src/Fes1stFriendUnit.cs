@@ -82,6 +82,8 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         header.SetHelpUrl(WebViewConfig.WEBVIEW_FRIEND);
         friendSortOptions.onSelectEvent += onFriendSortChange;
         friendPager.pageChanged += loadFriendPage;
+        requestPager.pageChanged += loadRequestPage;
+        waitingPager.pageChanged += loadWaitingPage;
         searchSortOptions.onSelectEvent += onSearchModeChange;
         requestSortOptions.onSelectEvent += onReqeustSortChange;
         waitingSortOptions.onSelectEvent += onWaitingSortChange;
@@ -696,9 +698,9 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         UILabel label = confirmDeletePopup.transform.Find("BodyLabel").GetComponent<UILabel>();
         label.text = mess;
 
-        // The Yes handler is added on each open, and NGUI onClick keeps earlier delegates, so
-        // repeated openings can add the handler more than once.
-        confirmDeletePopup.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(onFriendRemoveConfirm));
+        // The Yes handler is added on each open; EventDelegate.Add skips a handler that is
+        // already in the list.
+        EventDelegate.Add(confirmDeletePopup.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, onFriendRemoveConfirm);
 
         confirmDeletePopup.showPopup();
 
@@ -1131,7 +1133,8 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         UILabel label = confirmCancel.transform.Find("BodyLabel").GetComponent<UILabel>();
         label.text = mess;
 
-        confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(onCancelConfirm));
+        EventDelegate.Remove(confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, onRefuseConfirm);
+        EventDelegate.Add(confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, onCancelConfirm);
 
         confirmCancel.showPopup();
     }
@@ -1253,7 +1256,7 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         UILabel label = confirmAccept.transform.Find("BodyLabel").GetComponent<UILabel>();
         label.text = mess;
 
-        confirmAccept.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(acceptRequest));
+        EventDelegate.Add(confirmAccept.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, acceptRequest);
 
         confirmAccept.showPopup();
     }
@@ -1269,6 +1272,8 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         friendName = entry.GetComponent<FriendListController.Entry>().Name;
 
         OnWaitingEndDialogEvent = CreateYesPopUp;
+
+        confirmAccept.hidePopup();
     }
 
     private IEnumerator requestAcceptResult(ApiRequest.ReceiveEvent evt)
@@ -1303,7 +1308,8 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
         UILabel label = confirmCancel.transform.Find("BodyLabel").GetComponent<UILabel>();
         label.text = mess;
 
-        confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(onRefuseConfirm));
+        EventDelegate.Remove(confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, onCancelConfirm);
+        EventDelegate.Add(confirmCancel.transform.FindChild("YesNo/YesButton").GetComponent<UIButton>().onClick, onRefuseConfirm);
 
         confirmCancel.showPopup();
     }
