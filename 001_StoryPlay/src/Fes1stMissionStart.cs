@@ -54,7 +54,6 @@ public class Fes1stMissionStart : AttachUnitBehaviour
 		              delegate(ApiRequest.Response response) {
 			//err
 			if(response.data["result"].ToString() != "0") {
-				// Error stops this callback before the flag is set, so setup then never runs.
 				Utility.ASSERT_MESS(false, response.data["error_msg"].ToString());
 				return;
 			}
@@ -71,6 +70,7 @@ public class Fes1stMissionStart : AttachUnitBehaviour
 			//err
 			if(response.data["result"].ToString() != "0") {
 				Utility.ASSERT_MESS(false, response.data["error_msg"].ToString());
+				requestCompletedFlag = true;
 				return;
 			}
 			// Checked after the avatar response, so when both are active the loveness type wins.
@@ -78,7 +78,7 @@ public class Fes1stMissionStart : AttachUnitBehaviour
 				//lovenessあり
 				eMissionType = EMissionType.EMissionTypeLaveness;
 			}
-			// Set only here; the avatar callback alone does not finish the wait.
+			// Set only in this callback; the avatar callback alone does not finish the wait.
 			requestCompletedFlag = true;
 		}
 		);
