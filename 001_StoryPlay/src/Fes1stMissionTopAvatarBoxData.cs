@@ -23,9 +23,9 @@ public class Fes1stMissionTopAvatarBoxData : MonoBehaviour
         avatarTexture.mainTexture = null;
 
         uiLabelName.text = AvatarData["NAME"].ToString();
-        // This label is overwritten with Daia a few lines below. If uiLabelDia is null, the access
-        // here throws before the null check runs.
-        uiLabelDia.text = AvatarData["NAME"].ToString();
+        // This label is overwritten with Daia a few lines below. If uiLabelDia is null, it is
+        // skipped here as well.
+        if (uiLabelDia != null) uiLabelDia.text = AvatarData["NAME"].ToString();
 
         if (uiLabelCoin != null)
         {
