@@ -184,7 +184,7 @@ public class Fes1stMyPageBanner : MonoBehaviour
             banner.url = data[i]["url"].ToString();
 
             // Entries with a repeated file name are skipped, so list can be shorter than count,
-            // while totalBanner still uses count.
+            // and totalBanner follows the length of list.
             if (!nameList.Contains(banner.fileName))
             {
                 list.Add(banner);
@@ -195,7 +195,7 @@ public class Fes1stMyPageBanner : MonoBehaviour
         this.gameObject.SetActive(true);
         background.SetActive(false);
         currentIndex = 0;
-        totalBanner = count;
+        totalBanner = list.Count;
 
         if (totalBanner > 0 && bannerBase != null && decoLabelBase != null)
         {
