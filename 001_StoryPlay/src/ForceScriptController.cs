@@ -41,6 +41,9 @@ public class ForceScriptController : MonoBehaviour
 	// Requestを送信済みかどうか
 	private bool reguestCheckFlag;
 
+	// Scriptを実行中かどうか
+	private bool execScriptFlag;
+
 	/// <summary>
 	/// Awake()
 	/// </summary>
@@ -93,7 +96,7 @@ public class ForceScriptController : MonoBehaviour
 		}
 
 		// 通信中はとりあえん実行しない
-		if (IsConnecting()||!reguestCheckFlag)
+		if (execScriptFlag||!reguestCheckFlag||IsConnecting())
 		{
 			return;
 		}
@@ -154,6 +157,7 @@ public class ForceScriptController : MonoBehaviour
 		// Marks the script as running before the scene changes, so the same entry is recorded as
 		// started.
 		script.status = ForceScript.EState.Exec;
+		execScriptFlag = true;
 
 		Dictionary<string , object > storyDictionary			 = new Dictionary<string, object >();
 		storyDictionary["vid"]					= "0";
@@ -184,5 +188,6 @@ public class ForceScriptController : MonoBehaviour
 		// Changes only the state; removing the script from the queue is left to
 		// ForceScriptManager.
 		script.status = ForceScript.EState.End;
+		execScriptFlag = false;
     }
 }
