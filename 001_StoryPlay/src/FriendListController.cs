@@ -132,6 +132,12 @@ public class FriendListController : MonoBehaviour
 
 		private IEnumerator loadLGIconCoroutine;
 
+		private IEnumerator runLGIconCoroutine( IEnumerator routine )
+		{
+			yield return StartCoroutine( routine );
+			loadLGIconCoroutine = null;
+		}
+
 		/// <summary>
 		/// Steps through the states one per frame: avatar, then LG icon, then character icon, then
 		/// Idle.
@@ -164,13 +170,13 @@ public class FriendListController : MonoBehaviour
 					LGIcon.height = 51;
 
 					if(pictureUrl != null){
-						StartCoroutine( loadLGIconCoroutine = SOLBENEXPictureUtility.GetPicture(pictureUrl 
+						StartCoroutine( runLGIconCoroutine( loadLGIconCoroutine = SOLBENEXPictureUtility.GetPicture(pictureUrl 
 						, delegate(Texture2D texture) 
 						{
 	   						LGIcon.mainTexture = texture;
 							transform.Find("LGIconBack").gameObject.transform.parent = GameObject.Find ("LGIcon_" + Id).transform;
 							transform.Find("LGIcon_" + Id + "/LGIconBack").gameObject.SetActive(true);
-						}));	
+						})));	
 					} else {
 						//画像アイコンがない時は、デフォルト
 						transform.Find("LGIconDefault").gameObject.SetActive(true); 
@@ -181,8 +187,7 @@ public class FriendListController : MonoBehaviour
 				break;
 
 			case Subtask.waitLoadLGIcon:
-				// Nothing in the shown code resets this field to null, so once an icon download
-				// starts the entry stays in this state.
+				// runLGIconCoroutine resets this field to null once the icon download finishes.
 				if ( loadLGIconCoroutine != null ) {
 					break;
 				}
