@@ -472,9 +472,9 @@ public class FriendMyPageController : SceneController
     {
         Vector3 pos = houseAvatarObject.transform.localPosition;
 
-        // A closet value of true selects mainHouseOffsetY, which defaults to -70, and false
-        // selects closetHouseOffsetY, which defaults to 0.
-        float hight = closet ? mainHouseOffsetY : closetHouseOffsetY;
+        // A closet value of true selects closetHouseOffsetY, which defaults to 0, and false
+        // selects mainHouseOffsetY, which defaults to -70.
+        float hight = closet ? closetHouseOffsetY : mainHouseOffsetY;
         pos.y = hight;
 
         houseAvatarObject.transform.localPosition = pos;
@@ -686,8 +686,8 @@ public class FriendMyPageController : SceneController
             {
                 selfAvatarTrans = inAvatarTrans.GetChild(i);
                 selfAvatarTrans.parent = oubAvatarTrans;
-                // ResetDepth adds the new parent's depth to each bone's current depth. It does not
-                // replace it, so depths accumulate across repeated switches.
+                // ResetDepth puts the bones just above the new parent's depth and keeps their
+                // spacing, so depths do not accumulate across repeated switches.
                 ResetDepth( selfAvatarTrans, oubAvatarTrans.GetComponent<UIWidget>().depth);               
             }
             for (int i = inHisChatTrans.childCount - 1; i >= 0; i--)
@@ -878,9 +878,12 @@ public class FriendMyPageController : SceneController
             }
         }
 
+        int firstDepth = int.MinValue;
         foreach( var item in widgetRoot)
         {
-            item.Value.depth = item.Value.depth + depth;
+            if (firstDepth == int.MinValue)
+                firstDepth = item.Value.depth - 1;
+            item.Value.depth = item.Value.depth + depth - firstDepth;
         }
     }
 }
