@@ -283,6 +283,8 @@ public class FriendsPanelUnit : UnitBehaviour
     {
         // The handler unsubscribes first, so each confirm gets exactly one result callback.
         request.ResultReceived -= requestRemoveResult;
+        if (!evt.Success)
+            yield break;
 
         var snsID = entry.GetComponent<FriendListController.Entry>().Id;
         // The friend is removed from all three lists locally before counts and pages are rebuilt.
