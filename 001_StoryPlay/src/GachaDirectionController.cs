@@ -330,11 +330,12 @@ public class GachaDirectionController : GachaBase
 	protected override void OnDisable()
 	{
 		eState = EState.Wait;
-		// Icons made in LoadNewItemIcon are destroyed, but the list itself is not cleared.
+		// Icons made in LoadNewItemIcon are destroyed and the list is cleared.
 		foreach ( GameObject icon in newIcons )
 		{
 			Destroy( icon );
 		}
+		newIcons.Clear();
 		if(CGachaController != null)
 		{
 			Header header = CGachaController.GetHeader();
@@ -435,7 +436,7 @@ public class GachaDirectionController : GachaBase
 		int newCount = GachaManager.I.getResultNewItemNum();
 
 		// 再生位置をそろえて、セットで少量のアタッチのため使用
-		foreach ( Animation anim in aItemIcons[newCount].GetComponentInChildren<Animation>() )
+		foreach ( Animation anim in aItemIcons[newCount - 1].GetComponentInChildren<Animation>() )
 		{
 			anim.Play();
 		}
