@@ -438,7 +438,7 @@ public class GachaTopControllr : GachaBase
 			return;
 		}
 		User me = UserManager.I.Me;
-		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "BtnGachaRoot/Number01").text = string.Format("{0}", me.Jewel / targetGacha.expenditure);
+		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "BtnGachaRoot/Number01").text = string.Format("{0}", targetGacha.expenditure > 0 ? me.Jewel / targetGacha.expenditure : targetGacha.play_num);
 		GameUtility.FindChildComponent<UILabel>(gachaTopUiObj, "BtnGachaRoot10/Number02").text = string.Format("{0}", me.Jewel / targetGacha.continuity_expenditure);
 	}
 
