@@ -64,7 +64,7 @@ public class GuiConfig : MonoBehaviour
 			Cameras[ i ].rect = CameraRect ;
 		}
 		//	フォント計算
-		float rateGui = Screen.width / BackgroundRect.width ;
+		float rateGui = Screen.width / rectRoot.width ;
 		Rect rectGui = new Rect( BackgroundRect.x * rateGui , BackgroundRect.y * rateGui , BackgroundRect.width * rateGui , BackgroundRect.height * rateGui ) ;
 		float areaWidth = rectGui.width * 1.0f ;
 		float areaHeight = rectGui.height * 0.2f ;
