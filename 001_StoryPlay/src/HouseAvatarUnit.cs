@@ -313,6 +313,11 @@ public class HouseAvatarUnit : UnitBehaviour
 			var texture = items [(int)value];
 			if (texture) {
 				var itemId = tmpClosets.GetInitItemId(value);
+				var userStatus = UserStatusManager.I.GetUserStatus(viewSnsId);
+				var reverse = itemId != 0 && userStatus != null && userStatus.houseAvatar.closets.Any(c => c.SET_FLAG == 1 && c.LAYER_ID == (int)value && c.REVERSE_FLAG == 1);
+				texture.pivot = UIWidget.Pivot.Center;
+				texture.transform.localEulerAngles = reverse ? new Vector3(0, 180, 0) : Vector3.zero;
+				texture.pivot = UIWidget.Pivot.TopLeft;
 				if ( itemId == 0 ) {
 					texture.mainTexture = null;
 				} else {
