@@ -74,6 +74,7 @@ public class HouseClosetUI : UnitBehaviour
     public  System.Action OnFooterSwitch = null;
     // 並び替えのキャッシュ
     private ESortType currentSortType = 0;
+    private HouseAvatarClosetItemList currentItemList = null;
     
     // ------------------------------------
     // 並び替え
@@ -191,6 +192,7 @@ public class HouseClosetUI : UnitBehaviour
     {
         // コールバック対策
         int arrayNum = 0;
+        currentItemList = itemList;
         // 各ボタンにコールバックを配置
         foreach ( UIButtonSelector selectBtn in categoryButton )
         {
@@ -224,6 +226,7 @@ public class HouseClosetUI : UnitBehaviour
 
         if (itemList == null) 
             return;
+        currentSortType = sortType;
 
         // ボタンのON/OFF切り替え
         SetBtnOff( this.eCurrent );
@@ -291,7 +294,7 @@ public class HouseClosetUI : UnitBehaviour
             SetBtnOff(eCurrent);
 
             // ボタンのON/OFF切り替え
-            this.OnCategoryButton( id , type );
+            this.OnCategoryButton( id , type , currentItemList );
             categoryButton[id].SetDeActive(EBtnType.off.ToString());
             categoryButton[id].SetActive(EBtnType.on.ToString());
         }                
