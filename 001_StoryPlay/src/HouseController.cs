@@ -362,7 +362,7 @@ public class HouseController : SceneController
 		}
 		else
 		{
-			popupInstance = LimitPopupUtility.ShowNoneDiaPopup (OnCallbackPopupNoneDaia);
+			LimitPopupUtility.ShowNoneDiaPopup (OnCallbackPopupNoneDaia);
 		}
 	}
 	
@@ -966,7 +966,7 @@ public class HouseController : SceneController
 		{
 			Vector3 pos		= gameObject.transform.localPosition;
 			// The vertical offset is switched together with the clip height.
-			pos.y			= !closet ? closetHouseOffsetY : mainHouseOffsetY;
+			pos.y			= !closet ? mainHouseOffsetY : closetHouseOffsetY;
 			gameObject.transform.localPosition = pos;
 		}
 	}
@@ -1499,12 +1499,12 @@ public class HouseController : SceneController
 			}
 		}
 		
-		// Zero is the "not yet set" marker. It is taken from the first dictionary entry, and every
+		// int.MinValue is the "not yet set" marker. It is taken from the first dictionary entry, and every
 		// sprite is then shifted by the same offset.
-		int firstDepth = 0;
+		int firstDepth = int.MinValue;
 		foreach (KeyValuePair<AvatarChibiConfig.E_BONES, UI2DSprite> s in sprites)
 		{
-			if (firstDepth == 0)
+			if (firstDepth == int.MinValue)
 			firstDepth = s.Value.depth - 1;
 			s.Value.depth += depth - firstDepth;
 		}
