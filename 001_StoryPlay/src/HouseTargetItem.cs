@@ -132,9 +132,10 @@ public class HouseTargetItem : MonoBehaviour
     {
         if (Input.GetMouseButton(0))
         {
-            if (Camera.current)
+            Camera cam = NGUITools.FindCameraForLayer(gameObject.layer);
+            if (cam)
             {
-                transform.position = Camera.current.ScreenToWorldPoint(Input.mousePosition);
+                transform.position = cam.ScreenToWorldPoint(Input.mousePosition);
                 transform.localPosition = new Vector3(transform.localPosition.x ,transform.localPosition.y,0);
             }
         }
