@@ -66,8 +66,12 @@ public class InformationController : MonoBehaviour
 			yield return null;
 		}
 
-		// OnEndAnime checks only once. If the request is still sending when the animation ends,
-		// neither view is built here.
+		// OnEndAnime waits until the request is no longer sending before the views are built.
+		while (requestFlag && IsConnecting())
+		{
+			yield return null;
+		}
+
 		if (requestFlag && !IsConnecting())
 		{
 			bannerCtrl.init();
