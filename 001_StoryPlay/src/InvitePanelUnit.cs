@@ -296,9 +296,8 @@ public class InvitePanelUnit : UnitBehaviour
                 }
                 NetworkUtil.pushViaDefaultNetworkContext(AdMobTracker.AdMobLabel.AD_MOB_REQUEST_45);
             }
-            // On success the coroutine ends here, so the blocker is not removed and RequestResult
-            // stays subscribed.
-            yield break;
+            // On success the queued rewards are shown one by one from Update.
+            eState = EState.PlayPopup;
         }
         else if (e.ErrorCode == "E0300105")
         {
@@ -371,6 +370,7 @@ public class InvitePanelUnit : UnitBehaviour
         }
         UIUtility.RemoveBlocker();
         apiRequest.ResultReceived -= RequestResult;
+        yield break;
     }
 
     /** 詳しく見る */
