@@ -412,6 +412,10 @@ public class LGFriendInvitePopup : UnitBehaviour
 			userIds.Add(mid);
 		}
 
+		this.sendInviteErrorTitle = string.Empty;
+		this.sendInviteErrorMessage = string.Empty;
+		this.sendInviteCountAdd = 0;
+
 		this.apiRequest.AddPreRequest(API_NAME_SEND_INVITE, new Dictionary<string, object>()
 		{
 			{"m_l_invite_fever_id", inviteFeverId},
