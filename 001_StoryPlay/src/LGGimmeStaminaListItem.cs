@@ -190,7 +190,7 @@ public class LGGimmeStaminaListItem : MonoBehaviour
 		}
 		if (lineIconTexture != null && lineIconTexture.mainTexture != null)
 		{
-			UnityEngine.Object.Destroy(lineIconTexture);
+			UnityEngine.Object.Destroy(lineIconTexture.mainTexture);
 		}
 	}
 
