@@ -409,6 +409,7 @@ public class LGGimmeStaminaPopup : UnitBehaviour {
     });
     apiRequest.ResultReceived += ResultReceived;
 
+    this.gimmeSuccess = false;
     yield return StartCoroutine(apiRequest.SendRequests());
 
     // The platform message is sent only after the server accepted the request.
