@@ -42,6 +42,9 @@ public class Live2DDownloader
 			// The config must load first, because the model, texture and physics names are read
 			// from it.
 			var configData = SetConfig( characterId , path.ConfigPath, key );
+			if( configData == null ) {
+				continue;
+			}
 
 			var charaUrl = AssetUtility.GetCharacterUrl( characterId, configData.GetModelName() + ".unity3d" );
 			var charaLocalPath = AssetUtility.GetCharacterPath( characterId, configData.GetModelName() + ".unity3d" ); 
