@@ -58,9 +58,9 @@ public sealed class LoadingIconManager
 
     public void HideLoadingIconAnime()
     {
-        // If loading is disabled between a show and its hide, the hide is dropped and the count
-        // stays raised.
-        if (!IsLoadEnable())
+        // If loading is disabled between a show and its hide, the hide still lowers the count
+        // so that the icon can hide.
+        if (!IsLoadEnable() && loadCounter <= 0)
         {
             return;
         }
