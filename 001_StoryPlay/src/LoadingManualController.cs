@@ -233,9 +233,15 @@ public class LoadingManualController : MonoBehaviour
                 }
             }
 
-            // This is the same random-comparer shuffle as in the how-to list: every file from
+            // This shuffles the list: every file from
             // every character is mixed into one rotation.
-            manualFiles.Sort((x, y) => Random.Range(0, 2) * 2 - 1);
+            for (int n = manualFiles.Count - 1; n > 0; --n)
+            {
+                int k = Random.Range(0, n + 1);
+                string tmp = manualFiles[n];
+                manualFiles[n] = manualFiles[k];
+                manualFiles[k] = tmp;
+            }
         }
 
         if (manualFiles.Count > 0)
