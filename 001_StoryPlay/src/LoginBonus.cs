@@ -195,7 +195,7 @@ public class LoginBonus : UnitBehaviour
 
 			case ESubState.EndGetBonus:
 				{
-					if( GameUtility.IsPlayUIAnime( popupAnime ) )
+					if( !GameUtility.IsPlayUIAnime( popupAnime ) )
 					{
 						LoginBonusManager.I.Status.listCounter++;
 						if( IsLoginBonus && LoginBonusManager.I.Data.bonus_num > LoginBonusManager.I.Status.listCounter )
