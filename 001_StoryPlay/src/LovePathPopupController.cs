@@ -75,6 +75,8 @@ public class LovePathPopupController : UnitBehaviour
 
         // 追加するラブパスをリセット
         addLovePath = 0;
+        addCount = 0;
+        this.SetText(addCount);
         if (nowlabel != null)
         {
             nowlabel.text = chargeTicket.ToString();
