@@ -111,7 +111,7 @@ public class MissionClearController : SceneController
 	/// </summary>
 	public void OnTap() {
 		// アニメーション中は無視する.
-		if (GameUtility.IsPlayUIAnime(uiAnime)) {
+		if (GameUtility.IsPlayUIAnime(uiAnime) || eSubTask != ESubTask.ESubTaskNone) {
 			// Taps during the animation are dropped so it is not restarted and the load is not
 			// doubled.
 			return;
