@@ -95,6 +95,9 @@ public class MyPageController : SceneController
     // gimme_stamina成功によるmateからのステータスを受け取るリストデータ
     List<GimmeStaminaMateData> gimmeStaminaMateDataList = new List<GimmeStaminaMateData>();
 
+    // gimme_stamina確認コルーチンの実行中フラグ
+    private bool isGimmeStaminaPopupRunning = false;
+
     #region 初期化
 
     protected override void Awake()
@@ -632,7 +635,8 @@ public class MyPageController : SceneController
 			// ステップを進める制御中は画面に触れないようにする！
 			eSubTask = ESubTask.ESubTaskCampaign;
 		}else{
-			// The coroutine runs across frames. This state then polls the list, not the coroutine.
+			// The coroutine runs across frames. The next state polls its running flag and the list.
+			isGimmeStaminaPopupRunning = true;
 			StartCoroutine(ResultGimmeStaminaPopupFunction());
 			eSubTask = ESubTask.ESubTaskResultGimmeStaminaPopupEnd;
 		}
@@ -675,18 +679,19 @@ public class MyPageController : SceneController
 
 			while( popup != null) yield return null;
 		}
-		// Emptying the list is the only signal that lets SubTaskResultGimmeStaminaPopupEnd advance
-		// to the campaign step.
+		// Emptying the list and clearing the running flag let SubTaskResultGimmeStaminaPopupEnd
+		// advance to the campaign step.
 		gimmeStaminaMateDataList.Clear();
+		isGimmeStaminaPopupRunning = false;
 	}
 
 	/// <summary>
 	/// ResultGimmeStaminaPopupEnd
 	/// </summary>
 	private void SubTaskResultGimmeStaminaPopupEnd(){
-		// This step moves on once the list is empty. That is the case when the reply carried no
-		// data, or after the coroutine has shown every popup.
-		if (gimmeStaminaMateDataList.Count <= 0)
+		// This step moves on once the coroutine has finished and the list is empty, after the
+		// coroutine has shown every popup.
+		if (!isGimmeStaminaPopupRunning && gimmeStaminaMateDataList.Count <= 0)
 		{
 			// キャンペーンを見る--------------------※　ここまで
 			eSubTask = ESubTask.ESubTaskCampaign;
