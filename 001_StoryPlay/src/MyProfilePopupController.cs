@@ -190,8 +190,8 @@ public class MyProfilePopupController : UnitBehaviour
         OnLastNameTextChange();
         OnFirstNameTextChange();
 
-        // Ignores repeat presses once a name request has been sent; the flag is never cleared
-        // here, so only one name change per popup instance goes out.
+        // Ignores repeat presses while a name request is waiting for its result; the flag is
+        // cleared when the result comes back.
         if (nameSetting)
         {
             return;
@@ -262,8 +262,8 @@ public class MyProfilePopupController : UnitBehaviour
         // Uses the request saved in PreRequest; it is null if PreRequest has not run.
         request.AddPreRequest("/user/person/set_status", param);
 
-        // The handler is added again on every send, so a later send on the same request also runs
-        // earlier handlers.
+        // Removed first so the handler stays subscribed once, however many names are sent.
+        request.ResultReceived -= setNameRequestResultReceived;
         request.ResultReceived += setNameRequestResultReceived;
 
         StartCoroutine(request.SendRequests());
@@ -274,7 +274,8 @@ public class MyProfilePopupController : UnitBehaviour
 
     IEnumerator setNameRequestResultReceived(ApiRequest.ReceiveEvent evt)
     {
-        // State is updated for every response, even when CheckErrorCode reported an error.
+        // The view is switched for every response; the stored name changes only when the result
+        // code is 0.
         foreach (var res in evt)
         {
             // エラーコードチェック
@@ -282,14 +283,19 @@ public class MyProfilePopupController : UnitBehaviour
             // エラーポップの非表示
             PopupUtility.HideInputDataWarningPopup(errorPopupInstance);
 
-            User user = UserManager.I.Me;
-            user.FirstName = firstNameInput.value;
-            user.LastName = lastNameInput.value;
+            if ((int)res.data["result"] == 0)
+            {
+                User user = UserManager.I.Me;
+                user.FirstName = firstNameInput.value;
+                user.LastName = lastNameInput.value;
+                avatarNameLabel.text = user.LastName + "　" + user.FirstName;
+            }
 
-            rankDisplay.SetActive(false);
+            nameChange.SetActive(false);
             infoDisplay.SetActive(true);
             myProfileTitle.SetActive(true);
         }
+        nameSetting = false;
         yield return null;
     }
 
@@ -335,8 +341,11 @@ public class MyProfilePopupController : UnitBehaviour
 
             // エラーポップの非表示
             PopupUtility.HideInputDataWarningPopup(errorPopupInstance);
-            User user = UserManager.I.Me;
-            user.WelcomeMessage = welcomeMessageInput.value;
+            if ((int)res.data["result"] == 0)
+            {
+                User user = UserManager.I.Me;
+                user.WelcomeMessage = welcomeMessageInput.value;
+            }
         }
         yield return null;
     }
