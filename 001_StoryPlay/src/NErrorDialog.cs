@@ -41,6 +41,7 @@ public class NErrorDialog : UnityEngine.MonoBehaviour
 	/// </summary>
 	public void ShowAsync(Error.Item error)
 	{
+		this.gameObject.SetActive(true);
 		StartCoroutine(this.Showing(error));
 	}
 	IEnumerator Showing(Error.Item error)
