@@ -54,11 +54,12 @@ internal class NJumpDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// _AreFilled is not set here, so Yes uses whatever value the last Show call left, or false if
-    /// Show was never called.
+    /// _AreFilled is set to true here, so Yes jumps to END.
     /// </summary>
     public void ShowTypeAlbum()
     {
+        _AreFilled = true;
+
         LabelNotice.text = "ストーリーをスキップします";
         SkipText.text = "ストーリーをスキップして\nよろしいですか？";
 
