@@ -284,6 +284,7 @@ public class Popup3DAnimator : MonoBehaviour
     int diffDepth = additionalDepth;
     // Undoes the shift from showPopup; the same children must still be present, or depths drift.
     System.Array.ForEach(this.targetPanel.GetComponentsInChildren<UIPanel>(true), (p) => { p.depth -= diffDepth; });
+    this.additionalDepth = 0;
 
     if (this.autoCenter)
     {
