@@ -211,6 +211,9 @@ public class PopupAdController : UnitBehaviour {
 			OpenNormalAd();
 		}
 
+		if(GameObject.Find("TopController"))
+			GameObject.Find("TopController").GetComponent<TopController>().IsTaskUpdate(true);
+
 		GetComponent<Popup3DAnimator>().hidePopup();
 	}
 
