@@ -37,6 +37,7 @@ internal class PrefabEffect : MonoBehaviour
 		//	前後
 		try
 		{
+			Off() ;
 			_Object = Instantiate( Resources.Load( article.Uri ) ) as GameObject ;
 			bool front = true ;
 			ActFar af = article.Search< ActFar >() as ActFar ;
