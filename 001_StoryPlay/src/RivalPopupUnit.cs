@@ -138,11 +138,13 @@ public class RivalPopupUnit : UnitBehaviour
         continue;
       }
       var data = response.data;
-      // TryGetValue overwrites data with the rival_list node only on success, so the else branch
+      // TryGetValue writes the rival_list node into its own variable, so the else branch
       // still reads error_msg from the response root.
-      if ( 0 == (int)data["result"] && data.TryGetValue ( "rival_list", out data ) )
+      LitJson.JsonData rivalList = null;
+      if ( 0 == (int)data["result"] )
       {
-        LoadFromJson ( data );
+        data.TryGetValue ( "rival_list", out rivalList );
+        LoadFromJson ( rivalList ?? new LitJson.JsonData() );
       }
       else
       {
