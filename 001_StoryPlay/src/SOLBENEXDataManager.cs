@@ -341,6 +341,8 @@ public class SOLBENEXDataManager
                 }
             }
 
+            this.MyFriendList.Clear();
+            this.MyFriendList.AddRange(return_list);
             // Marked finished even if some requests failed.
             IsEndGetMyFriend = true;
         }
@@ -441,6 +443,8 @@ public class SOLBENEXDataManager
                 }
             }
 
+            this.MyGameFriendList.Clear();
+            this.MyGameFriendList.AddRange(return_list);
             IsEndGetMyGameFriend = true;
         }
         else
