@@ -16,8 +16,8 @@ public class SOLBENEXLoadingUI : MonoBehaviour {
     {
         if (isVisible)
         {
-            // Only a null instance is rebuilt. After Destroy, Unity's overloaded == makes the
-            // destroyed object compare as null, so the next show creates a fresh one.
+            // Only a null instance is rebuilt. The hide branch clears the reference, because a
+            // destroyed object still compares non-null until the end of the frame.
             if (loadingIconObj == null)
             {
                 loadingIconObj = (GameObject)Object.Instantiate(Resources.Load("LoadingIcon"));
@@ -54,8 +54,11 @@ public class SOLBENEXLoadingUI : MonoBehaviour {
             if (loadingIconObj != null)
             {
                 loadingIcon.HideLoadingIconAnime();
-                // The blocker is a child of loadingIconObj, so this destroys it too.
+                // The blocker is only a child of loadingIconObj under a "UI Root", so it is destroyed on its own.
+                Destroy(blocker);
                 Destroy(loadingIconObj);
+                loadingIconObj = null;
+                blocker = null;
             }
         }
     }
