@@ -909,6 +909,7 @@ using System.Text;
 		/// reloading the restart scene.
 		/// </summary>
 		private void LoginFailedOnOkBtn_ToReInitialize(ScriptPopupButton button) {
+			visibleErrorPopup = false;
 			StartCoroutine(this.ReInitialize("VL1003"));
 		}
 
