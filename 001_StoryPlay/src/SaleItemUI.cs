@@ -57,6 +57,7 @@ public class SaleItemUI :MonoBehaviour {
 		saleItem = item;
 
 		LoadTexture = false;
+		itemTexture.mainTexture = null;
 
 		uiFrame.SetActive(false);
 

@@ -43,6 +43,7 @@ public class ClosetTests
 			SaleItemUI ui = cell.AddComponent<SaleItemUI>();
 			ui.uiFrame = new GameObject("Frame");
 			ui.countLabel = cell.AddComponent<UILabel>();
+			ui.itemTexture = cell.AddComponent<UITexture>();
 			GameObject popupSale = new GameObject("Sale");
 			sale = popupSale.AddComponent<SalePopupController>();
 			sale.saleText = popupSale.AddComponent<UILabel>();
