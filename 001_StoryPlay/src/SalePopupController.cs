@@ -80,8 +80,8 @@ public class SalePopupController : UnitBehaviour {
 	}
 
 	/// <summary>
-	/// Every re-sort rebuilds the list and resets the total to 0, but does not reset the items' Num
-	/// or SellFlag.
+	/// Every re-sort rebuilds the list and resets the total to 0, along with the items' Num
+	/// and SellFlag.
 	/// </summary>
 	private void initList(List<SaleItem> list, SaleItemList.ESortType type) {
 		//コイン数減算初期化
