@@ -497,10 +497,10 @@ public class SearchPanelUnit : UnitBehaviour
 
 		// The requestID stays 0 because the response is not read here.
 		int requestID = 0;
-		bool searchByIdUsed = false;
+		bool searchByIdUsed = this.requestEntry == this.idSearchResult;
 
 		// IDサーチは特殊な処理をする
-		if( this.requestEntry == this.idSearchResult ){
+		if( evt.Success && searchByIdUsed ){
 			searchByIdUsed = true;
 			// The searched user goes straight into requestList and searchResult is cleared, so the
 			// same hit cannot be requested twice.
@@ -508,14 +508,14 @@ public class SearchPanelUnit : UnitBehaviour
 			FriendDataManager.I.requestList.Add(FriendDataManager.I.searchResult);
 			FriendDataManager.I.searchResult = null;
 			requestEntry.SetActive(false);
-		}else{
+		}else if( evt.Success ){
 			int snsID = requestEntry.GetComponent<FriendListController.Entry>().Id;
 			// findByID runs twice on the same list, and both calls need the ID still present
 			// before moveFriend takes it out.
 			FriendDataManager.findByID(FriendDataManager.I.candidateList, snsID).requestID = requestID;
 			FriendDataManager.findByID(FriendDataManager.I.candidateList, snsID).requested = DateTime.Now;
-			// The local lists are updated even when the server reports failure; only the success
-			// popup depends on evt.Success.
+			// The local lists are updated only when the server reports success, as is the success
+			// popup.
 			FriendDataManager.moveFriend(FriendDataManager.I.candidateList, FriendDataManager.I.requestList, snsID);
 			searchList.removeEntry(requestEntry);
 		}
