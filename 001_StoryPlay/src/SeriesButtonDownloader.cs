@@ -19,6 +19,7 @@ public class SeriesButtonDownloader : UnitBehaviour {
 	#region SelfValues
 	private int SeriesID;
 	private Texture2D[] texture = new Texture2D[USE_TEXTURE_NUM];
+	private int loadedCount = 0;
 	#endregion
 
 
@@ -39,6 +40,7 @@ public class SeriesButtonDownloader : UnitBehaviour {
 
 	#region 読み込み処理
 	public void load(int seriesID) {
+		loadedCount = 0;
 		for (int i=0; i<USE_TEXTURE_NUM; i++) {
 			// The series id is zero-padded to four digits; e.g. 7 with index 1 gives
 			// button_series_0007_1.png.
@@ -60,9 +62,8 @@ public class SeriesButtonDownloader : UnitBehaviour {
 
 		if (e.Current == LocalFile2.READ_SUCCESS_ID) {
 			texture[index] = tex;
-			// Only the last index applies the texture and fires the callback; if it finishes
-			// before index 0, texture 0 may still be empty.
-			if (index == texture.Length - 1) {
+			// The load that completes last applies the texture and fires the callback.
+			if (++loadedCount == texture.Length) {
 				setTexture(0);
 				if (this._onLoadEnd != null) { this._onLoadEnd(true); }
 			}
@@ -83,7 +84,7 @@ public class SeriesButtonDownloader : UnitBehaviour {
 				if (bTexture) {
 					texture[index] = tex;
 				} 
-				if (index == texture.Length - 1) {
+				if (++loadedCount == texture.Length) {
 					setTexture(0);
 					if (this._onLoadEnd != null) { this._onLoadEnd(bTexture); }
 				}
