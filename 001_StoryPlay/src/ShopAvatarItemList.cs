@@ -44,7 +44,7 @@ public class ShopAvatarItemList: ShopItemListBase
 		base.InitItemList();
 
 		int sortItemCount = SortItemCount();
-		PageMax = Mathf.CeilToInt(sortItemCount / 11);
+		PageMax = (sortItemCount - 1) / 10;
 		CreateItemList(CurrentPage);
 
 		// アイテムが無いメッセージの表示
