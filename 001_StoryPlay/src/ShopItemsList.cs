@@ -37,9 +37,9 @@ public class ShopItemsList : ShopItemListBase
 		base.InitItemList();
 
 		int itemCount	=	SortItemCount();
-		// itemCount / 11 is integer division, so CeilToInt only sees a whole number; 25 items give
-		// 2, 10 items give 0 and hide the page buttons.
-		PageMax			=	Mathf.CeilToInt(itemCount / 11);
+		// PageMax is the last page's 0-based index at ten rows per page: 21 to 30 items give 2, and
+		// 10 or fewer give 0 and hide the page buttons.
+		PageMax			=	(itemCount - 1) / 10;
 
 		CreateItemList(CurrentPage, itemCount);
 	}
