@@ -195,7 +195,7 @@ public class SoundPlayer
 
 			// フェードアウト
 			if (_bgm_source.isPlaying) {
-				float last_volume = 0.7f;
+				float last_volume = this._bgm_volume;
 				float current_volume = this._bgm_source.volume;
 
 				float fade_time = 0.2f;
@@ -219,6 +219,7 @@ public class SoundPlayer
 			} else {
 				this._bgm_source.clip = info.clip;
 				Debug.Log (this._bgm_source.clip);
+				InitBGMVolume ();
 				this._bgm_source.Play();
 			}
 			_bgm_playing = info;
