@@ -93,7 +93,10 @@ public class StampDownloader : UnitBehaviour {
 
 	private static MonoBehaviour GetCache() {
 		// Created on first use; if that object is destroyed, the null check creates a new one.
-		if (cache == null) { cache = new GameObject().AddComponent<MonoBehaviour>(); }
+		if (cache == null) { cache = new GameObject().AddComponent<CoroutineHost>(); }
 		return cache;
+	}
+
+	private class CoroutineHost : MonoBehaviour {
 	}
 }
