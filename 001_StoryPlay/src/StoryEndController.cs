@@ -248,8 +248,9 @@ public class StoryEndController : SceneController
     {
         base.Update();
         #region MeterTest
-        // Runs every frame, including before OnJsonParsed has set meterFront and meterHead.
-        setPointHead(choicePoint);
+        // Runs every frame once OnJsonParsed has set meterFront and meterHead.
+        if (meterFront != null && meterHead != null)
+            setPointHead(choicePoint);
 
 		TutorialEngine.FireEvent(TutorialConfig.ETutorialMessage.storyBackPage.ToString());
 
