@@ -344,6 +344,11 @@ public class StoryLoadMapController : SceneController
 
     public void OnNextCharacter()
     {
+        if(eSubTask != ESubTask.ESubTaskUpdate)
+        {
+            return;
+        }
+
         CharacterData charaData = CharacterDataManager.I.GetNextCharacterData(currentCharaId);
 
         if(Utility.VERIFY(charaData != null) == false)
@@ -358,6 +363,11 @@ public class StoryLoadMapController : SceneController
 
     public void OnPrevCharacter()
     {
+        if(eSubTask != ESubTask.ESubTaskUpdate)
+        {
+            return;
+        }
+
         CharacterData charaData = CharacterDataManager.I.GetPrevCharacterData(currentCharaId);
 
         if(Utility.VERIFY(charaData != null) == false)
