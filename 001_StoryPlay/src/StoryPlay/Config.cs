@@ -306,7 +306,7 @@ namespace StoryPlay
 				this.DisplayFit = c.DisplayFit;
 			}
 			// The dictionary is shared by reference with c, not copied.
-			if(c.Choiced.Count > 0)
+			if(c.Choiced != null && c.Choiced.Count > 0)
 			{
 				this.Choiced = c.Choiced;
 			}
