@@ -149,12 +149,15 @@ namespace StoryPlay
 			}
 			try
 			{
-				CacheStatus status = this.GetStatus(item.Name);
-				if (status == CacheStatus.Ready || status == CacheStatus.Requesting)
+				lock (this._StatusTable)
 				{
-					return;
+					CacheStatus status = this.GetStatus(item.Name);
+					if (status == CacheStatus.Ready || status == CacheStatus.Requesting)
+					{
+						return;
+					}
+					this._StatusTable[item.Name] = CacheStatus.Requesting;
 				}
-				this._StatusTable[item.Name] = CacheStatus.Requesting;
 				_Log.Info = "DownloadClient.WorkRequest()[start]: url=" + item.Url;
 				HttpWebRequest request = (HttpWebRequest)HttpWebRequest.Create(item.Url);
 				request.Timeout = TIMEOUT_MSEC;
@@ -172,7 +175,7 @@ namespace StoryPlay
 				}
 				br.Close();
 				response.Close();
-				this.Save(item.Name, blist.ToArray());
+				if (!this.Save(item.Name, blist.ToArray())) { this.SetStatus (item.Name, CacheStatus.Error); }
 			}
 			catch (Exception ex)
 			{
