@@ -67,8 +67,10 @@ public class StoryResource
 		try {
 			System.IO.FileInfo info = new System.IO.FileInfo(path);
 			string id = System.IO.Path.GetFileNameWithoutExtension( path);
-			System.IO.BinaryReader re = new System.IO.BinaryReader( System.IO.File.Open(path, System.IO.FileMode.Open));
-			byte[] bytes = re.ReadBytes((int)info.Length);
+			byte[] bytes;
+			using (System.IO.BinaryReader re = new System.IO.BinaryReader( System.IO.File.Open(path, System.IO.FileMode.Open))) {
+				bytes = re.ReadBytes((int)info.Length);
+			}
 			bool ret = this._Downloader.Save(GetCurrentCacheName(id), bytes);
 			if (ret) {
 				return id;
