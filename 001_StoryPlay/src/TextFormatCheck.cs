@@ -71,13 +71,12 @@ public class TextFormatCheck{
     }
 	
 	/// <summary>
-	/// Returns false for null or empty input and also false otherwise, so the result never tells
-	/// the two cases apart.
+	/// Returns false for null or empty input and true otherwise.
 	/// </summary>
 	public bool checkNullOrEmpty(string target)
 	{
 		Debug.Log("TextFormatCheck checkEmpty strart");
-		bool ret = false;
+		bool ret = true;
 		
 		// 空文字だったら
 		if(string.IsNullOrEmpty( target ) == true){
