@@ -361,12 +361,12 @@ public class TopController : SceneController
 	// 引き継ぎリクエストの結果チェック.
 	private void SubTaskTransfer()
 	{
-		// A null result means the request is still running. The state goes back to Update and this
-		// check is not repeated on its own.
+		// A null result means the request is still running. The state stays in Transfer and this
+		// check is repeated next frame.
 		if(DataImportManager.I.ImportResult == null)
 		{
 			// 処理中.
-			eSubTask = ESubTask.ESubTaskUpdate;
+			eSubTask = ESubTask.ESubTaskTransfer;
 			return;
 		}
 		DataImportData importData = DataImportManager.I.ImportResult;
