@@ -51,8 +51,15 @@ public class TutorialAgentFinger : MonoBehaviour {
 			if( IsRepeat )
 			{
 				// With repeat set, Initialize runs again on the same cached target, so the fingers
-				// come back after every tap.
-				Initialize();
+				// come back after every tap; a destroyed target is searched for again by name.
+				if( targetGameObject != null )
+				{
+					Initialize();
+				}
+				else
+				{
+					IsRun = false;
+				}
 			}
 			else
 			{
