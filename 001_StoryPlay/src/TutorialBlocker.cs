@@ -31,6 +31,7 @@ public class TutorialBlocker : MonoBehaviour
 		tutorialMask = LayerMask.NameToLayer("UI");
 		dirty = true;
 		LateUpdate();
+		tutorialMask = LayerMask.NameToLayer("Tutorial");
 	}
 	
 	void Update()
