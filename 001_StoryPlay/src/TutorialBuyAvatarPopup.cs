@@ -84,13 +84,12 @@ public class TutorialBuyAvatarPopup : UnitBehaviour
 	
 	private IEnumerator Request_ItemPuton(ApiRequest.ReceiveEvent evt)
 	{
-		// On failure the subtask stays at ShowItem, so the avatar is never loaded and the buy
-		// button never reports Yes.
+		// On failure the handler stays attached, so the reply to the retry that the scene's error
+		// popup offers still loads the avatar.
 		if (evt.Success) {
 			subtask = Subtask.LoadAvatar;
+			request.ResultReceived -= Request_ItemPuton;
 		}
-
-		request.ResultReceived -= Request_ItemPuton;
 
 		yield break;
 	}
