@@ -44,6 +44,7 @@ public class TutorialFriendPopup : CommonPopupBaseControllr
         // Unsubscribes first so a later batch sent on the same ApiRequest does not run this
         // handler again.
         apiRequest.ResultReceived -= Request_ResultReceivedFriendRequest;
+        bool shown = false;
 
         if (e.Success)
         {
@@ -92,8 +93,15 @@ public class TutorialFriendPopup : CommonPopupBaseControllr
                     LoadingIconManager.I.HideLoadingIconAnime();
 
                     Show();
+                    shown = true;
                 }
             }
+        }
+        if (!shown)
+        {
+            UIUtility.HideBlocker();
+            LoadingIconManager.I.HideLoadingIconAnime();
+            endCb();
         }
         yield break;
     }
