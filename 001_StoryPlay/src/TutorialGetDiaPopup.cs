@@ -46,6 +46,7 @@ public class TutorialGetDiaPopup : UnitBehaviour
 		// once per completed request.
 		if(nowState == EState.eShowOkButton)
 		{
+			nowState = EState.eWaitRequest;
 			if(defaultAction != null)
 				defaultAction(ScriptPopupButton.Ok);
 			Close();
