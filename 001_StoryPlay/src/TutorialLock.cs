@@ -45,8 +45,8 @@ public class TutorialLock : MonoBehaviour
 		{
 			// State true swaps the "on" child in and the "off" child out, then activates a
 			// NewBadge under "on".
-			selector.SetActive(state ? "off" : "on");
-			selector.SetDeActive(state ? "on" : "off");
+			selector.SetActive(state ? "on" : "off");
+			selector.SetDeActive(state ? "off" : "on");
 			
 			if(state)
 			{
