@@ -18,6 +18,6 @@ public class UpdateUnscale : MonoBehaviour {
             return;
         }
 
-        updateAnime.time += Time.unscaledDeltaTime;
+        updateAnime.time += Time.unscaledDeltaTime - Time.deltaTime;
     }
 }
