@@ -35,7 +35,7 @@ public class VerticalScrollFixed : MonoBehaviour
         if (scrollTrans.localPosition.y < scrollMinY)
         {
             GameUtility.SetLocalYPosition(scrollTrans, scrollMinY);
-            Vector2 offsetPos = uiScrollPanel.clipOffset;
+            Vector2 offsetPos = Vector2.zero;
             // The offset moves opposite to the position; for example, minY 100 with a starting
             // offset y of 0 gives offset y -100.
             offsetPos.y = scrollMinY * -1f;
@@ -45,7 +45,7 @@ public class VerticalScrollFixed : MonoBehaviour
         // スクロール位置が上限を超えていたら強制的に上限位置へ変更
         {
             GameUtility.SetLocalYPosition(scrollTrans, scrollMaxY);
-            Vector2 offsetPos = uiScrollPanel.clipOffset;
+            Vector2 offsetPos = Vector2.zero;
             offsetPos.y = scrollMaxY * -1f;
             uiScrollPanel.clipOffset = panelOffset + offsetPos;
         }
