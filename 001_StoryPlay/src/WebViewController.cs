@@ -26,6 +26,7 @@ public class WebViewController : MonoBehaviour
 
 	public GameObject viewRectObject;
 	private string targetURL = null;
+	private string baseURL = null;
 	private bool bAuthParam = false;
 	public bool bForceChangeScene = true;
 	private GameScene.EScene nextScene = GameScene.EScene.Num;
@@ -116,6 +117,7 @@ public class WebViewController : MonoBehaviour
 		// If the view is already Idle the URL loads now; otherwise Update loads it at the end of
 		// Init.
 		targetURL = url;
+		baseURL = url;
 		this.bAuthParam = bAuthParam;
 		if(subtask == SubTask.Idle)
 		{
@@ -235,6 +237,7 @@ public class WebViewController : MonoBehaviour
 	{
 		if(bAuthParam)
 		{
+			targetURL = baseURL;
 			// Appends with & when the URL already has a query, and with ? otherwise.
 			char delimiter = targetURL.Contains("?")? '&' : '?';
 			// クエリつけ
