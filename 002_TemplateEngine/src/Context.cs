@@ -112,12 +112,14 @@ namespace TemplateEngine
              set
             {
                 Dictionary<string, Variable> target = null;
-                // Assigns to the innermost scope that already has the key; an unknown name is
-                // created in the innermost scope.
+                // Assigns to the innermost visible scope that already has the key; an unknown or
+                // hidden name is created in the innermost scope.
+                int stackBase = stackFrame[stackFrame.Count - 1];
                 for (int i = values.Count - 1; i >= 0; i--)
                 {
                     Dictionary<string, Variable> v = values[i];
-                    if (v.ContainsKey(key))
+                    Variable found;
+                    if (v.TryGetValue(key, out found) && ((found.flags & flag.local) != flag.local || i >= stackBase))
                     {
                         target = v;
                         break;
