@@ -654,7 +654,7 @@ namespace TemplateEngine
 				{
 					// For "new T[a][b]" each bracket counts as one dimension of a rectangular
 					// array type.
-					t = t.MakeArrayType(args.Length);
+					t = args.Length == 1 ? t.MakeArrayType() : t.MakeArrayType(args.Length);
 				}
 				bool ctorMode = member == null;
 				int argsNum = args == null ? 0 : args.Length;
@@ -666,9 +666,9 @@ namespace TemplateEngine
 					int j = 0;
 					foreach( var p in pars)
 					{
-						// A null argument matches only types assignable to System.Nullable. The
+						// A null argument matches only reference or nullable parameter types. The
 						// first overload whose parameters all match wins.
-						if (args[j] == null ? typeof(System.Nullable).IsAssignableFrom(p.ParameterType) : p.ParameterType.IsAssignableFrom(args[j].GetType())) {
+						if (args[j] == null ? (!p.ParameterType.IsValueType || Nullable.GetUnderlyingType(p.ParameterType) != null) : p.ParameterType.IsAssignableFrom(args[j].GetType())) {
 							j++;
 						} else {
 							break;
