@@ -488,10 +488,10 @@ public class Fes1stBattleTopUnit : AttachUnitBehaviour {
 
 	/// <summary>
 	/// Picks the gauge segment named after the current stamina (for example Lvl3 when stamina is 3)
-	/// to play its animation. This needs stamina to be between 1 and 5.
+	/// to play its animation; stamina above 5 uses Lvl5. This needs stamina to be at least 1.
 	/// </summary>
 	private void setStaminaAnimation() {
-		staminaAnimation = staminaDisplay.transform.Find ("Lvl" + stamina.ToString ()).animation;  
+		staminaAnimation = staminaDisplay.transform.Find ("Lvl" + Mathf.Min(stamina, 5).ToString ()).animation;  
 	}
 
 	public void CreatePopUp() {
