@@ -857,12 +857,13 @@ public class Fes1stBattleTopUnit : AttachUnitBehaviour {
 			if(!API_NAME_BATTLE_API_GET_USER_LIST.Equals(response.method)) continue;
 			
 			LitJson.JsonData data = response.data;
-			if((int)data["result"] != 0 || !data.TryGetValue("rival_list", out data)) {
+			if((int)data["result"] != 0) {
 				Utility.ASSERT_MESS(false, data["error_msg"].ToString());
 				break;
 			}
 			
-			RivalLoadFromJson(data);
+			data.TryGetValue("rival_list", out data);
+			RivalLoadFromJson(data ?? new LitJson.JsonData());
 
 			break;
 		}
