@@ -288,10 +288,10 @@ public class Fes1stMyPageChara : MonoBehaviour
         bundleMotion = assetUtility.GetAssetBundle(assetMotionKey);
         bundleFace = assetUtility.GetAssetBundle(assetFaceKey);
 
-        // On a failed load the coroutine stops without setting EndNavi, so the state stays at
-        // PlayNavi and no further lines play.
+        // On a failed load the line is ended at once, so later lines still play.
         if (bundleMotion == null || bundleFace == null)
         {
+            eSubTask = ESubTask.ESubTaskEndNavi;
             yield break;
         }
 
@@ -301,6 +301,7 @@ public class Fes1stMyPageChara : MonoBehaviour
 
         if (motion == null || faceMotion == null)
         {
+            eSubTask = ESubTask.ESubTaskEndNavi;
             yield break;
         }
 
