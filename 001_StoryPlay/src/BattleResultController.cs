@@ -442,6 +442,7 @@ public class BattleResultController : SceneController
                 if (_IsSetting == false)
                     break;
 
+                _IsSetting = false;
                 GameUtility.PlayUIStartAnime(this.popupAnimation);
                 UIUtility.HideBlocker();
 
