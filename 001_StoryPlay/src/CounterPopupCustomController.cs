@@ -74,8 +74,9 @@ public class CounterPopupCustomController : CommonPopupBaseControllr
         }
         else
         {
-            // The serialized iconTexture field is replaced with the passed-in widget.
-            iconTexture = texture;
+            // The passed-in widget's image is copied to iconTexture, and only iconTexture is
+            // enabled.
+            iconTexture.mainTexture = texture.mainTexture;
             iconTexture.enabled = true;
             iconSprite.enabled = false;
         }
