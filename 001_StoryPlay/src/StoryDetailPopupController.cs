@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Popup that shows a stage's highlight still. It can also start the sweet or ecstasy story script
-/// for stage data 0.
+/// for that stage.
 /// </summary>
 public class StoryDetailPopupController : MonoBehaviour
 {
@@ -83,7 +83,7 @@ public class StoryDetailPopupController : MonoBehaviour
         int stageCount = StoryRouteManager.I.GetStageCount(characterIdx);
         Utility.ASSERT(stageCount > 0);
         {
-            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, 0);
+            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, stageId);
             ExecScript(routeData.sweet_script_file);
         }
     }
@@ -96,7 +96,7 @@ public class StoryDetailPopupController : MonoBehaviour
         int stageCount = StoryRouteManager.I.GetStageCount(characterIdx);
         Utility.ASSERT(stageCount > 0);
         {
-            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, 0);
+            StoryRouteData routeData = StoryRouteManager.I.GetStageData(characterIdx, stageId);
             ExecScript(routeData.ecstasy_script_file);
         }
     }
