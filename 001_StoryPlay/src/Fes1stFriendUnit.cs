@@ -729,10 +729,10 @@ public class Fes1stFriendUnit : AttachUnitBehaviour
     private IEnumerator requestRemoveResult(ApiRequest.ReceiveEvent evt)
     {
         request.ResultReceived -= requestRemoveResult;
+        if (!evt.Success)
+            yield break;
 
         int snsID = entry.GetComponent<FriendListController.Entry>().Id;
-        // The friend is removed locally before checking evt.Success, so the list drops the row
-        // whatever the server result.
         FriendDataManager.removeByID(FriendDataManager.I.friendList, snsID);
         OnAttachRequestCompleted();
         if (evt.Success && OnFriendEndDialogEvent != null)
