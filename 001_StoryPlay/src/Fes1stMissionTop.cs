@@ -173,8 +173,8 @@ public class Fes1stMissionTop : AttachUnitBehaviour
         StartCoroutine(WaitPreRequestCompleted());
     }
     /// <summary>
-    /// Polls once per frame, so it can run for many frames. If the love start request never
-    /// succeeds, the flag is never set and this never ends.
+    /// Polls once per frame, so it can run for many frames, until the love start response has
+    /// been handled.
     /// </summary>
     IEnumerator WaitPreRequestCompleted()
     {
@@ -294,8 +294,7 @@ public class Fes1stMissionTop : AttachUnitBehaviour
         {
             // サーバーエラー.
             if (response.data["result"].ToString() != "0") {
-                // On a server error this returns before any state is set. For the love start call
-                // it also skips requestCompletedFlag.
+                // On a server error this returns before any state is set.
                 Utility.ASSERT_MESS(false, response.data["error_msg"].ToString());
                 return;
             }
@@ -325,6 +324,7 @@ public class Fes1stMissionTop : AttachUnitBehaviour
             // サーバーエラー.
             if (response.data["result"].ToString() != "0") {
                 Utility.ASSERT_MESS(false, response.data["error_msg"].ToString());
+                requestCompletedFlag = true;
                 return;
             }
 
