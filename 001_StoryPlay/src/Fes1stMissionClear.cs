@@ -66,8 +66,8 @@ public class Fes1stMissionClear : AttachUnitBehaviour
 	
 	public void OnTap()
 	{
-		// Taps during the animation are ignored so it is not restarted.
-		if(!GameUtility.IsPlayUIAnime(uiAnime)) {
+		// Taps during the animation or after the first tap are ignored so it is not restarted.
+		if(!GameUtility.IsPlayUIAnime(uiAnime) && eSubTask == ESubTask.ESubTaskWaitForAPI) {
 			eSubTask = ESubTask.ESubTaskStartUIAnime;
 			uiAnime.Play();
 		}
