@@ -123,8 +123,7 @@ public class LGFriendInviteListItem : MonoBehaviour
     private void OnDestroy()
     {
         if(iconTexture != null && iconTexture.mainTexture != null) {
-            // This destroys the UITexture component, not the loaded texture.
-            Destroy(iconTexture);
+            Destroy(iconTexture.mainTexture);
         }
     }
 
