@@ -78,7 +78,7 @@ public class LGGimmeStaminaSuccessPopup : MonoBehaviour
       this.loadLGIconCoroutine = null;
     }
     if (this.lineIconTexture != null && this.lineIconTexture.mainTexture != null) {
-      Destroy(this.lineIconTexture);
+      Destroy(this.lineIconTexture.mainTexture);
     }
   }
 
