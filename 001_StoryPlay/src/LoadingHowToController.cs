@@ -174,9 +174,14 @@ public class LoadingHowToController : MonoBehaviour
             if (Directory.Exists(dir))
             {
                 howtoFiles.AddRange(Directory.GetFiles(dir, "*.unity3d"));
-                // A comparer that returns -1 or +1 at random is used as a cheap shuffle; the order
-                // it gives is not uniform.
-                howtoFiles.Sort((x, y) => Random.Range(0, 2) * 2 - 1);
+                // Shuffles the list.
+                for (int n = howtoFiles.Count - 1; n > 0; --n)
+                {
+                    int k = Random.Range(0, n + 1);
+                    string tmp = howtoFiles[n];
+                    howtoFiles[n] = howtoFiles[k];
+                    howtoFiles[k] = tmp;
+                }
             }
         }
 
