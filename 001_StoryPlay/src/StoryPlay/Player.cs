@@ -123,7 +123,7 @@ namespace StoryPlay
             else
             {
                 this.JumpToSheet(c.SheetNumber);
-                this.Choiced = c.Choiced;
+                this.Choiced = c.Choiced ?? new Dictionary<string, System.Object>();
             }
             if (_HeadPointer == null)
                 return false;
