@@ -158,10 +158,17 @@ namespace TemplateEngineTests
         public void G6_TagOnItsOwnLineInCode()
             => Assert.Equal("A", Render("<*code*>\nvar a = \"A\"\nvar b = a\n<*b*>\n<*/code*>"));
 
-        // G7: a script function sees its parameters and the engine's values, not its caller's locals.
+        // G7: a script function sees its parameters and the engine's values, not its caller's locals, and
+        // assigning such a name makes its own variable.
+        [Theory]
+        [InlineData("<*code*>function show() { <*plane*>[<*secret*><*n*>]<*/plane*>\n }"
+            + " function outer() { var secret = \"leak\" show() } outer() show()<*/code*>", "[5][5]")]
+        [InlineData("<*code*>function set() { secret = \"mine\" <*plane*>[<*secret*>]<*/plane*>\n }"
+            + " function outer() { var secret = \"kept\" set() <*plane*>[<*secret*>]<*/plane*>\n } outer()<*/code*>", "[mine][kept]")]
+        public void G7_FunctionDoesNotSeeCallerLocals(string template, string expected) => Assert.Equal(expected, Render(template));
+
+        // G8: a null argument matches a reference parameter.
         [Fact]
-        public void G7_FunctionDoesNotSeeCallerLocals()
-            => Assert.Equal("[5][5]", Render("<*code*>function show() { <*plane*>[<*secret*><*n*>]<*/plane*>\n }"
-                + " function outer() { var secret = \"leak\" show() } outer() show()<*/code*>"));
+        public void G8_NullArgumentPicksAReferenceParameter() => Assert.Equal("True", Render("<*string.IsNullOrEmpty(null)*>"));
     }
 }
