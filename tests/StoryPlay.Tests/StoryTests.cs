@@ -200,6 +200,17 @@ public class StoryTests
 		Assert.False(player.Next());
 	}
 
+	// A resume whose choice_answer came as an empty array (as the story load parses and merges it) still takes choices.
+	[Fact]
+	public void ResumeWithAnEmptyChoiceArrayTakesChoices() {
+		var config = Config.Factory(@"{""vid"":""1"",""story_type"":""3"",""scenario_id"":""s1"",""sheet_number"":1,""choice_answer"":[]}");
+		NewConfig().Merge(config);
+		var player = Start(config);
+		player.Next();
+		player.SelectChoice(0);
+		Assert.Equal("1", player.Choiced["1"]);
+	}
+
 	[Theory]
 	[InlineData(@"{""title"":""t"",""sheets"":[")]
 	[InlineData(@"[1,2]")]
