@@ -44,6 +44,13 @@ public class BattleTests
 		}, () => BattleDataManager.I.Rivals != null && BattleDataManager.I.CharaComment == "good luck", out log), log);
 		Assert.Equal(new[] { "44" }, BattleDataManager.I.Rivals);
 		Assert.Equal("mio", UserStatusManager.I.GetUserStatus(SaveData.I.UserID).danceStatus.Rival.FirstName);
+		// Starting the battle with more than five stamina plays the full gauge's use animation.
+		GameObject gauge = new GameObject("Stamina");
+		for (int i = 1; i <= 5; i++) { SceneRun.Clip(gauge, "Lvl" + i, "Use"); }
+		top.staminaDisplay = gauge;
+		BattleTopController.stamina = 7;
+		top.OnBattleStart();
+		Assert.True(gauge.transform.Find("Lvl5").GetComponent<Animation>().isPlaying);
 
 		string serif = "{\"m_voice_album_id\":1,\"serif\":\"s\",\"voice_file_name\":\"v\"}";
 		server.Respond("/battle/dance/get_setting", Data("\"normal_guide\":50,\"devil_guide\":20,\"point_table\":[],\"miss_point\":1,\"combo_bonus\":2,\"stage_file_name\":\"stage1\",\"dress_file_name\":\"dress1\""));
