@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -118,5 +119,21 @@ public class FestivalTests
 		Assert.Equal("41 41 1234", FriendDataManager.I.friendList[0].snsid + " " + FriendDataManager.I.requestList[0].snsid + " "
 			+ Label("Fes1stFriendUnit", "."));
 		Assert.Contains("\"scenario_id\":\"fes_01\"", PermanentMemory.Singleton().Get("Story"));
+	}
+
+	// A failed love mission start still ends the mission start's wait: with no avatar mission either, it goes on to the story end.
+	[Fact]
+	public void MissionStartGoesOnAfterAFailedLoveStart() {
+		server.Respond("/fes1st/mission/avatar/start", "{\"status\":0,\"data\":[{\"result\":0,\"mission_type\":\"9\"}]}");
+		server.Respond("/fes1st/mission/loveness/start", "{\"status\":0,\"data\":[{\"result\":1,\"error_msg\":\"closed\"}]}");
+		Fes1stMissionStart start = Unit<Fes1stMissionStart>();
+		string log;
+		Assert.True(SceneRun.Until(() => {
+			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			GameObject go = new GameObject("Scene");
+			go.SetActive(false);
+			go.AddComponent<AttachSceneController>().unitPrefabs = new[] { start.gameObject };
+			go.SetActive(true);
+		}, () => PlayerLoop.sceneRequests.Contains("Fes1stStoryEnd"), out log), log);
 	}
 }
