@@ -87,8 +87,8 @@ public class InitialDownloadController : SceneController
                 }
             }
 
-            // Runs every frame until the finish reply clears ctrl, so the request may be queued
-            // more than once.
+            // SendRequests turns this controller off until the reply, which clears ctrl, so the
+            // finish call is queued once.
             this.apiRequest.AddPreRequest(TUTORIAL_API_SET_FINISH_DOWNLOAD, null);
             this.SendRequests();
         }
