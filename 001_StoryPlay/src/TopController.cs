@@ -366,7 +366,6 @@ public class TopController : SceneController
 		if(DataImportManager.I.ImportResult == null)
 		{
 			// 処理中.
-			eSubTask = ESubTask.ESubTaskTransfer;
 			return;
 		}
 		DataImportData importData = DataImportManager.I.ImportResult;
