@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 8: the album's illustration, voice, Live2D and story lists, and opening a story, through the
+// The album's illustration, voice, Live2D and story lists, and opening a story, through the
 // server stand-in.
 [Collection("GameServer")]
 public class AlbumTests

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 16: a downloading scene asks for the asset list, fetches the listed files from the CDN while it shows
+// A downloading scene asks for the asset list, fetches the listed files from the CDN while it shows
 // the download, then drops its DownloadUnit.
 [Collection("GameServer")]
 public class AssetUpdateTests

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 9: the lesson battle's user list and character comment, the dance's settings and lines, and the
+// The lesson battle's user list and character comment, the dance's settings and lines, and the
 // result, through the server stand-in.
 [Collection("GameServer")]
 public class BattleTests

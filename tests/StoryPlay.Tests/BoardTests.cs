@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 7: the board's messages, post, delete and stamp sets through the server stand-in.
+// The board's messages, post, delete and stamp sets through the server stand-in.
 [Collection("GameServer")]
 public class BoardTests
 {

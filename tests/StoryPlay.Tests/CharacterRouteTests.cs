@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 11: the character select's list, the detail screen's route choice and the story map, through the
+// The character select's list, the detail screen's route choice and the story map, through the
 // server stand-in.
 [Collection("GameServer")]
 public class CharacterRouteTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, closet: the items, their info, putting on and off, the coordinates and a sale go through the server
+// The closet's items, their info, putting on and off, the coordinates and a sale go through the server
 // stand-in to AvatarManager and the player's UserStatus.
 [Collection("GameServer")]
 public class ClosetTests

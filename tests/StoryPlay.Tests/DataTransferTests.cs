@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 14: the data transfer screen sets a transfer password and imports a user through the server.
+// The data transfer screen sets a transfer password and imports a user through the server.
 [Collection("GameServer")]
 public class DataTransferTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 12: the diagnosis questions through the server stand-in.
+// The diagnosis questions through the server stand-in.
 [Collection("GameServer")]
 public class DiagnosisTests
 {

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 17: the festival units ask for their paths in one scene and their own handlers read the answers.
+// The festival units ask for their paths in one scene and their own handlers read the answers.
 [Collection("GameServer")]
 public class FestivalTests
 {

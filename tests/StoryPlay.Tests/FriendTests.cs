@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, friends: the friend, pending, waiting and candidate lists, the request count, the invite code, a search by
+// The friend, pending, waiting and candidate lists, the request count, the invite code, a search by
 // ID, and accepting and denying requests go through the server stand-in to FriendDataManager and FriendRequestManager.
 [Collection("GameServer")]
 public class FriendTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, gacha: the list, the collection sheet and a draw go through the server stand-in to GachaManager.
+// The gacha list, the collection sheet and a draw go through the server stand-in to GachaManager.
 [Collection("GameServer")]
 public class GachaTests
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 13: the house screen loads its interior items, rank list and the devils' chats, saves a put-on /
+// The house screen loads its interior items, rank list and the devils' chats, saves a put-on /
 // put-off and sells an item, each through the server.
 [Collection("GameServer")]
 public class HouseTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, mail: the Mail scene's letter list goes through the server stand-in to MailDataManager, which the screen
+// The Mail scene's letter list goes through the server stand-in to MailDataManager, which the screen
 // reads per character.
 [Collection("GameServer")]
 public class MailTests

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 10: the mission top's start and current mission, and the mission clear, through the server
+// The mission top's start and current mission, and the mission clear, through the server
 // stand-in.
 [Collection("GameServer")]
 public class MissionTests

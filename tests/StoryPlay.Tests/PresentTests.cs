@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, presents: the receipt box list and receiving a present go through the server stand-in to ReceiptBoxManager.
+// The receipt box list and receiving a present go through the server stand-in to ReceiptBoxManager.
 [Collection("GameServer")]
 public class PresentTests
 {

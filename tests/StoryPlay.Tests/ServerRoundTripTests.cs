@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: a scene's request goes to the server stand-in and each answer reaches its manager before the
+// A scene's request goes to the server stand-in and each answer reaches its manager before the
 // units' OnRequestCompleted runs.
 [Collection("GameServer")]
 public class ServerRoundTripTests

@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-// Issue 8, shop: the top, avatar, item, stamp and diamond lists and a buy with diamonds go through the server stand-in
+// The shop's top, avatar, item, stamp and diamond lists and a buy with diamonds go through the server stand-in
 // to ShopManager and the player's User; a diamond purchase from the shop's own entry, which the billing stand-in answers unpaid, is not bought.
 [Collection("GameServer")]
 public class ShopTests

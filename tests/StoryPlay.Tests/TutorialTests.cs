@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8, job 15: the tutorial engine joins a scene's request for its flow and flags, and its script asks for
+// The tutorial engine joins a scene's request for its flow and flags, and its script asks for
 // the beginner lessons and sends a flag.
 [Collection("GameServer")]
 public class TutorialTests
