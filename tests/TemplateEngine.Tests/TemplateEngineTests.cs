@@ -33,9 +33,9 @@ namespace TemplateEngineTests
             return e.Generate();
         }
 
-        // Job 1: values, constants, members and methods by reflection, .NET types, rendered once.
+        // Values, constants, members and methods by reflection, .NET types, rendered once.
         [Fact]
-        public void Job1_RenderOnce()
+        public void RenderOnce()
         {
             var e = new TE();
             e.AddValue("p", new Person());
@@ -45,9 +45,9 @@ namespace TemplateEngineTests
             Assert.Equal("Hi ALICE 315 9 Int32 ab", e.Generate());
         }
 
-        // Job 2: compile once, generate many times with new values; CRLF in gives CRLF out.
+        // Compile once, generate many times with new values; CRLF in gives CRLF out.
         [Fact]
-        public void Job2_CompileOnceGenerateMany()
+        public void CompileOnceGenerateMany()
         {
             var ct = TE.compile("Dear <*who*>,\r\n<*if vip*>\r\nVIP!\r\n<*/if*>\r\nbye\r\n");
             var e = new TE();
@@ -67,7 +67,7 @@ namespace TemplateEngineTests
         [InlineData("a\n<*n*> b", "a\n5 b")]
         public void WhitespaceRule(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // LF templates keep LF; CRLF templates widen every newline once, values included (G8).
+        // LF templates keep LF; CRLF templates widen every newline once, values included.
         [Theory]
         [InlineData("a\n<*crlf*>\nb", "ax\r\ny\nb")]
         [InlineData("a\r\n<*crlf*>\r\nb", "ax\r\ny\r\nb")]
@@ -109,24 +109,24 @@ namespace TemplateEngineTests
         [Fact]
         public void MissingToken_PrintsNothing() => Assert.Equal("xy", Render("x<*1 +*>y"));
 
-        // G1: only the exact words code and plane open blocks.
+        // Only the exact words code and plane open blocks.
         [Theory]
         [InlineData("x=<*codeName*>.", "x=ABC.")]
         [InlineData("x=<*planet*>.", "x=Earth.")]
         [InlineData("x=<*code*> <*plane*>c<*/plane*> <*/code*>.", "x=c.")]
-        public void G1_CodeAndPlaneNeedWholeWord(string template, string expected)
+        public void CodeAndPlaneNeedWholeWord(string template, string expected)
             => Assert.Equal(expected, Render(template));
 
-        // G2: once "+" joins strings, every later operand is appended as text.
+        // Once "+" joins strings, every later operand is appended as text.
         [Theory]
         [InlineData("<*\"Total: \" + n*>", "Total: 5")]
         [InlineData("<*1 + \"a\" + 2*>", "1a2")]
         [InlineData("<*\"a\" + \"1\"*>", "a1")]
         [InlineData("<*1 + 2 + \"a\"*>", "3a")]
         [InlineData("<*n - 2 + 1*>", "4")]
-        public void G2_PlusJoinsStrings(string template, string expected) => Assert.Equal(expected, Render(template));
+        public void PlusJoinsStrings(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // G3: && binds tighter than ||, and a decided operand is skipped, not the rest of the chain.
+        // && binds tighter than ||, and a decided operand is skipped, not the rest of the chain.
         [Theory]
         [InlineData("<*false && true || true*>", "True")]
         [InlineData("<*f || t && f*>", "False")]
@@ -136,39 +136,39 @@ namespace TemplateEngineTests
         [InlineData("<*code*>function g(x) { <*plane*>[<*x*>]<*/plane*>\n } false && g(\"\") || g(1) true || g(2) g(3)<*/code*>",
             "[1][3]")]
         [InlineData("<*code*>var z = 1 false && z = 2 true && z = 3<*/code*><*z*>", "3")]
-        public void G3_LogicChains(string template, string expected) => Assert.Equal(expected, Render(template));
+        public void LogicChains(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // G4: brackets after a member index the member's value.
+        // Brackets after a member index the member's value.
         [Theory]
         [InlineData("<*p.Tags[1]*> <*p.Tags.Count*> <*(p.Tags)[0]*>", "b 2 a")]
         [InlineData("<*p.Arr[1]*>", "y")]
         [InlineData("<*p.Arr[0] = \"q\"*><*p.Arr[0]*>", "qq")]
-        public void G4_MemberThenIndex(string template, string expected) => Assert.Equal(expected, Render(template));
+        public void MemberThenIndex(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // G5: generic types imported by using are found by their plain name.
+        // Generic types imported by using are found by their plain name.
         [Theory]
         [InlineData("<*using System.Collections.Generic*><*code*>var x = new List<int>() x.Add(4) x.Add(5)"
             + "<*plane*><*x.Count*><*/plane*><*/code*>", "2")]
         [InlineData("<*using System.Collections.Generic*><*new Dictionary<string, List<int>>().Count*>", "0")]
         [InlineData("<*using System*><*new Tuple<int, string>(1, \"a\").Item2*>", "a")]
-        public void G5_UsingGenericTypes(string template, string expected) => Assert.Equal(expected, Render(template));
+        public void UsingGenericTypes(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // G6: a tag alone on its line inside code is a call of its own, not glued to the line before.
+        // A tag alone on its line inside code is a call of its own, not glued to the line before.
         [Fact]
-        public void G6_TagOnItsOwnLineInCode()
+        public void TagOnItsOwnLineInCode()
             => Assert.Equal("A", Render("<*code*>\nvar a = \"A\"\nvar b = a\n<*b*>\n<*/code*>"));
 
-        // G7: a script function sees its parameters and the engine's values, not its caller's locals, and
+        // A script function sees its parameters and the engine's values, not its caller's locals, and
         // assigning such a name makes its own variable.
         [Theory]
         [InlineData("<*code*>function show() { <*plane*>[<*secret*><*n*>]<*/plane*>\n }"
             + " function outer() { var secret = \"leak\" show() } outer() show()<*/code*>", "[5][5]")]
         [InlineData("<*code*>function set() { secret = \"mine\" <*plane*>[<*secret*>]<*/plane*>\n }"
             + " function outer() { var secret = \"kept\" set() <*plane*>[<*secret*>]<*/plane*>\n } outer()<*/code*>", "[mine][kept]")]
-        public void G7_FunctionDoesNotSeeCallerLocals(string template, string expected) => Assert.Equal(expected, Render(template));
+        public void FunctionDoesNotSeeCallerLocals(string template, string expected) => Assert.Equal(expected, Render(template));
 
-        // G8: a null argument matches a reference parameter.
+        // A null argument matches a reference parameter.
         [Fact]
-        public void G8_NullArgumentPicksAReferenceParameter() => Assert.Equal("True", Render("<*string.IsNullOrEmpty(null)*>"));
+        public void NullArgumentPicksAReferenceParameter() => Assert.Equal("True", Render("<*string.IsNullOrEmpty(null)*>"));
     }
 }
