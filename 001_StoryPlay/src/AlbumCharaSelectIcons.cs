@@ -105,9 +105,9 @@ public class AlbumCharaSelectIcons : UnitBehaviour {
 		
 		// The common button reports id 0 and is re-added last, so it sits after every character
 		// icon.
-		EventDelegate charlie = new EventDelegate(this, "onButton");
-		charlie.parameters[0].value = 0;
-		EventDelegate.Set(nullButton.GetComponent<UIButton>().onClick, charlie);
+		EventDelegate commonHandler = new EventDelegate(this, "onButton");
+		commonHandler.parameters[0].value = 0;
+		EventDelegate.Set(nullButton.GetComponent<UIButton>().onClick, commonHandler);
 		grid.AddChild(nullButton.transform);
 		
 		grid.Reposition();

@@ -1098,14 +1098,14 @@ public static class PopupUtility
     public static void ShowAlbumPopup(GameObject obj, System.Action act,string body)
     {
         obj.SetActive(true);
-        ScriptPopupController idol = obj.GetComponent<ScriptPopupController>();
+        ScriptPopupController popup = obj.GetComponent<ScriptPopupController>();
         // The title is empty and the close button is off, so OK is the only exit.
-        idol.SetMiddlePopup(true, false, ScriptPopupController.ButtonLayout.OK , string.Empty, body);
-        idol.BodyFontSize = 21;
+        popup.SetMiddlePopup(true, false, ScriptPopupController.ButtonLayout.OK , string.Empty, body);
+        popup.BodyFontSize = 21;
 
         // The pressed button is discarded and act is called with no argument. act must be
         // non-null.
-        Show(idol, ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White, delegate(ScriptPopupButton btn)
+        Show(popup, ScriptPopupController.TextColor.White, ScriptPopupController.TextColor.White, delegate(ScriptPopupButton btn)
         {
             act();
         });
