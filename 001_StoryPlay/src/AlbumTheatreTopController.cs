@@ -25,7 +25,7 @@ public class AlbumTheatreTopController : SceneController
 	protected override void Start()
 	{
 		// The downloader is added at runtime, so the scene does not need to contain one.
-		downloader = (BannerDownLoader)gameObject.AddComponent<BannerDownLoader>();
+		downloader = gameObject.AddComponent<BannerDownLoader>();
 
 		defaultEntry.SetActive( false );
 		eventFrame.SetActive( false );
@@ -58,7 +58,7 @@ public class AlbumTheatreTopController : SceneController
 	
 	protected override void OnJsonParsed()
 	{
-		switch( (SubTask)subTask )
+		switch( subTask )
 		{
 		case SubTask.WaitingForEventListApi:
 			initEventUI();

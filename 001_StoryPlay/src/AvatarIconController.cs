@@ -60,7 +60,7 @@ public class AvatarIconController : MonoBehaviour
 	{
 		UITexture images = GetComponent<UITexture>();
 		Utility.ASSERT_MESS(images != null, "Make sure this script is attached to an UITexture");
-		images.mainTexture = (Texture)texture;
+		images.mainTexture = texture;
 	}
 
 	public void loadMemCache(int snsid)
@@ -111,7 +111,7 @@ public class AvatarIconController : MonoBehaviour
 			// ImageBinaryをTexture2Dへ変換した場合
 			UITexture images = GetComponent<UITexture>();
 			Utility.ASSERT_MESS(images != null, "Make sure this script is attached to an UITexture");
-			images.mainTexture = (Texture)tex;
+			images.mainTexture = tex;
 		} else {
 			cache.SetObject(loadingId, null);
 		}

@@ -155,7 +155,7 @@ public class AvatarUnit : UnitBehaviour
         // This hard-codes parts ids 0 to 30; item 0 means nothing is worn.
         for (int i = 0; i < 31; i++)
         {
-            tryOn.PutOn((int)i, 0);
+            tryOn.PutOn(i, 0);
         }
     }
 

@@ -807,8 +807,8 @@ public class ClosetController : SceneController
 
 		// Integer division drops any remainder. For example, count 25 with cost 10 gives 2
 		// purchases; with an effect of 5 slots, nextCount is 10.
-		int nCostCount      = (int)( count / closetCost );
-		int nextCount       = (int)closetEffectCount * nCostCount;
+		int nCostCount      = count / closetCost;
+		int nextCount       = closetEffectCount * nCostCount;
 
 		// The diamond count is stored for RequestUseItem, which runs after the confirm dialog.
 		closetExtNum        = count;

@@ -39,7 +39,7 @@ public class ClosetScrollUI : UIScrollView {
         // and x at 0 this is floor(190/100) = 1.
         int centerIndex = Mathf.FloorToInt(((grid.cellWidth * -0.5f) - pos.x + 240) / (grid.cellWidth));
         if (shownIndex.min != centerIndex) {
-            shownIndex.min = (int)centerIndex;
+            shownIndex.min = centerIndex;
         }
     }
 

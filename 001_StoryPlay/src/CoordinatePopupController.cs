@@ -324,7 +324,7 @@ public class CoordinatePopupController : UnitBehaviour
 				
 				if (success)
 				{
-					uiTexture.mainTexture = tex as Texture;
+					uiTexture.mainTexture = tex;
 				} 
 			}
 		}
@@ -356,7 +356,7 @@ public class CoordinatePopupController : UnitBehaviour
 		}
 		if (success)
 		{
-			uiTexture.mainTexture = tex as Texture;
+			uiTexture.mainTexture = tex;
 		}
 	}
 	

@@ -296,7 +296,7 @@ public class Fes1stCharaSelectDetailUnit : AttachUnitBehaviour
 			UIEventTrigger trigger = charaSelectObj.GetComponent<UIEventTrigger>();
 			List<EventDelegate> clickEvents = new List<EventDelegate>();
 			EventDelegate dataMethod = new EventDelegate();
-			dataMethod.target = (MonoBehaviour)this;
+			dataMethod.target = this;
 			dataMethod.methodName = "OnSetCharacter";
 			clickEvents.Add(dataMethod);
 			// Replaces every click handler on the select button so a tap only calls

@@ -423,7 +423,7 @@ public class Fes1stDanceController : SceneController
 			// With stored bonus results, the outcome of a round with no guide shown comes from
 			// that list, indexed by the round number. A visible guide overrides it below.
 			if (userStatus.danceStatus.bonusResults != null) {
-				success = (bool)userStatus.danceStatus.bonusResults[flickCount];
+				success = userStatus.danceStatus.bonusResults[flickCount];
 			}
 			var isGuideFlick = (guideUI.LeftArrowVisible || guideUI.RightArrowVisible);
 

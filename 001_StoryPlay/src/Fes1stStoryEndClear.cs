@@ -57,9 +57,9 @@ public class Fes1stStoryEndClear : AttachUnitBehaviour {
 		this.request = request;
 		//終了判定処理
 		AddPreRequest( this.request, "/fes1st/story/load" , null , (ApiRequest.Response response)=>{
-			if ((string)response.data["result"].ToString() != "0")
+			if (response.data["result"].ToString() != "0")
 			{
-				Utility.ASSERT_MESS( false ,(string)response.data["error_msg"].ToString());
+				Utility.ASSERT_MESS( false ,response.data["error_msg"].ToString());
 			}
 
 			//シナリオ判別用

@@ -85,9 +85,9 @@ public class Fes1stStoryPlayEnd : AttachUnitBehaviour
 
 		AddPreRequest( this.request, "fes1st/story/clear" , dic , (ApiRequest.Response response)=>{
 			
-			if ((string)response.data["result"].ToString() != "0")
+			if (response.data["result"].ToString() != "0")
 			{
-				Utility.ASSERT_MESS( false ,(string)response.data["error_msg"].ToString());
+				Utility.ASSERT_MESS( false ,response.data["error_msg"].ToString());
 			}
 			
 			

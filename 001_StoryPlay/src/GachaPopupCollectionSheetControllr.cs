@@ -210,7 +210,7 @@ public class GachaPopupCollectionSheetControllr : MonoBehaviour {
 
 		for( int i = 0; i < count; i += 1 )
 		{
-			GameObject obj = (GameObject)Instantiate(iconPrefab)as GameObject;
+			GameObject obj = (GameObject)Instantiate(iconPrefab);
 			obj.name += string.Format("_{0}",i);
 			uiTexture[i] = GameUtility.FindChildComponent<UITexture>( obj, "Texture" );
 			uiSprite[i] = GameUtility.FindChildComponent<UISprite>( obj, "Sprite" );

@@ -64,7 +64,7 @@ public class GachaPopupResultControllr : MonoBehaviour
 		{
 			GachaManager.ItemData data = GachaManager.I.ResultData.item_data[i];
 
-			GameObject obj = (GameObject)Instantiate(itemPrefab)as GameObject;
+			GameObject obj = (GameObject)Instantiate(itemPrefab);
 			uiTexture[i] = GameUtility.FindChildComponent<UITexture>( obj, "DecoGachaPopUpIcon/Texture" );
 			uiSprite[i] = GameUtility.FindChildComponent<UISprite>( obj, "DecoGachaPopUpIcon/Sprite" );
 			GameUtility.AddChild( obj,  mainTable );

@@ -190,7 +190,7 @@ public class GachaSelectControllr : GachaBase
 		GameObject parentObj = GameObject.Find( "UI Root" );
 		
 		for( int i = 0; i < count; i++ ){
-			obj = (GameObject)Instantiate(bannerPrefab)as GameObject;
+			obj = (GameObject)Instantiate(bannerPrefab);
 			string name = obj.name.Replace("(Clone)", string.Empty);
 			// D3 pads the series id, so series 12 becomes "name_012".
 			obj.name = string.Format("{0}_{1:D3}", name, gachaData[i].m_collection_series_id);

@@ -220,7 +220,7 @@ public class HouseBoardController : SceneController
             else
             {
                 // 再生するアニメとタイプ算出
-                int type = (int)Mathf.FloorToInt( UnityEngine.Random.Range(0.0f, ( 3.0f+1.0f ) ) );
+                int type = Mathf.FloorToInt( UnityEngine.Random.Range(0.0f, ( 3.0f+1.0f ) ) );
                 if( type > 2 )
                 {
                     boardAnimation.Play();

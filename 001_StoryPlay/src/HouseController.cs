@@ -1069,7 +1069,7 @@ public class HouseController : SceneController
 
 			houseDragArea.SetActiveDropArea ((HouseLayerInfo.Area)closetItemUI.AreaId, true);
 			houseAvatar.SetTextureEnable (info.HouseLayer, false);
-			targetUI.StartDrag (info, (int)closetItemUI.CategoryId, closetItemUI.AreaId);
+			targetUI.StartDrag (info, closetItemUI.CategoryId, closetItemUI.AreaId);
 			
 			closetUI.HideTool ();
 		}

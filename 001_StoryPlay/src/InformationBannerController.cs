@@ -54,7 +54,7 @@ public class InformationBannerController : MonoBehaviour
 		if(decoLabelBase.transform.childCount > 0)
 		{
 			UISprite label = decoLabelBase.transform.GetChild(0).GetComponent<UISprite>();
-			labelWidth = (int)label.width;
+			labelWidth = label.width;
 		}
 
 		grid = gridObject.GetComponent<UIGrid>();

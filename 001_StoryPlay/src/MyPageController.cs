@@ -136,7 +136,7 @@ public class MyPageController : SceneController
         lovePathPopupCtrl.lovePathCallBack += OnLovePathCallBack;
         lovePathPopupCtrl.ChargeTicketEndCallBack += OnChargeTicketEndCallBack;
 
-        GameObject promotionobj = (GameObject)GameUtility.GameInstantiate(promotionPrefab);
+        GameObject promotionobj = GameUtility.GameInstantiate(promotionPrefab);
         promotionCtrl = promotionobj.GetComponent<PromotionController>();
 
         Transform baseTransform = GameObject.Find("Camera").transform;
@@ -195,13 +195,13 @@ public class MyPageController : SceneController
             // tutorial or the tutorial is at step 21 or later. Otherwise loginBonusCtrl stays
             // null, and SubTaskLoginBonus skips the bonus.
             if(processingStepProgress >= M_TUTORIAL_ID_BEGINNER_LESSON || processingStepProgress < 0){
-                GameObject logonobj = (GameObject)GameUtility.GameInstantiate(loginBonusPrefab);
+                GameObject logonobj = GameUtility.GameInstantiate(loginBonusPrefab);
                 loginBonusCtrl = logonobj.GetComponent<LoginBonus>();
             }
         }
 
         // キャンペーン
-        GameObject campobj = (GameObject)GameUtility.GameInstantiate(campaignPrefab);
+        GameObject campobj = GameUtility.GameInstantiate(campaignPrefab);
         campaignCtrl    = campobj.GetComponent<CampaignEntryController>();
 
         // ストーリー解放があったのでホームへアイコンを表示する

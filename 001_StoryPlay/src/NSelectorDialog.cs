@@ -106,7 +106,7 @@ internal class NSelectorDialog : MonoBehaviour
             go.name = "choice_" + i.ToString();
 
             _ChoiceObjects[i] = go;
-            UIButton b = (UIButton)go.GetComponent<UIButton>();
+            UIButton b = go.GetComponent<UIButton>();
             // Set replaces earlier onClick delegates, so each tap calls OnPressChoice once.
             EventDelegate.Set(b.onClick, OnPressChoice);
 

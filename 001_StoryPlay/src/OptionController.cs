@@ -228,7 +228,7 @@ public class OptionController : SceneController
         // The slider is picked by its parent object's name: BGM, SE or Voice. Other names change
         // nothing.
         string name = obj.name;
-        UISlider slider = (UISlider)GameUtility.FindChildComponent<UISlider>(obj, "Slider");
+        UISlider slider = GameUtility.FindChildComponent<UISlider>(obj, "Slider");
 
         Debug.Log(name + "->" + slider.value);
 

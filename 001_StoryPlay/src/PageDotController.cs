@@ -23,7 +23,7 @@ public class PageDotController : MonoBehaviour {
 		//現在のドットを全部削除
 		System.Collections.Generic.List<GameObject> deleteDots = new System.Collections.Generic.List<GameObject> ();
 		foreach (Transform dotTransform in grid.transform) {
-			deleteDots.Add( dotTransform.gameObject as GameObject );
+			deleteDots.Add( dotTransform.gameObject );
 	    }
 		foreach (GameObject gameObject in deleteDots) {
 			// Unparent before Destroy so the grid's children are gone at once, since Destroy
