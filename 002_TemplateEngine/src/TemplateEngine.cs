@@ -452,7 +452,7 @@ namespace TemplateEngine
                 var m = VARS.Match(code.Substring(last + 1));
                 if (m.Success)
                 {
-                    if (m.Groups[3].Success)
+                    if (m.Groups[(int)RegexAccess.Value].Success)
                     {
                         key = m.Groups[(int)RegexAccess.KeyOrValue].Value; 
                         value = m.Groups[(int)RegexAccess.Value].Value;
