@@ -57,8 +57,11 @@ public class DataTransferTests
 		// Transfer mode: the ID and password find the user, and the confirmation imports it.
 		DataTransferController.type = DataTransferController.Type.DataTransfer;
 		SceneRun.Until(build, () => scene.title.text == "データ引き継ぎ", out log);
-		scene.transferID[1].value = "4712";
 		scene.password[1].value = "pw99";
+		scene.transferID[1].value = "47a2"; // not a number: refused as an unknown ID
+		scene.onTransferData();
+		Assert.Equal("[000000]入力した引き継ぎIDとパスワードを\nよくご確認下さい[-]", GameUtility.FindChildComponent<UILabel>(GameObject.Find("InputDataWarning"), "BodyLabel").text);
+		scene.transferID[1].value = "4712";
 		scene.onTransferData();
 		Assert.True(SceneRun.Frames(() => confirm.labels[0].text == "oka hana", out log), log);
 		confirm.OnBtnOk();
