@@ -132,12 +132,6 @@ public class FriendListController : MonoBehaviour
 
 		private IEnumerator loadLGIconCoroutine;
 
-		private IEnumerator runLGIconCoroutine( IEnumerator routine )
-		{
-			yield return StartCoroutine( routine );
-			loadLGIconCoroutine = null;
-		}
-
 		/// <summary>
 		/// Steps through the states one per frame: avatar, then LG icon, then character icon, then
 		/// Idle.
@@ -170,13 +164,13 @@ public class FriendListController : MonoBehaviour
 					LGIcon.height = 51;
 
 					if(pictureUrl != null){
-						StartCoroutine( runLGIconCoroutine( loadLGIconCoroutine = SOLBENEXPictureUtility.GetPicture(pictureUrl 
+						StartCoroutine( Utility.Concatnate( loadLGIconCoroutine = SOLBENEXPictureUtility.GetPicture(pictureUrl 
 						, delegate(Texture2D texture) 
 						{
 	   						LGIcon.mainTexture = texture;
 							transform.Find("LGIconBack").gameObject.transform.parent = GameObject.Find ("LGIcon_" + Id).transform;
 							transform.Find("LGIcon_" + Id + "/LGIconBack").gameObject.SetActive(true);
-						})));	
+						}), () => loadLGIconCoroutine = null));	
 					} else {
 						//画像アイコンがない時は、デフォルト
 						transform.Find("LGIconDefault").gameObject.SetActive(true); 
@@ -187,7 +181,7 @@ public class FriendListController : MonoBehaviour
 				break;
 
 			case Subtask.waitLoadLGIcon:
-				// runLGIconCoroutine resets this field to null once the icon download finishes.
+				// Utility.Concatnate resets this field to null once the icon download finishes.
 				if ( loadLGIconCoroutine != null ) {
 					break;
 				}
