@@ -174,14 +174,7 @@ public class LoadingHowToController : MonoBehaviour
             if (Directory.Exists(dir))
             {
                 howtoFiles.AddRange(Directory.GetFiles(dir, "*.unity3d"));
-                // Shuffles the list.
-                for (int n = howtoFiles.Count - 1; n > 0; --n)
-                {
-                    int k = Random.Range(0, n + 1);
-                    string tmp = howtoFiles[n];
-                    howtoFiles[n] = howtoFiles[k];
-                    howtoFiles[k] = tmp;
-                }
+                Utility.Shuffle(howtoFiles);
             }
         }
 

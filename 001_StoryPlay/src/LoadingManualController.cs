@@ -235,13 +235,7 @@ public class LoadingManualController : MonoBehaviour
 
             // This shuffles the list: every file from
             // every character is mixed into one rotation.
-            for (int n = manualFiles.Count - 1; n > 0; --n)
-            {
-                int k = Random.Range(0, n + 1);
-                string tmp = manualFiles[n];
-                manualFiles[n] = manualFiles[k];
-                manualFiles[k] = tmp;
-            }
+            Utility.Shuffle(manualFiles);
         }
 
         if (manualFiles.Count > 0)

@@ -214,6 +214,18 @@ public static class Utility
 		return Array.FindIndex(array, match);
 	}
 
+	// 要素の並びを無作為に入れ替える.
+	public static void Shuffle<T>(List<T> list)
+	{
+		for (int n = list.Count - 1; n > 0; --n)
+		{
+			T tmp = list[n];
+			int k = UnityEngine.Random.Range(0, n + 1);
+			list[n] = list[k];
+			list[k] = tmp;
+		}
+	}
+
 	// index番目を除いた新しい配列.
 	public static T[] RemoveAt<T>(T[] array, int index)
 	{
