@@ -57,8 +57,9 @@ public class EventDataManager
 		eventList = new List<EventData>();
 		
 		// A missing or non-array key leaves an empty list.
-		if (((System.Collections.IDictionary)data).Contains("TODO") && data["TODO"] != null && data["TODO"].GetJsonType() == JsonType.Array) {
-			foreach (JsonData jsonData in data["TODO"]) {
+		JsonData todo;
+		if (data.TryGetValue("TODO", out todo) && todo != null && todo.GetJsonType() == JsonType.Array) {
+			foreach (JsonData jsonData in todo) {
 				var eventData = new EventData(jsonData);
 				eventList.Add(eventData);
 			}
