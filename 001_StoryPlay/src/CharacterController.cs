@@ -354,9 +354,6 @@ public class CharacterController : UnitBehaviour
         eCategory = CharacterMessage.ECategory.Login;
         eSubTask  = ESubTask.ESubTaskPlayNavi;
         currentMsg = CharacterLive2DNaviManager.I.GetLoginNavi();
-        // The condition above already requires a login message, so tap and timed lines still play
-        // when there is none.
-        if (currentMsg == null) return;
         StartCoroutine(PlayNavi());
       }
       //タップナビの再生

@@ -59,7 +59,6 @@ public class DanceTimer : MonoBehaviour {
 			// After an interrupted reset the value jumps to the target, so the new lerp starts
 			// from the full time.
 			leastTime = time;
-			enabled = false;
 		}
 		enabled = false;
 		StartCoroutine( resetAnime = RestartTimerImpl(time) );

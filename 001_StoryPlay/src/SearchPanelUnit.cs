@@ -501,7 +501,6 @@ public class SearchPanelUnit : UnitBehaviour
 
 		// IDサーチは特殊な処理をする
 		if( evt.Success && searchByIdUsed ){
-			searchByIdUsed = true;
 			// The searched user goes straight into requestList and searchResult is cleared, so the
 			// same hit cannot be requested twice.
 			FriendDataManager.I.searchResult.requested = DateTime.Now;
