@@ -44,7 +44,7 @@ public class ShopAvatarItemList: ShopItemListBase
 		base.InitItemList();
 
 		int sortItemCount = SortItemCount();
-		PageMax = (sortItemCount - 1) / 10;
+		PageMax = (sortItemCount - 1) / ShopConfig.SHOP_PAGE_ITEM_MAX;
 		CreateItemList(CurrentPage);
 
 		// アイテムが無いメッセージの表示
@@ -72,10 +72,10 @@ public class ShopAvatarItemList: ShopItemListBase
 		var itemCount = SortItemCount();
 		int startNumber = 0;
 		int endNumber = itemCount;
-		if( itemCount > 10 )
+		if( itemCount > ShopConfig.SHOP_PAGE_ITEM_MAX )
 		{
-			startNumber = 10 * page;
-			endNumber = startNumber + 10;
+			startNumber = ShopConfig.SHOP_PAGE_ITEM_MAX * page;
+			endNumber = startNumber + ShopConfig.SHOP_PAGE_ITEM_MAX;
 		}
 
 		var uiPanel = itemListRoot.GetComponent<UIPanel>();

@@ -39,7 +39,7 @@ public class ShopItemsList : ShopItemListBase
 		int itemCount	=	SortItemCount();
 		// PageMax is the last page's 0-based index at ten rows per page: 21 to 30 items give 2, and
 		// 10 or fewer give 0 and hide the page buttons.
-		PageMax			=	(itemCount - 1) / 10;
+		PageMax			=	(itemCount - 1) / ShopConfig.SHOP_PAGE_ITEM_MAX;
 
 		CreateItemList(CurrentPage, itemCount);
 	}
@@ -52,10 +52,10 @@ public class ShopItemsList : ShopItemListBase
 		int max			=	count;
 		// Ten rows per page; at ten items or fewer everything is on one page and the page number
 		// is ignored.
-		if(count > 10)
+		if(count > ShopConfig.SHOP_PAGE_ITEM_MAX)
 		{
-			min			=	10 * page;
-			max			=	min + 10;
+			min			=	ShopConfig.SHOP_PAGE_ITEM_MAX * page;
+			max			=	min + ShopConfig.SHOP_PAGE_ITEM_MAX;
 		}
 		switch (sortType)
 		{
