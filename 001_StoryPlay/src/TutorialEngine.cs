@@ -410,8 +410,7 @@ public class TutorialEngine : UnitBehaviour
 		{
 			return 0;
 		}
-		int tutorialId = triggerTutorialIdArray[id];
-		return tutorialId;
+		return triggerTutorialIdArray[id];
 	}
 
 	public void Blocker(bool enabled)

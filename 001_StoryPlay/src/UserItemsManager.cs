@@ -78,8 +78,7 @@ public class UserItemsManager
 
         public bool IsUsedStamp()
         {
-            bool is_used_stamp = (StampData.NO_USE_STAMP_DATE != this.lastUsed);
-            return is_used_stamp;
+            return (StampData.NO_USE_STAMP_DATE != this.lastUsed);
         }
 
         public int getSeries()
