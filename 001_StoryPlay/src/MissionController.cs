@@ -744,8 +744,8 @@ public class MissionController : SceneController
 		//Profile上のDiaの値を最新化するために、値だけ読み込む
 		SOLBENEXBilling.I.GetCoinBalance(SOLBENEXConfig.COIN_TYPE.diamond);
 		
-		string abc= string.Format((string.Format("[000000]{0}[-]", "ラブ度に変換しました")));
-		popupInstance = PopupUtility.ShowAutoPopup(" ",abc,18,70,new ScriptPopupButtonHandler((ScriptPopupButton btn)=>{
+		string message = string.Format("[000000]{0}[-]", "ラブ度に変換しました");
+		popupInstance = PopupUtility.ShowAutoPopup(" ",message,18,70,new ScriptPopupButtonHandler((ScriptPopupButton btn)=>{
 			// Reloads the current scene once the notice closes. This rebuilds the whole screen
 			// from fresh server data.
 			UnityEngine.Application.LoadLevel(UnityEngine.Application.loadedLevelName);
