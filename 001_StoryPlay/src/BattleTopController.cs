@@ -413,7 +413,7 @@ public class BattleTopController : SceneController
     }
     private void setStaminaAnimation()
     {
-        var lvlName = "Lvl" + Mathf.Min(BattleTopController.stamina, 5).ToString();
+        var lvlName = "Lvl" + Mathf.Min(BattleTopController.stamina, GameConfig.STAMINA_MAX).ToString();
         this.staminaAnimation = staminaDisplay.transform.Find(lvlName).GetComponent<Animation>();
     }
 

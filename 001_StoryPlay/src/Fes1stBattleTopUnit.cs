@@ -491,7 +491,7 @@ public class Fes1stBattleTopUnit : AttachUnitBehaviour {
 	/// to play its animation; stamina above 5 uses Lvl5. This needs stamina to be at least 1.
 	/// </summary>
 	private void setStaminaAnimation() {
-		staminaAnimation = staminaDisplay.transform.Find ("Lvl" + Mathf.Min(stamina, 5).ToString ()).animation;  
+		staminaAnimation = staminaDisplay.transform.Find ("Lvl" + Mathf.Min(stamina, GameConfig.STAMINA_MAX).ToString ()).animation;  
 	}
 
 	public void CreatePopUp() {
