@@ -161,6 +161,11 @@ public class StoryTests
 		player.JumpToSheet(2);
 		Assert.Equal("The end.", player.CurrentText.Message);
 		Assert.True(player.NeedToClean);
+		// A label on a jump piece: the piece is kept in history before the jump's target.
+		player.JumpToLabel(new ActJump { ToSheet = 1, ToLabel = "tea_end" });
+		Assert.Equal("The end.", player.CurrentText.Message);
+		Assert.True(player.Back());
+		Assert.Null(player.CurrentText);
 	}
 
 	[Fact]

@@ -426,15 +426,14 @@ namespace StoryPlay
             _HeadPointer = this.SearchByLabel(CurrentSheet, label);
             if (_HeadPointer == null)
                 return;
+            // The piece is appended after whatever history exists, and it becomes the current
+            // entry, before its units run, so a jump in it adds its target after it.
+            _HistoryUnits.Add(_HeadPointer);
+            _HistoryUnitIndex = _HistoryUnits.Count - 1;
             this.ClearUnits();
 
             this.RetrieveBlock(_HeadPointer.GetParent() as ArticleBlock, PlayType.ForwardNew);
             this.RetrieveBlock(_HeadPointer, PlayType.ForwardNew);
-
-            // The piece is appended after whatever history exists, and it becomes the current
-            // entry.
-            _HistoryUnits.Add(_HeadPointer);
-            _HistoryUnitIndex = _HistoryUnits.Count - 1;
         }
 
         public void Destory()
