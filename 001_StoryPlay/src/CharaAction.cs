@@ -173,8 +173,7 @@ public class CharaAction : MonoBehaviour {
             case Emotion.Normal:
                 return blink ? normalEyeClose : normalEye;
             case Emotion.Smile:
-                // Smile uses the normal eyes, and smileEye and smileEyeClose are never shown.
-                return blink ? normalEyeClose : normalEye;
+                return blink ? smileEyeClose : smileEye;
         }
 
         return null;

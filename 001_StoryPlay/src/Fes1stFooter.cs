@@ -336,9 +336,6 @@ public class Fes1stFooter : AttachUnitBehaviour
 			return;
 		}
 		
-		// Storage mode stays on only while the footer is raised; lowering it turns the mode off.
-		this.IsStorageMode = this.isRaised;
-
 		if (this.isRaised == true) {
 			this.EndFooterAnime();
 		} else {
@@ -346,6 +343,9 @@ public class Fes1stFooter : AttachUnitBehaviour
 			// When raised here, the footer is lowered again after 3 seconds.
 			Invoke("EndFooterAnime", 3f);
 		}
+
+		// Storage mode stays on only while the footer is raised; lowering it turns the mode off.
+		this.IsStorageMode = this.isRaised;
 	}
 	
 	/// <summary>

@@ -95,10 +95,11 @@ public class NTextSocialDialog : MonoBehaviour
 			}
 		}
 
-		if (vibration) StartCoroutine(Vibrating());
 		EnableBigText(fontSize);
 
 		gameObject.SetActive(true);
+		// Started once the dialog is active, since a hidden object cannot run a coroutine.
+		if (vibration) StartCoroutine(Vibrating());
 
 		// An empty or null speaker hides the name label.
 		LabelName.gameObject.SetActive(!string.IsNullOrEmpty(t.Speaker));

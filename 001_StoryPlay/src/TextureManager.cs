@@ -128,12 +128,11 @@ class TextureManager {
     try {
       result = new Texture2D(source.width, source.height * 2, TextureFormat.ARGB32, false);
       if (up != null) {
-        // Texture y grows upward, so the "up" image lands in the bottom half and "down" in the
-        // top.
-        result.SetPixels(0, 0, source.width, source.height, up.GetPixels());
+        // Texture y grows upward, so the "up" image goes in the top half and "down" in the bottom.
+        result.SetPixels(0, source.height, source.width, source.height, up.GetPixels());
       }
       if (down != null) {
-        result.SetPixels(0, source.height, source.width, source.height, down.GetPixels());
+        result.SetPixels(0, 0, source.width, source.height, down.GetPixels());
       }
       result.Apply();
       StoryPlay.Log.Singleton().Info = "TextureManager.MakeByVertical(): " + ((up != null) ? up.name : "NULL") + "+" + ((down != null) ? down.name : "NULL");
