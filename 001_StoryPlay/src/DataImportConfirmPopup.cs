@@ -62,6 +62,8 @@ public class DataImportConfirmPopup : UnitBehaviour
 		if(isRequest)
 		{
 			isRequest = false;
+			// The completion notice is queued only once the transfer's batch has come back.
+			NotifyPopupManager.I.Add(" ", "データの引き継ぎが完了しました", 0, 22, GameScene.EScene.Top, ScriptPopupController.ScriptPopupSize.AutoSmall, ScriptPopupController.ButtonLayout.None);
 			GameUtility.PlayUIEndAnime(uiAnime);
 			base.StartCoroutine(OnEndAnime(callbackOk));
 			if(OnEndDialogEvent != null)
@@ -118,9 +120,6 @@ public class DataImportConfirmPopup : UnitBehaviour
 	public void OnBtnOk()
 	{
 		Send();
-
-		// The completion notice is queued right after the request is sent.
-		NotifyPopupManager.I.Add(" ", "データの引き継ぎが完了しました", 0, 22, GameScene.EScene.Top, ScriptPopupController.ScriptPopupSize.AutoSmall, ScriptPopupController.ButtonLayout.None);
 	}
 	public void OnBtnNo()
 	{

@@ -65,7 +65,9 @@ public class DataTransferTests
 		scene.onTransferData();
 		Assert.True(SceneRun.Frames(() => confirm.labels[0].text == "oka hana", out log), log);
 		confirm.OnBtnOk();
-		Assert.True(SceneRun.Frames(() => UserManager.I.Me.Id == 82, out log), log);
+		// The completion notice for the top screen waits for the transfer's answer.
+		Assert.Equal(0, NotifyPopupManager.I.Count("Top"));
+		Assert.True(SceneRun.Frames(() => UserManager.I.Me.Id == 82 && NotifyPopupManager.I.Count("Top") == 1, out log), log);
 		Assert.Equal(82, SaveData.I.UserID);
 		Assert.Equal("uh82", SaveData.I.user_hash);
 	}
