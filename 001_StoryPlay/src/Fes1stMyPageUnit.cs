@@ -267,8 +267,8 @@ public class Fes1stMyPageUnit : AttachUnitBehaviour
 					if (characterId == 0) {
 						characterId = prologue_m_chara_id;
 						noSelectCharacter = true;
-						mypageChara.Init(characterId);
 					}
+					mypageChara.Init(characterId);
 				}
 			);
 		}

@@ -79,6 +79,7 @@ public class FestivalTests
 			SceneRun.Set(menu, badge + "Label", Child(myPage.transform, badge + "/Label", typeof(UILabel)).GetComponent<UILabel>());
 		}
 		SceneRun.Set(myPage, "mypageCharaMessage", myPage.GetComponent<Fes1stMyPageCharaMessage>());
+		SceneRun.Set(myPage, "mypageChara", Child(myPage.transform, "Chara", typeof(Fes1stMyPageChara)).GetComponent<Fes1stMyPageChara>());
 		Fes1stMyPageStatusPopupUnit status = Unit<Fes1stMyPageStatusPopupUnit>(typeof(UILabel), typeof(UITexture));
 		foreach (string label in new[] { "statusPopupRouteValueLabel", "statusPopupLoveRankLabel", "statusPopupHeartCatchRankLabel", "statusPopupRouteNameLabel", "heartShopFesPointLabel" }) {
 			GameObject child = PlayerLoop.CreatePrefab(label, typeof(UILabel));
@@ -111,6 +112,9 @@ public class FestivalTests
 		Assert.True(done, log);
 		Assert.Equal("3 7 loveness", Get("Fes1stMyPageUnit", "characterId") + " " + Get("Fes1stMyPageUnit", "statusVitality") + " " + Get("Fes1stMyPageUnit", "missionType"));
 		Assert.Equal("2 4", Label("Fes1stMyPageUnit", "notReceiveCount/Label") + " " + Label("Fes1stMyPageUnit", "friendCount/Label"));
+		// The selected character is the one the character view is set up with.
+		Fes1stMyPageChara chara = GameObject.Find("Fes1stMyPageUnit").transform.Find("Chara").GetComponent<Fes1stMyPageChara>();
+		Assert.Equal(3, typeof(Fes1stMyPageChara).GetField("characterId", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(chara));
 		Assert.Equal("120pt / 5個 summer", Label("Fes1stMyPageStatusPopupUnit", "statusPopupRouteValueLabel") + " "
 			+ Label("Fes1stMyPageStatusPopupUnit", "statusPopupRouteNameLabel"));
 		Assert.Equal("b", ((Fes1stCharaSelectDetailUnit.EventStoryRouteData)Get("Fes1stCharaSelectDetailUnit", "selectRoute")).title);
