@@ -163,11 +163,11 @@ public class Footer : MonoBehaviour
     public void OnSubMenuStoryButton()
     {
 
-        // A mission scene load is started here but the method keeps going, so the story checks
-        // below still run and can start a second scene load.
+        // With a mission set, the mission scene is loaded instead of the story.
         if (MypageMissionCurrentManager.I.MissionType != MypageMissionCurrentManager.EMissionType.none)
         {
             FadeController.loadMissionTopScene();
+            return;
         }
 
         // Toggles the menu panel the same way OnMenuButton does; it uses uiPanelAnime, so

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,22 @@ public class MissionTests
 		Assert.Equal("7/30 True", MissionStartManager.I.LoveCurrent + "/" + MissionStartManager.I.LoveClear + " " + MissionStartManager.I.ClearMission);
 		Assert.Equal(MypageMissionCurrentManager.EMissionType.loveness, MypageMissionCurrentManager.I.MissionType);
 		Assert.Equal(30, MypageMissionCurrentManager.I.MissionClearScore);
+
+		// With a mission set, the footer's story button opens the mission top and nothing else.
+		Footer footer = null;
+		Assert.True(SceneRun.Until(() => {
+			new GameObject("Camera").transform.parent = new GameObject("UI Root").transform;
+			UnityEngine.Object.Instantiate(Resources.Load("Prefab/Common/FadeController"));
+			GameObject host = new GameObject("Footer");
+			host.SetActive(false);
+			footer = host.AddComponent<Footer>();
+			foreach (string button in new[] { "EventTopButton", "BeginnerLessonButton" }) { SceneRun.Set(footer, button, new GameObject(button)); }
+			SceneRun.Add<Transform>(host, "MenuIconPanel/MenuIconWindow/BtnMypagePopRankingButton");
+			SceneRun.Add<Transform>(host, "MenuIconPanel/MenuIconWindow/BtnOffMypagePopRankingButton");
+			host.SetActive(true);
+		}, () => footer != null, out log), log);
+		footer.OnSubMenuStoryButton();
+		Assert.True(SceneRun.Frames(() => PlayerLoop.sceneRequests.Contains("MissionTop"), out log), log);
 
 		server.Respond("/story/mission/clear", "{\"status\":0,\"data\":[{\"result\":0,\"mate_count_max_up_flag\":1,\"mission_type\":1,\"story\":{\"m_story_id\":12}}]}");
 		PermanentMemory.Singleton().Set("NextStory", "");
