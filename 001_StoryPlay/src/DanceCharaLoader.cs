@@ -78,6 +78,8 @@ public class DanceBackgroundLoader : UnitBehaviour
         AssetBundle bundle;
         assetKey = assetUtility.LoadDanceBackground(UserStatusManager.I.GetUserStatus(SaveData.I.UserID).danceStatus.stageFile, 1, out bundle);
 
+        // Shown before the bundle is applied, so setTexture's hide always follows it.
+        LoadingIconManager.I.ShowLoadingIconAnime();
         // A null bundle means it is still loading, and Update polls until IsDone; a bundle given
         // back at once is applied right away.
         if (bundle == null)
@@ -89,9 +91,6 @@ public class DanceBackgroundLoader : UnitBehaviour
             subtask = Subtask.Done;
             setTexture();
         }
-        // Shown after a bundle returned at once has already been applied and has hidden the icon,
-        // so the icon may stay visible.
-        LoadingIconManager.I.ShowLoadingIconAnime();
     }
 
     void setTexture()
@@ -208,6 +207,8 @@ public class DanceCharaLoader : UnitBehaviour
         // The bundle key depends on both the character ID and the dress file.
         assetKey = assetUtility.LoadDanceCharacter(CharacterManager.I.CharacterId, UserStatusManager.I.GetUserStatus(SaveData.I.UserID).danceStatus.dressFile, 1, out bundle);
 
+        // Shown before the bundle is applied, so setupAtlas's hide always follows it.
+        LoadingIconManager.I.ShowLoadingIconAnime();
         if (bundle == null)
         {
             subtask = Subtask.LoadingBundle;
@@ -217,9 +218,6 @@ public class DanceCharaLoader : UnitBehaviour
             subtask = Subtask.Done;
             setupAtlas();
         }
-        // Shown after a bundle returned at once has already been applied and has hidden the icon,
-        // so the icon may stay visible.
-        LoadingIconManager.I.ShowLoadingIconAnime();
     }
 
     void setupAtlas()

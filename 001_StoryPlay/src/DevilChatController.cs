@@ -110,11 +110,10 @@ public class DevilChatController : SceneController
 			}
 		}
 		
+		LoadingIconManager.I.ShowLoadingIconAnime();
 		if(subtask == Subtask.Idle) {
 			initUI();
 		}
-		
-		LoadingIconManager.I.ShowLoadingIconAnime();
 	}
 	
 	private void initUI()
