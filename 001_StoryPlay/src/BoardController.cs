@@ -466,6 +466,7 @@ public class BoardController : SceneController
         // The input is emptied below, so a second Yes after sending does nothing.
         if( this.messageInput.value == string.Empty ) return;
         apiRequest.AddPreRequest( "/user/bbs/post_message", new SendMessageParam( this.messageInput.value, 0 ) );
+        apiRequest.ResultReceived -= PostMassageResultReceived;
         apiRequest.ResultReceived += PostMassageResultReceived;
         popupInstance = PopupUtility.CreateInputDataWarningPopup();
 

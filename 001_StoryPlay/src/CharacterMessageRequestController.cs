@@ -2,7 +2,7 @@ public class CharacterMessageRequestController : TextRequestController
 {
 	public override void PreRequest( ApiRequest request )
 	{
-		int characterID = 1;
+		int characterID = CharacterManager.I.CharacterId;
 		request.AddPreRequest(
 			requestUrl,
 			new System.Collections.Generic.Dictionary<string,string>

@@ -934,13 +934,10 @@ public partial class SceneController : MonoBehaviour
 					}
 					if (downloadUnit.GetLoadRatio () <= 1) {
 						dlCtrl.SetLoadRatio (downloadUnit.GetLoadRatio ());
-						if (downloadUnit.GetLoadRatio () < 1) {
-							// Only yields while the download is below 1; otherwise the loop keeps
-							// spinning in the same frame until the UI reaches 1.
-							yield return null;
-						}
 					}
 				}
+				// Yields on every pass, so the download and the loading UI go on between checks.
+				yield return null;
 			}
 			ShowLoadingIconAnime ();
 			FadeController.FadeOut (0f, true);
