@@ -325,6 +325,9 @@ namespace TemplateEngine
                 nameSpace = new String(nameSpace.Substring(5).Where(ch => !" \t\n\r".Contains(ch)).ToArray());
                 foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
                 {
+                    // Some runtimes throw when a dynamic assembly is asked for its exported types.
+                    if (asm.IsDynamic)
+                        continue;
                     foreach (var type in asm.GetExportedTypes())
                     {
                         var c = type.Namespace;
